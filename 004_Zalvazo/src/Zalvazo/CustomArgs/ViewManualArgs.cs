@@ -1,0 +1,7 @@
+namespace Zalvazo.CustomArgs
+{
+    /// <summary>
+    /// Raised when the manual is requested.
+    /// </summary>
+    public delegate void ViewManualEventHandler(object sender, ViewManualArgs e);
+}
