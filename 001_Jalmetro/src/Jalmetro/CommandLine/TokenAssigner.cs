@@ -98,8 +98,8 @@ namespace Jalmetro.CommandLine
                         int FirstCharIndex = 0;
                         for (EntriesIndex = FirstCharIndex; EntriesIndex < CurrToken.Length;)
                         {
-                            // Reset on each pass. The position only advances when this stays
-                            // false.
+                            // Reset on each pass. A match moves the position past the entry's
+                            // text; otherwise it moves one character.
                             FoundOne = false;
 
                             int LastEntryIndex = Entries.UnassignedEntries.Count - 1;
@@ -114,25 +114,25 @@ namespace Jalmetro.CommandLine
                                     // This guard keeps the fixed-length Substring below from
                                     // throwing when fewer characters remain than the CompareValue
                                     // needs.
-                                    if (CurrToken.Substring(LoopCounter).Length >= ThisEntry.CompareValue.Length)
+                                    if (CurrToken.Substring(EntriesIndex).Length >= ThisEntry.CompareValue.Length)
                                     {
                                         if (ThisEntry.IsCaseSensitive == true)
                                         {
-                                            if (CurrToken.Substring(LoopCounter, ThisEntry.CompareValue.Length) == ThisEntry.CompareValue)
+                                            if (CurrToken.Substring(EntriesIndex, ThisEntry.CompareValue.Length) == ThisEntry.CompareValue)
                                             {
-                                                ThisEntry.Value = CurrToken.Substring(LoopCounter, ThisEntry.CompareValue.Length);
+                                                ThisEntry.Value = CurrToken.Substring(EntriesIndex, ThisEntry.CompareValue.Length);
                                                 FoundOne = true;
-                                                LoopCounter = checked(LoopCounter + ThisEntry.CompareValue.Length);
+                                                EntriesIndex = checked(EntriesIndex + ThisEntry.CompareValue.Length);
                                                 break;
                                             }
                                         }
                                         else
                                         {
-                                            if (CurrToken.Substring(LoopCounter, ThisEntry.CompareValue.Length).ToLower() == ThisEntry.CompareValue.ToLower())
+                                            if (CurrToken.Substring(EntriesIndex, ThisEntry.CompareValue.Length).ToLower() == ThisEntry.CompareValue.ToLower())
                                             {
-                                                ThisEntry.Value = CurrToken.Substring(LoopCounter, ThisEntry.CompareValue.Length);
+                                                ThisEntry.Value = CurrToken.Substring(EntriesIndex, ThisEntry.CompareValue.Length);
                                                 FoundOne = true;
-                                                LoopCounter = checked(LoopCounter + ThisEntry.CompareValue.Length);
+                                                EntriesIndex = checked(EntriesIndex + ThisEntry.CompareValue.Length);
                                                 break;
                                             }
                                         }
@@ -140,7 +140,7 @@ namespace Jalmetro.CommandLine
                                 }
                             }
 
-                            //The position only moves on past characters that no entry claimed.
+                            //A character that no entry claimed is reported and passed.
                             if (!FoundOne)
                             {
                                 // Each unclaimed character is reported on its own. For example,
@@ -157,14 +157,14 @@ namespace Jalmetro.CommandLine
                     FoundOne = false;
 
                     // Positional tokens go to the first non-flag entry, in collection order, that
-                    // has no value yet and whose MustFollowEntry is set and already has a value.
+                    // has no value yet and whose MustFollowEntry, if set, already has a value.
                     for (EntriesIndex = 0; EntriesIndex <= checked(Entries.Count - 1); EntriesIndex++)
                     {
                         //Don't check allowable flags because we should have already handled this earlier.
                         if (Entries[EntriesIndex].CommandType != CommandType.Flag)
                         {
-                            //Only ordinal entries whose preceding entry already has a value are considered here.
-                            if (!(Entries[EntriesIndex].MustFollowEntry != null && Entries[EntriesIndex].MustFollowEntry.HasValue))
+                            //An ordinal entry that must follow another waits until that one has a value.
+                            if (Entries[EntriesIndex].MustFollowEntry != null && !Entries[EntriesIndex].MustFollowEntry.HasValue)
                                 continue;
 
                             // Setting Value can throw. The error is recorded only for required

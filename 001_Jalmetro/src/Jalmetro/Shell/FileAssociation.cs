@@ -220,14 +220,14 @@ namespace Jalmetro.Shell {
             RegistryKey rootKey = null;
 
             switch (BaseKey) {
-                case BaseRegistryKeys.HKEY_LOCAL_MACHINE:
+                case BaseRegistryKeys.LocalMachine:
                     try {
                         rootKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes");
                     } catch (System.Security.SecurityException ex) {
                         throw new Exception("Jalmetro.Shell.FileAssociation.GetRootKey - Could not open HKLM\\SOFTWARE\\Classes", ex);
                     }
                     break;
-                case BaseRegistryKeys.HKEY_CLASSES_ROOT:
+                case BaseRegistryKeys.ClassesRoot:
                     try {
                         rootKey = Registry.ClassesRoot;
                     } catch (System.Security.SecurityException ex) {
@@ -235,7 +235,7 @@ namespace Jalmetro.Shell {
                     }
                     break;
 
-                case BaseRegistryKeys.HKEY_CURRENT_USER:
+                case BaseRegistryKeys.CurrentUser:
                     try {
                         rootKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Classes");
                     } catch (System.Security.SecurityException ex) {
