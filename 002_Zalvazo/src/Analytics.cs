@@ -407,7 +407,7 @@ namespace Zalvazo
                 {
                     // Any exception from these checks, such as reading state on an exited process,
                     // counts as not running.
-                    if (m_analyticsProcess.Responding == true)
+                    if (!m_analyticsProcess.HasExited)
                     {
                         if (m_analyticsProcess.StandardInput != null)
                         {

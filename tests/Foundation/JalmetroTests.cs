@@ -1,0 +1,64 @@
+using System.IO;
+using Jalmetro;
+using Jalmetro.CommandLine;
+using Xunit;
+
+namespace Zalvazo.Tests.Foundation
+{
+    public class JalmetroTests
+    {
+        [Fact]
+        public void XmlManagerSetsAValueByPathAndReadsItBackAfterSave()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Settings><Language>en-US</Language></Settings>");
+            using (XmlManager xml = new XmlManager(file))
+            {
+                xml.SetNodeValue("Settings/Language", "de-DE");
+                xml.SaveSettings();
+            }
+            using (XmlManager xml = new XmlManager(file))
+                Assert.Equal("de-DE", xml.GetSettingNode("Settings/Language"));
+            Assert.True(File.Exists(file + ".backup"));
+        }
+
+        static CommandLineParser Parser(params string[] args)
+        {
+            CommandLineParser parser = new CommandLineParser(args);
+            CommandLineEntry link = new CommandLineEntry(CommandType.Flag, "l");
+            parser.Entries.Add(link);
+            parser.Entries.Add(new CommandLineEntry(CommandType.Value) { MustFollowEntry = link });
+            parser.Entries.Add(new CommandLineEntry(CommandType.Value) { Required = true });
+            return parser;
+        }
+
+        [Fact]
+        public void ParserAssignsTokensToEntries()
+        {
+            CommandLineParser parser = Parser("-lHID#1", "profile.pr0");
+            Assert.True(parser.Parse());
+            Assert.Equal("HID#1", parser.Entries[1].Value);
+            Assert.Equal("profile.pr0", parser.Entries[2].Value);
+        }
+
+        [Fact]
+        public void ParserReportsAMissingRequiredEntry()
+        {
+            CommandLineParser parser = Parser("-l");
+            Assert.False(parser.Parse());
+            Assert.Single(parser.Errors);
+        }
+
+        [Fact]
+        public void CombinedSwitchesSetEachFlag()
+        {
+            CommandLineParser parser = new CommandLineParser(new[] { "/xyq" });
+            foreach (string flag in new[] { "x", "y", "z" })
+                parser.Entries.Add(new CommandLineEntry(CommandType.Flag, flag));
+            parser.Parse();
+            Assert.True(parser.Entries[0].HasValue && parser.Entries[1].HasValue);
+            Assert.False(parser.Entries[2].HasValue);
+            Assert.Equal(new[] { "q" }, parser.UnhandledTokens);
+        }
+    }
+}
