@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using BraveRia.Schema.SD;
+using Zalvazo.DeviceSeeds;
+
+namespace Zalvazo.ProfileControl
+{
+    /// <summary>
+    /// The profile being edited and its selected shift state, with the lists the profile
+    /// operations work on.
+    /// </summary>
+    public class ProfileParts
+    {
+        private static readonly ProfileParts s_instance = new ProfileParts();
+        private List<FoundInterface> m_controlList = new List<FoundInterface>();
+
+        public static ProfileParts Instance
+        {
+            get { return s_instance; }
+        }
+
+        public Profile Profile { get; set; }
+
+        public Shift ShiftState { get; set; }
+
+        public CommandList CommandList
+        {
+            get { return Profile == null ? null : FindCommandList(Profile); }
+        }
+
+        public BlastList BlastList
+        {
+            get { return Profile == null ? null : Profile.FindChildRecursive(BlastList.StaticTag) as BlastList; }
+        }
+
+        public List<FoundInterface> ControlList
+        {
+            get { return m_controlList; }
+        }
+
+        public CommandList CurrentSeedCommandList
+        {
+            get { return Seeds.Instance.CurSeed.CommandList; }
+        }
+
+        public static CommandList FindCommandList(Profile profile)
+        {
+            return profile.FindChildRecursive(CommandList.StaticTag) as CommandList;
+        }
+    }
+}
