@@ -32,4 +32,13 @@ namespace BraveRia{
 		public InvalidNodeException(string str, System.Exception inner) : base(str, inner) { }
 		protected InvalidNodeException(System.Runtime.Serialization.SerializationInfo info,System.Runtime.Serialization.StreamingContext ctxt) : base(info, ctxt) { } 
 	}
+
+	/// <summary>
+	/// Thrown when the schema has no node for a tag.
+	/// </summary>
+	[System.Serializable]
+	public class UnknownNodeException : System.Exception {
+		public UnknownNodeException(string str) : base(str) { }
+		protected UnknownNodeException(System.Runtime.Serialization.SerializationInfo info,System.Runtime.Serialization.StreamingContext ctxt) : base(info, ctxt) { }
+	}
 }

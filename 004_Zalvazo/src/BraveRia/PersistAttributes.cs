@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text;
 using BraveRia.Schema;
 using BraveRia.StrictTreebuilder;
-using Brinenor.Common;
 
 namespace BraveRia
 {

@@ -1,5 +1,4 @@
 using BraveRia.Schema;
-using Brinenor.Common;
 
 namespace BraveRia
 {

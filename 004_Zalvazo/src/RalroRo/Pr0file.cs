@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using BraveRia;
 using BraveRia.StrictTreebuilder;
 using BraveRia.Schema.SD;
 

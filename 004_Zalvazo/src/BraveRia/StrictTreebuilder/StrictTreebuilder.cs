@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using BraveRia;
 using BraveRia.Schema;
-using Brinenor.Common;
 
 namespace BraveRia.StrictTreebuilder
 {

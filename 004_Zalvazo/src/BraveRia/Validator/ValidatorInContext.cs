@@ -3,7 +3,6 @@ using System.Reflection;
 using BraveRia.StrictTreebuilder;
 using System.IO;
 using BraveRia.Schema.VD;
-using Brinenor.Common;
 
 namespace BraveRia.Validator
 {

@@ -40,7 +40,7 @@ namespace Zalvazo.Helpers
             // A missing resource yields a null stream, and the later access to its Length throws.
             using (Stream resource = asm.GetManifestResourceStream(resourceName))
             {
-                using (Stream file = File.Create(folder + @"\" + outputFilename))
+                using (Stream file = System.IO.File.Create(folder + @"\" + outputFilename))
                 {
                     // The resource is read in one call into a buffer the size of the whole stream.
                     byte[] block = new byte[resource.Length];

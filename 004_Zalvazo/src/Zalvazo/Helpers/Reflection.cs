@@ -63,7 +63,7 @@ namespace Zalvazo.Helpers
         static public object GrabInterface(string filename, string interfaceName)
         {
             object retInterface = null;
-            if (!File.Exists(filename))
+            if (!System.IO.File.Exists(filename))
             {
                 return retInterface;
             }

@@ -55,7 +55,7 @@ namespace Zalvazo.Helpers
             {
                 string fileName = Folders.Views + dllName;
 
-                if (!File.Exists(fileName))
+                if (!System.IO.File.Exists(fileName))
                 {
                     return null;
                 }

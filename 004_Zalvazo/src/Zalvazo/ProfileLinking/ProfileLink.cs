@@ -28,7 +28,7 @@ namespace Zalvazo.ProfileLinking
 			get
 			{
 				// A rejected program is null, which File.Exists reports as missing.
-				return File.Exists(m_profile) && File.Exists(m_program);
+				return System.IO.File.Exists(m_profile) && System.IO.File.Exists(m_program);
 			}
 		}
 

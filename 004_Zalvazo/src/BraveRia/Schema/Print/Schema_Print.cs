@@ -22,7 +22,7 @@ namespace BraveRia.Schema.Print
         /// Maps the enum values to the strings written in the file. The numbers come from the enum
         /// order, so reordering EnumFlow changes which string a stored value stands for.
         /// </summary>
-        private class CFlowValues : Torvavo.ValidUInt32StringPairs
+        private class CFlowValues : BraveRia.ValidUInt32StringPairs
         {
             public CFlowValues() : base()
             {
@@ -38,11 +38,11 @@ namespace BraveRia.Schema.Print
 
         private UInt32 m_flow;
 
-        public FixedControl(Torvavo.Base parent) : base(parent)
+        public FixedControl(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static FixedControl CreateNode(Torvavo.Base parent)
+        public static FixedControl CreateNode(BraveRia.Base parent)
         {
             return new FixedControl(parent);
         }
@@ -67,7 +67,7 @@ namespace BraveRia.Schema.Print
         /// "fixedcontrol", not under a separate name. Position and size are handled by the base
         /// class after the control's own attributes.
         /// </summary>
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             stream.Persist(this, Tag, ref m_hid, 0);
             // The default of 0 means vertical.
@@ -84,18 +84,18 @@ namespace BraveRia.Schema.Print
     /// </summary>
     public class FixedPage : Page
     {
-        public FixedPage(Torvavo.Base parent) : base(parent)
+        public FixedPage(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static FixedPage CreateNode(Torvavo.Base parent)
+        public static FixedPage CreateNode(BraveRia.Base parent)
         {
             return new FixedPage(parent);
         }
 
         public static string StaticTag { get { return s_tag; } }
         public override string Tag { get { return s_tag; } }
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             base.Persist(stream, msgSink);
         }
@@ -118,7 +118,7 @@ namespace BraveRia.Schema.Print
             Horizontal,
         }
 
-        private class CFlowValues : Torvavo.ValidUInt32StringPairs
+        private class CFlowValues : BraveRia.ValidUInt32StringPairs
         {
             public CFlowValues() : base()
             {
@@ -131,11 +131,11 @@ namespace BraveRia.Schema.Print
 
         private UInt32 m_flow;
 
-        public FlowControl(Torvavo.Base parent) : base(parent)
+        public FlowControl(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static FlowControl CreateNode(Torvavo.Base parent)
+        public static FlowControl CreateNode(BraveRia.Base parent)
         {
             return new FlowControl(parent);
         }
@@ -159,7 +159,7 @@ namespace BraveRia.Schema.Print
         /// As in FixedControl, the id goes under the tag name, "flowcontrol", and position and size
         /// follow through the base class.
         /// </summary>
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             stream.Persist(this, Tag, ref m_hid, 0);
             stream.Persist(this, "flow", s_flow, ref m_flow, 0);
@@ -175,18 +175,18 @@ namespace BraveRia.Schema.Print
     /// </summary>
     public class FlowPage : Page
     {
-        public FlowPage(Torvavo.Base parent) : base(parent)
+        public FlowPage(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static FlowPage CreateNode(Torvavo.Base parent)
+        public static FlowPage CreateNode(BraveRia.Base parent)
         {
             return new FlowPage(parent);
         }
 
         public static string StaticTag { get { return s_tag; } }
         public override string Tag { get { return s_tag; } }
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             base.Persist(stream, msgSink);
         }
@@ -212,11 +212,11 @@ namespace BraveRia.Schema.Print
         private UInt32 m_profilesize = 14;
 
 
-        public Header(Torvavo.Base parent) : base(parent)
+        public Header(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static Header CreateNode(Torvavo.Base parent)
+        public static Header CreateNode(BraveRia.Base parent)
         {
             return new Header(parent);
         }
@@ -249,7 +249,7 @@ namespace BraveRia.Schema.Print
             set { m_profilesize = value; }
         }
 
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             // Unlike the other items, the base position and size are handled before the font
             // attributes.
@@ -269,11 +269,11 @@ namespace BraveRia.Schema.Print
     /// </summary>
     public class Image : PrintItem
     {
-        public Image(Torvavo.Base parent) : base(parent)
+        public Image(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static Image CreateNode(Torvavo.Base parent)
+        public static Image CreateNode(BraveRia.Base parent)
         {
             return new Image(parent);
         }
@@ -288,7 +288,7 @@ namespace BraveRia.Schema.Print
             set { m_image = value; }
         }
 
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             // The resource id is stored under an attribute named after the tag, "image". A value
             // of 0 is the default.
@@ -308,7 +308,7 @@ namespace BraveRia.Schema.Print
     /// </summary>
     public class Page : SchemaBase
     {
-        public Page(Torvavo.Base parent) : base(parent)
+        public Page(BraveRia.Base parent) : base(parent)
         {
         }
 
@@ -324,7 +324,7 @@ namespace BraveRia.Schema.Print
         /// Does not call the base Persist; maxshiftsperpage is the only attribute a page stores
         /// here, and 0 is the default.
         /// </summary>
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             stream.Persist(this, "maxshiftsperpage", ref m_maxshifts, 0);
         }
@@ -339,11 +339,11 @@ namespace BraveRia.Schema.Print
     /// </summary>
     public class Print : SchemaBase
     {
-        public Print(Torvavo.Base parent) : base(parent)
+        public Print(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public static Print CreateNode(Torvavo.Base parent)
+        public static Print CreateNode(BraveRia.Base parent)
         {
             return new Print(parent);
         }
@@ -352,7 +352,7 @@ namespace BraveRia.Schema.Print
 
         public override string Tag { get { return s_tag; } }
 
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
         }
 
@@ -366,7 +366,7 @@ namespace BraveRia.Schema.Print
     public class PrintItem : SchemaBase
     {
 
-        public PrintItem(Torvavo.Base parent) : base(parent)
+        public PrintItem(BraveRia.Base parent) : base(parent)
         {
         }
 
@@ -400,7 +400,7 @@ namespace BraveRia.Schema.Print
         /// Attributes are named "x" and "y" in the file while the properties are Left and Top. Each
         /// of the four defaults to 0.
         /// </summary>
-        protected override void Persist(Torvavo.IPersistAttributes stream, Torvavo.IMsgSink msgSink)
+        protected override void Persist(BraveRia.IPersistAttributes stream, BraveRia.IMsgSink msgSink)
         {
             stream.Persist(this, "x", ref m_left, 0);
             stream.Persist(this, "y", ref m_top, 0);
@@ -426,13 +426,13 @@ namespace BraveRia.Schema.Print
     /// <summary>
     /// Ties every print node to the print schema, not to the profile schema.
     /// </summary>
-    public abstract class SchemaBase : Torvavo.Base
+    public abstract class SchemaBase : BraveRia.Base
     {
-        protected SchemaBase(Torvavo.Base parent) : base(parent)
+        protected SchemaBase(BraveRia.Base parent) : base(parent)
         {
         }
 
-        public override Torvavo.ISchema Schema { get { return BraveRia.Schema.Print.Schema.Instance; } }
+        public override BraveRia.ISchema Schema { get { return BraveRia.Schema.Print.Schema.Instance; } }
     }
 
     /// <summary>
@@ -444,7 +444,7 @@ namespace BraveRia.Schema.Print
         private Schema()
         {
         }
-        public static Torvavo.ISchema Instance
+        public static BraveRia.ISchema Instance
         {
             get
             {
@@ -456,22 +456,22 @@ namespace BraveRia.Schema.Print
         /// Only these seven types can be created from tags. PrintItem and Page are bases and are
         /// not listed here.
         /// </summary>
-        private static void RegisterNodes(Torvavo.QuickerSchema sc)
+        private static void RegisterNodes(BraveRia.Schema.QuickerSchema sc)
         {
 
-            sc.Register(Print.            StaticTag,    new Torvavo.CreateHandler(Print.        CreateNode));
-            sc.Register(FixedPage.        StaticTag,    new Torvavo.CreateHandler(FixedPage.    CreateNode));
-            sc.Register(FlowPage.         StaticTag,    new Torvavo.CreateHandler(FlowPage.     CreateNode));
-            sc.Register(Header.           StaticTag,    new Torvavo.CreateHandler(Header.       CreateNode));
-            sc.Register(Image.            StaticTag,    new Torvavo.CreateHandler(Image.        CreateNode));
-            sc.Register(FixedControl.     StaticTag,    new Torvavo.CreateHandler(FixedControl. CreateNode));
-            sc.Register(FlowControl.      StaticTag,    new Torvavo.CreateHandler(FlowControl.  CreateNode));
+            sc.Register(Print.            StaticTag,    new BraveRia.CreateHandler(Print.        CreateNode));
+            sc.Register(FixedPage.        StaticTag,    new BraveRia.CreateHandler(FixedPage.    CreateNode));
+            sc.Register(FlowPage.         StaticTag,    new BraveRia.CreateHandler(FlowPage.     CreateNode));
+            sc.Register(Header.           StaticTag,    new BraveRia.CreateHandler(Header.       CreateNode));
+            sc.Register(Image.            StaticTag,    new BraveRia.CreateHandler(Image.        CreateNode));
+            sc.Register(FixedControl.     StaticTag,    new BraveRia.CreateHandler(FixedControl. CreateNode));
+            sc.Register(FlowControl.      StaticTag,    new BraveRia.CreateHandler(FlowControl.  CreateNode));
         }
 
         /// <summary>
         /// Built by a static field initializer, which runs before the first use of Instance. It
         /// uses the validator for "schema_print.pr0" from this assembly.
         /// </summary>
-        private static readonly Torvavo.QuickerSchema s = new Torvavo.QuickerSchema(new BraveRia.Validator.ValidatorInContext(Assembly.GetExecutingAssembly(), "schema_print.pr0"), RegisterNodes);
+        private static readonly BraveRia.Schema.QuickerSchema s = new BraveRia.Schema.QuickerSchema(new BraveRia.Validator.ValidatorInContext(Assembly.GetExecutingAssembly(), "schema_print.pr0"), RegisterNodes);
     }
 }

@@ -49,7 +49,7 @@ namespace BraveRia.Schema.SD
 				return null;
 			}
 
-			if (EnumRoleType.RoleFallback != control.RoleType)
+			if (PersistRole.EnumRoleType.RoleFallback != control.RoleType)
 			{
 				return null;
 			}
@@ -76,7 +76,7 @@ namespace BraveRia.Schema.SD
 
 			// Found?
 			if (null != result &&
-				EnumRoleType.RoleFallback != result.RoleType)
+				PersistRole.EnumRoleType.RoleFallback != result.RoleType)
 			{
 				return result;
 			}
