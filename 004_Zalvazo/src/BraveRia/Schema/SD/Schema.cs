@@ -63,11 +63,16 @@ namespace BraveRia.Schema.SD {
             sc.Register(CommandList             .StaticTag  , new BraveRia.CreateHandler(CommandList             .CreateNode));
             sc.Register(CommandAction           .StaticTag  , new BraveRia.CreateHandler(CommandAction           .CreateNode));
             sc.Register(CommandString           .StaticTag  , new BraveRia.CreateHandler(CommandString           .CreateNode));
+            sc.Register(CommandCycle            .StaticTag  , new BraveRia.CreateHandler(CommandCycle            .CreateNode));
+            sc.Register(CommandTemporal         .StaticTag  , new BraveRia.CreateHandler(CommandTemporal         .CreateNode));
+            sc.Register(Cycle                   .StaticTag  , new BraveRia.CreateHandler(Cycle                   .CreateNode));
+            sc.Register(Temporal                .StaticTag  , new BraveRia.CreateHandler(Temporal                .CreateNode));
             sc.Register(ActionBlock             .StaticTag  , new BraveRia.CreateHandler(ActionBlock             .CreateNode));
             sc.Register(Action                  .StaticTag  , new BraveRia.CreateHandler(Action                  .CreateNode));
             sc.Register(StringAction            .StaticTag  , new BraveRia.CreateHandler(StringAction            .CreateNode));
             sc.Register(ButtonHid               .StaticTag  , new BraveRia.CreateHandler(ButtonHid               .CreateNode));
             sc.Register(EnvelopeSensitivity     .StaticTag  , new BraveRia.CreateHandler(EnvelopeSensitivity     .CreateNode));
+            sc.Register(Envelope                .StaticTag  , new BraveRia.CreateHandler(Envelope                .CreateNode));
             sc.Register(ReportAs                .StaticTag  , new BraveRia.CreateHandler(ReportAs                .CreateNode));
             sc.Register(BlastList               .StaticTag  , new BraveRia.CreateHandler(BlastList               .CreateNode));
             sc.Register(Blast                   .StaticTag  , new BraveRia.CreateHandler(Blast                   .CreateNode));
