@@ -42,10 +42,10 @@ namespace BraveRia
             char[] chars = stri.ToCharArray();
             for (int i = 0; i < chars.Length; ++i)
             {
-                // These characters would end a bare name when read back, so any value containing
-                // one is quoted.
+                // These characters would end a bare name when read back, or a leading ' would
+                // start quoted text, so any value containing one is quoted.
                 if ((' ' == chars[i]) || ('\t' == chars[i]) || ('\r' == chars[i]) || ('\n' == chars[i])
-                    || ('[' == chars[i]) || (']' == chars[i]) || ('=' == chars[i]))
+                    || ('[' == chars[i]) || (']' == chars[i]) || ('=' == chars[i]) || ('<' == chars[i]) || ('\'' == chars[i]))
                 {
                     return true;
                 }
