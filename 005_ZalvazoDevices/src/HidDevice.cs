@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows;
 using Microsoft.Win32.SafeHandles;
 using Zalvazo.Devices.NativeMethods;
-using Zalvazo.Devices.NativeMethods.WinUsb;
 using Zalvazo.Exceptions;
 
 namespace Zalvazo.Devices
@@ -19,6 +18,11 @@ namespace Zalvazo.Devices
 	{
 		private object m_commsLock = new object();
 		private const string DebugHeader = "HidDevice: ";
+
+		/// <summary>
+		/// Characters of the buffer that takes a device instance id.
+		/// </summary>
+		public const int INSTANCE_BUFFER_SIZE = 256;
 
         private HID.HIDP_CAPS m_caps;
         private HID.HIDP_VALUE_CAPS[] m_featureValueCaps;
@@ -149,6 +153,14 @@ namespace Zalvazo.Devices
 		#endregion
 
 		#region Public member functions
+
+		/// <summary>
+		/// Opens the synchronous handle that the report, string and attribute calls use.
+		/// </summary>
+		public bool Open()
+		{
+			return Open(false);
+		}
 
 		/// <summary>
 		/// Unlike the name and manufacturer getters, this always asks the device again instead of

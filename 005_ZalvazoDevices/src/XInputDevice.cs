@@ -2,7 +2,6 @@ using System;
 using Microsoft.Win32.SafeHandles;
 using Zalvazo.Devices.NativeMethods;
 using Zalvazo.Exceptions;
-using Zalvazo.Devices.NativeMethods.WinUsb;
 
 namespace Zalvazo.Devices
 {

@@ -24,6 +24,10 @@ namespace Zalvazo.Devices
         private const int SerialNumberSize     = 8;
         private const int RevIndex             = 10;
         private const int TypeIndex            = 11;
+        /// <summary>
+        /// What the report calls of HidDevice return on success.
+        /// </summary>
+        public const int S_OK = 0;
         public ZalvazoDevice(string linkName): base(linkName)
         {
         }

@@ -116,7 +116,7 @@ namespace Zalvazo.Devices.NativeMethods
             ref Guid classGuid,
             IntPtr enumerator,
             IntPtr hwndParent,
-            UInt32 flags
+            DIGCF flags
             );
 
         [DllImport(@"setupapi.dll", EntryPoint = "SetupDiEnumDeviceInterfaces", CharSet = CharSet.Auto, SetLastError = true)]
@@ -136,7 +136,7 @@ namespace Zalvazo.Devices.NativeMethods
             ref SP_DEVINFO_DATA deviceInfoData,
             StringBuilder deviceInstanceId,
             UInt32 deviceInstanceIdSize,
-            ref UInt32 requiredSize
+            out UInt32 requiredSize
             );
 
         /// <summary>

@@ -2,7 +2,6 @@ namespace Zalvazo.Devices.Settings
 {
     using System;
     using System.Collections.Generic;
-    using Zalvazo.Devices.Colour;
 
     /// <summary>
     /// Three bytes per colour, so Size for 4 zones is 12.

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Win32.SafeHandles;
 using Zalvazo.Devices.BulkDevice;
-using Zalvazo.Devices.NativeMethods.WinUsb;
 using Zalvazo.Devices.NativeMethods;
 using Zalvazo.Exceptions;
 using System.Security.Permissions;
@@ -26,6 +25,10 @@ namespace Zalvazo.Devices.WinUSB
         public event EventHandler<ProgressEventArgs> UploadProgressUpdated;
         public event EventHandler<System.IO.ErrorEventArgs> UploadFailed;
         public event EventHandler UploadFinished;
+
+        public event EventHandler<ProgressEventArgs> DownloadProgressUpdated;
+        public event EventHandler<System.IO.ErrorEventArgs> DownloadFailed;
+        public event EventHandler<DownloadFinishedEventArgs> DownloadFinished;
 
         public DataBulkEndpointDevice(string linkName)
             : base(linkName)
@@ -59,6 +62,15 @@ namespace Zalvazo.Devices.WinUSB
             // device at the same time.
             Thread uploadData = new Thread(new ParameterizedThreadStart(Thread_UploadData));
             uploadData.Start(data);
+        }
+
+        /// <summary>
+        /// Reads size bytes in PacketSize chunks on its own thread, as UploadData writes them.
+        /// </summary>
+        public void DownloadData(int size)
+        {
+            Thread downloadData = new Thread(new ParameterizedThreadStart(Thread_DownloadData));
+            downloadData.Start(size);
         }
 
         internal static void PR(string message)
@@ -153,6 +165,40 @@ namespace Zalvazo.Devices.WinUSB
             else
             {
                 FireUploadFailedEvent("Write failed " + totalBytes + " of " + data.Length + " bytes sent.");
+            }
+        }
+
+        private void Thread_DownloadData(object param)
+        {
+            byte[] data = new byte[(int)param];
+            byte[] packet = new byte[PacketSize];
+            int bytesReceived;
+            int totalBytes = 0;
+
+            while (totalBytes != data.Length)
+            {
+                if (Read(packet, out bytesReceived, true) == false || bytesReceived <= 0)
+                {
+                    PR("Download failed.");
+                    if (DownloadFailed != null)
+                    {
+                        DownloadFailed(this, new ErrorEventArgs(new Exception("Read failed " + totalBytes + " of " + data.Length + " bytes received.")));
+                    }
+                    return;
+                }
+                bytesReceived = Math.Min(bytesReceived, data.Length - totalBytes);
+                Array.Copy(packet, 0, data, totalBytes, bytesReceived);
+                totalBytes += bytesReceived;
+                if (DownloadProgressUpdated != null)
+                {
+                    m_downloadProgressEventArgs.BytesSent = totalBytes;
+                    m_downloadProgressEventArgs.TotalBytes = data.Length;
+                    DownloadProgressUpdated(this, m_downloadProgressEventArgs);
+                }
+            }
+            if (DownloadFinished != null)
+            {
+                DownloadFinished(this, new DownloadFinishedEventArgs(data));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using Zalvazo.Exceptions;
 using Zalvazo.Devices.BulkDevice;
+using Zalvazo.Devices.WinUSB;
 using System.IO;
 
 

@@ -1,6 +1,5 @@
 using System;
 using Zalvazo.Exceptions;
-using Zalvazo.Hid;
 
 
 namespace Zalvazo.Devices.FirmwareUpdate._506C
