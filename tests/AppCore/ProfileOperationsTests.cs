@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using BraveRia;
+using BraveRia.Schema.SD;
+using Xunit;
+using Zalvazo.File;
+using Zalvazo.ProfileControl;
+
+// The program's schema, event hub and ProfileParts are process-wide singletons that one thread
+// uses at a time (two profiles read at once fail), so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Zalvazo.Tests.AppCore
+{
+    public class ProfileOperationsTests
+    {
+        private static byte[] s_sample;
+
+        /// <summary>
+        /// Reads samples/RudderPedals.pr0 of the repository once and returns a freshly read profile.
+        /// </summary>
+        internal static Profile LoadSample()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (s_sample == null && !System.IO.File.Exists(Path.Combine(dir, "samples", "RudderPedals.pr0")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            s_sample = s_sample ?? System.IO.File.ReadAllBytes(Path.Combine(dir, "samples", "RudderPedals.pr0"));
+            SDFile file = new SDFile();
+            Assert.True(file.Open(new MemoryStream(s_sample)));
+            return file.Root as Profile ?? (Profile)file.Root.FindChildRecursive(Profile.StaticTag);
+        }
+
+        private static Profile Select(Profile profile)
+        {
+            ProfileParts.Instance.Profile = profile;
+            ProfileParts.Instance.ShiftState = (Shift)profile.FindChildRecursive(Shift.StaticTag);
+            return profile;
+        }
+
+        [Fact]
+        public void AssignsACommandToAButtonAndRemovesIt()
+        {
+            Select(LoadSample());
+            ControlButton button = (ControlButton)ProfileParts.Instance.ShiftState.FindChildRecursive(ControlButton.StaticTag);
+            Command command = (Command)ProfileParts.Instance.CommandList.GetChild(1);
+
+            ProfileOperations.AssignCommandToButton(button.Hid, command);
+            Assert.Equal(command.Guid, button.Command());
+            Assert.Contains(command.Guid, ProfileOperations.UsedCommandGuids());
+
+            ProfileOperations.RemoveCommandFromButton(button.Hid);
+            Assert.Equal(Guid.Empty, button.Command());
+        }
+
+        [Fact]
+        public void FindsTheUnusedCommandsAndDeletesThem()
+        {
+            Select(LoadSample());
+            CommandAction command = ProfileOperations.CreateNewCommand();
+            ProfileOperations.AddCommandToCommandList(command);
+            Assert.Contains(command.Guid, ProfileOperations.UnusedCommandGuids());
+
+            foreach (Guid unused in ProfileOperations.UnusedCommandGuids())
+            {
+                Assert.True(ProfileOperations.TryRemoveCommandFromCommandList(unused, false));
+            }
+            Assert.Empty(ProfileOperations.UnusedCommandGuids());
+            Assert.Null(ProfileOperations.FindCommand(command.Guid));
+        }
+
+        [Fact]
+        public void AUsedCommandIsNotDeleted()
+        {
+            Select(LoadSample());
+            Guid used = ProfileOperations.UsedCommandGuids().Find(g => ProfileOperations.FindCommand(g) != null);
+
+            Assert.False(ProfileOperations.TryRemoveCommandFromCommandList(used, false));
+            Assert.NotNull(ProfileOperations.FindCommand(used));
+        }
+    }
+}
