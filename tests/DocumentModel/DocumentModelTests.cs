@@ -119,6 +119,16 @@ namespace Zalvazo.Tests.DocumentModel
             Assert.Equal(text, ToPr0(file.Root));
         }
 
+        [Theory]
+        [InlineData("[print [fixedpage [header] [fixedcontrol=0x00090001 flow=horizontal]] [flowpage maxshiftsperpage=0x00000002 [image] [flowcontrol]]]", true)]
+        [InlineData("[print [flowpage [fixedcontrol]]]", false)]
+        public void PrintLayoutIsCheckedAgainstItsTemplate(string text, bool valid)
+        {
+            var reader = new BraveRia.Schema.GenericSchemaReader(BraveRia.Schema.Print.Schema.Instance);
+            Assert.Equal(valid, reader.Open(new MemoryStream(Encoding.UTF8.GetBytes(text))));
+            Assert.Equal(valid, reader.Root is BraveRia.Schema.Print.Print);
+        }
+
         [Fact]
         public void DocTracksDirtyStateAndPath()
         {
