@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using Zalvazo;
 
-namespace Zalvazo.Tests.Foundation
+namespace Tests.Foundation
 {
     public class AnalyticsTests
     {

@@ -3,7 +3,7 @@ using Jalmetro;
 using Jalmetro.CommandLine;
 using Xunit;
 
-namespace Zalvazo.Tests.Foundation
+namespace Tests.Foundation
 {
     public class JalmetroTests
     {
