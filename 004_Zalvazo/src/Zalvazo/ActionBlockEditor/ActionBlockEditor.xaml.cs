@@ -733,7 +733,7 @@ namespace Zalvazo.ActionBlockEditor
                         {
                             // Place the new caret in the appropriate position
                             this.CaretAdornedElement = uc;
-                            Point mousePosition = Mouse.GetPosition(element);
+                            Point mousePosition = System.Windows.Input.Mouse.GetPosition(element);
                             // A click on the right half of the content puts the caret after it.
                             // Otherwise the new caret's default position applies.
                             if (mousePosition.X > element.ActualWidth / 2)
@@ -769,7 +769,7 @@ namespace Zalvazo.ActionBlockEditor
         {
             base.OnMouseMove(e);
 
-            Point mousePosition = Mouse.GetPosition(this);
+            Point mousePosition = System.Windows.Input.Mouse.GetPosition(this);
             // WPF can raise MouseMove without movement, for example on layout changes. Such moves
             // are ignored.
             if (mousePosition == m_lastMousePointerPosition)
@@ -1666,7 +1666,7 @@ namespace Zalvazo.ActionBlockEditor
 
             m_lastKeyboardevent = kbllHookStruct;
 
-            uint usage = Zalvazo.Helpers.Keyboard.ScanCodeToUsage((uint)kbllHookStruct.ScanCode);
+            uint usage = Zalvazo.Helpers.Keyboard.ScanCodeToUsage(kbllHookStruct.ScanCode);
             // While a selection exists, Delete deletes the selection on release and is not
             // recorded. Its press is also swallowed. Any other key replaces the selection with the
             // newly recorded key.

@@ -279,7 +279,7 @@ namespace Zalvazo.ProfileControl
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
-            if (Mouse.DirectlyOver == this.m_deleteMeAdorner)
+            if (System.Windows.Input.Mouse.DirectlyOver == this.m_deleteMeAdorner)
             {
                 this.m_commandSection.Active = true;
                 return;
@@ -399,7 +399,7 @@ namespace Zalvazo.ProfileControl
         private bool MouseOver(FrameworkElement element)
         {
             Rect bounds = new Rect(0, 0, element.ActualWidth, element.ActualHeight);
-            Point mousePos = Mouse.GetPosition(element);        // from element
+            Point mousePos = System.Windows.Input.Mouse.GetPosition(element);        // from element
             return bounds.Contains(mousePos);
         }
 

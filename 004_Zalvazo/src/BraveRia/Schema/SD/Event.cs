@@ -15,6 +15,18 @@ namespace BraveRia.Schema.SD {
 			/// </summary>
 			DevInvalid,
 		};
+		/// <summary>
+		/// Action values of keys and mouse buttons.
+		/// </summary>
+		public enum EnumValue { KeyUp = 0, KeyDown = 1 };
+		/// <summary>
+		/// HID usage pages of actions.
+		/// </summary>
+		public enum EnumPageType { Generic_Desktop = 1, Key = 7, Mouse = 9 };
+		/// <summary>
+		/// Mouse usages: buttons on the Mouse page, the wheel on the Generic_Desktop page.
+		/// </summary>
+		public enum EnumMouseButton { Button1 = 1, Button2 = 2, Button3 = 3, Wheel = 0x38 };
 	
 		protected class CDeviceTypeValues : ValidUInt32StringPairs {
 			public CDeviceTypeValues() {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using BraveRia.Schema.SD;
-using Zalvazo.ActionBlockEditor.ManagedCore.ScriptLoading;
 
 namespace Zalvazo.ActionBlockEditor.ActionArtists
 {

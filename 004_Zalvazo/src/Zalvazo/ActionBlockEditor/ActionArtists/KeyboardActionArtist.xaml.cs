@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Zalvazo.Helpers;
-using BraveRia.Schema.SD.Event;
-using Zalvazo.ActionBlockEditor.ManagedCore.Common;
-using Zalvazo.ActionBlockEditor.ManagedCore.ScriptLoading;
+using static BraveRia.Schema.SD.Event;
 
 namespace Zalvazo.ActionBlockEditor.ActionArtists
 {

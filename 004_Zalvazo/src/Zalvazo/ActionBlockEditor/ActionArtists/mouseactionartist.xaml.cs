@@ -5,8 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using BraveRia.Schema.SD.Event;
-using Zalvazo.ActionBlockEditor.ManagedCore.ScriptLoading;
+using static BraveRia.Schema.SD.Event;
 
 namespace Zalvazo.ActionBlockEditor.ActionArtists
 {
