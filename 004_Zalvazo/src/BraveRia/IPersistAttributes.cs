@@ -84,6 +84,22 @@ namespace BraveRia
     void Persist(Base curNode, string name, ref int value, int defaultValue);
 
     /// <summary>
+    /// Will persist a integer attribute that has no default to the stream.
+    /// </summary>
+    /// <param name="curNode">The attribute's node containing the attribute.</param>
+    /// <param name="name">The name of the attribute.</param>
+    /// <param name="value">The value of the attribute.</param>
+    void Persist(Base curNode, string name, ref int value);
+
+    /// <summary>
+    /// Will persist a integer attribute that has no default to the stream.
+    /// </summary>
+    /// <param name="curNode">The attribute's node containing the attribute.</param>
+    /// <param name="name">The name of the attribute.</param>
+    /// <param name="value">The value of the attribute.</param>
+    void Persist(Base curNode, string name, ref uint value);
+
+    /// <summary>
     /// Will persist a string attribute to the stream.
     /// </summary>
     /// <param name="curNode">The attributes node containing the attribute.</param>

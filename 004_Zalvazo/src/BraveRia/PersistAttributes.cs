@@ -317,6 +317,32 @@ namespace BraveRia
             }
         }
         /// <summary>
+        /// Persist int data that has no default, so it is always written
+        /// </summary>
+        public void Persist(Base curNode, string name, ref int value)
+        {
+            if (IsReading)
+                Persist(curNode, name, ref value, value);
+            else
+            {
+                m_curNode = curNode;
+                m_attributes.AddAttribute(name, value.ToString("D", NumberFormatInfo.InvariantInfo), false);
+            }
+        }
+        /// <summary>
+        /// Persist uint data that has no default, so it is always written; in Hex format
+        /// </summary>
+        public void Persist(Base curNode, string name, ref uint value)
+        {
+            if (IsReading)
+                Persist(curNode, name, ref value, value);
+            else
+            {
+                m_curNode = curNode;
+                m_attributes.AddAttribute(name, "0x" + value.ToString("X8", NumberFormatInfo.InvariantInfo), false);
+            }
+        }
+        /// <summary>
         /// Persist string data
         /// Attaches / reads string to attribute list
         /// No bounds checking
