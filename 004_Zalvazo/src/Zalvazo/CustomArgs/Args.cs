@@ -57,6 +57,19 @@ namespace Zalvazo.CustomArgs
     }
 
     /// <summary>
+    /// Asks the editor to show the view with this id.
+    /// </summary>
+    public class SetViewByIdArgs : EventArgs
+    {
+        public SetViewByIdArgs(string id)
+        {
+            Id = id;
+        }
+
+        public string Id { get; private set; }
+    }
+
+    /// <summary>
     /// Events that carry no data of their own.
     /// </summary>
     public class NoArgs : EventArgs { }
@@ -69,7 +82,6 @@ namespace Zalvazo.CustomArgs
     public class ProfileButtonActivatedChanged : EventArgs { }
     public class ViewButtonActivatedChanged : EventArgs { }
     public class BrandingChanged : EventArgs { }
-    public class SetViewByIdArgs : EventArgs { }
     public class DeviceChangedArgs : EventArgs { }
     public class GenericViewButtonEventArgs : EventArgs { }
     public class StartupProfileChangedEventArgs : EventArgs { }
