@@ -1,0 +1,139 @@
+using System;
+using System.Windows.Forms;
+
+namespace AldeRia.Utils
+{
+	/// <summary>
+	/// While hooked, reports the key presses and releases that reach this application's message
+	/// loop as keyboard usages (page 7; value 1 pressed, 0 released). The messages go on as usual.
+	/// </summary>
+	public sealed class KeyboardHook : IMessageFilter
+	{
+		const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
+
+		bool m_hooked;
+
+		public sealed class KeyboardHookEventArgs : EventArgs
+		{
+			public KeyboardHookEventArgs(uint usage, uint page, uint value)
+			{
+				Usage = usage;
+				Page = page;
+				Value = value;
+			}
+
+			public uint Usage { get; private set; }
+			public uint Page { get; private set; }
+			public uint Value { get; private set; }
+		}
+
+		public event EventHandler<KeyboardHookEventArgs> KeyboardHookEvent;
+
+		public void Hook()
+		{
+			if (!m_hooked)
+				Application.AddMessageFilter(this);
+			m_hooked = true;
+		}
+
+		public void Unhook()
+		{
+			if (m_hooked)
+				Application.RemoveMessageFilter(this);
+			m_hooked = false;
+		}
+
+		public bool PreFilterMessage(ref Message m)
+		{
+			bool down = m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN;
+
+			if (!down && m.Msg != WM_KEYUP && m.Msg != WM_SYSKEYUP)
+				return false;
+
+			long lparam = m.LParam.ToInt64();
+
+			// Bit 30 is set on the auto-repeats of a held key: only the first press is reported.
+			if (down && (lparam & 0x40000000) != 0)
+				return false;
+
+			// Bits 16-23 hold the scan code and bit 24 marks the extended (0xE0 prefixed) keys.
+			int scancode = (int)((lparam >> 16) & 0xFF);
+			if ((lparam & 0x1000000) != 0)
+				scancode |= 0xE000;
+
+			uint usage = Zalvazo.Helpers.Keyboard.ScanCodeToUsage(scancode);
+
+			if (usage != 0 && KeyboardHookEvent != null)
+				KeyboardHookEvent(this, new KeyboardHookEventArgs(usage, 7, down ? 1u : 0u));
+
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// While hooked, reports the mouse buttons (page 9, usage = button number, value 1 pressed,
+	/// 0 released) and wheel steps (page 1, usage 0x38, value 1 up, 0xFF down) that reach this
+	/// application's message loop.
+	/// </summary>
+	public sealed class MouseHook : IMessageFilter
+	{
+		bool m_hooked;
+
+		public sealed class MouseHookEventArgs : EventArgs
+		{
+			public MouseHookEventArgs(uint usage, uint page, uint value)
+			{
+				Usage = usage;
+				Page = page;
+				Value = value;
+			}
+
+			public uint Usage { get; private set; }
+			public uint Page { get; private set; }
+			public uint Value { get; private set; }
+		}
+
+		public event EventHandler<MouseHookEventArgs> MouseHookEvent;
+
+		public void Hook()
+		{
+			if (!m_hooked)
+				Application.AddMessageFilter(this);
+			m_hooked = true;
+		}
+
+		public void Unhook()
+		{
+			if (m_hooked)
+				Application.RemoveMessageFilter(this);
+			m_hooked = false;
+		}
+
+		public bool PreFilterMessage(ref Message m)
+		{
+			// The high word of wParam holds the X button number and the wheel delta.
+			int high = (short)((m.WParam.ToInt64() >> 16) & 0xFFFF);
+
+			switch (m.Msg)
+			{
+				case 0x201: Raise(1, 9, 1); break;					// WM_LBUTTONDOWN
+				case 0x202: Raise(1, 9, 0); break;					// WM_LBUTTONUP
+				case 0x204: Raise(2, 9, 1); break;					// WM_RBUTTONDOWN
+				case 0x205: Raise(2, 9, 0); break;					// WM_RBUTTONUP
+				case 0x207: Raise(3, 9, 1); break;					// WM_MBUTTONDOWN
+				case 0x208: Raise(3, 9, 0); break;					// WM_MBUTTONUP
+				case 0x20B: Raise((uint)(3 + high), 9, 1); break;	// WM_XBUTTONDOWN
+				case 0x20C: Raise((uint)(3 + high), 9, 0); break;	// WM_XBUTTONUP
+				case 0x20A: Raise(0x38, 1, high > 0 ? 1u : 0xFFu); break;	// WM_MOUSEWHEEL
+			}
+
+			return false;
+		}
+
+		void Raise(uint usage, uint page, uint value)
+		{
+			if (MouseHookEvent != null)
+				MouseHookEvent(this, new MouseHookEventArgs(usage, page, value));
+		}
+	}
+}
