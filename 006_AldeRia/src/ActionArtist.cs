@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Forms;
 
 
-using BraveRia.Schema.Definitions;
 using BraveRia.Schema.SD;
 
 using Zalvazo.Helpers;
@@ -53,7 +52,7 @@ namespace AldeRia
 			// PlaybackType is assigned through its setter so m_macromode is derived from the same
 			// rule used everywhere else.
 			m_focused = true;
-			PlaybackType = macromode ? ActionBlock.EnumPlaybackType.Macro : ActionBlock.EnumPlaybackType.Standard;
+			PlaybackType = macromode ? ActionBlock.EnumPlaybackType.PlayMacro : ActionBlock.EnumPlaybackType.PlayRegular;
 			SimpleMode = simplemode;
 			ShowTime = showtime;
 			// CapHeight is set through its setter so both fonts are built; with a cap height of 5
@@ -105,8 +104,8 @@ namespace AldeRia
 
 		public ActionBlock.EnumPlaybackType PlaybackType
 		{
-			get { return m_macromode ? ActionBlock.EnumPlaybackType.Macro : ActionBlock.EnumPlaybackType.Standard; }
-			set { if(value == ActionBlock.EnumPlaybackType.Macro) m_macromode = true; else m_macromode = false;}
+			get { return m_macromode ? ActionBlock.EnumPlaybackType.PlayMacro : ActionBlock.EnumPlaybackType.PlayRegular; }
+			set { if(value == ActionBlock.EnumPlaybackType.PlayMacro) m_macromode = true; else m_macromode = false;}
 		}
 
 		//////////////////////////////////////////////////////////////////
@@ -148,11 +147,11 @@ namespace AldeRia
 
 			switch(action.DeviceType)
 			{
-			case Event.EnumDeviceType.Keyboard:
+			case Event.EnumDeviceType.DevKeyboard:
 				{
 					return MeasureAction_Keyboard(action, clientheight, size); 
 				}
-			case Event.EnumDeviceType.Mouse:
+			case Event.EnumDeviceType.DevMouse:
 				{
 					// In simple mode button releases (value 0) take no space, matching
 					// DrawAction_Mouse, which skips drawing them.
@@ -185,17 +184,17 @@ namespace AldeRia
 		{
 			switch(action.DeviceType)
 			{
-			case Event.EnumDeviceType.Keyboard:	
+			case Event.EnumDeviceType.DevKeyboard:	
 				{ 
 					DrawAction_Keyboard(g,action,rect,selected); 
 					break;
 				}
-			case Event.EnumDeviceType.Mouse:
+			case Event.EnumDeviceType.DevMouse:
 				{
 					DrawAction_Mouse(g,action,rect,selected); 
 					break;
 				}
-			case Event.EnumDeviceType.HotKey:
+			case Event.EnumDeviceType.DevHotKey:
 				{
 					DrawAction_HotKey(g, action, rect, selected);
 					break;
@@ -315,7 +314,7 @@ namespace AldeRia
 			g.DrawRectangle(paints.Shadow.Pen, rect);
 
 			rect.Inflate(-m_capheight,-m_capheight);
-			if(this.PlaybackType == ActionBlock.EnumPlaybackType.Macro)
+			if(this.PlaybackType == ActionBlock.EnumPlaybackType.PlayMacro)
 			{
 				g.FillRectangle(paints.Normal.Brush, rect);
 			}		
@@ -398,7 +397,7 @@ namespace AldeRia
 			g.DrawEllipse(paints.Shadow.Pen, rect);
 
 			rect.Inflate(-CapHeight, -CapHeight);
-			if(this.PlaybackType == ActionBlock.EnumPlaybackType.Macro)
+			if(this.PlaybackType == ActionBlock.EnumPlaybackType.PlayMacro)
 			{
 				g.FillEllipse(paints.Normal.Brush, rect);
 			}		

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using TorvavoCommon;
 using BrilaDex;
 using BraveRia.Schema.SD;
 
@@ -153,18 +152,18 @@ namespace AldeRia
 
                 switch (b.BlockType)
                 {
-                    case ActionBlock.EnumBlockType.Press:
-                        CheckPress.Checked = (b.PlaybackType == ActionBlock.EnumPlaybackType.Repeat);
+                    case ActionBlock.EnumBlockType.BlockMake:
+                        CheckPress.Checked = (b.PlaybackType == ActionBlock.EnumPlaybackType.PlayMacro);
                         m_press.Block = b;
                         break;
-                    case ActionBlock.EnumBlockType.Repeat:
-                        CheckRepeat.Checked = (b.PlaybackType == ActionBlock.EnumPlaybackType.Repeat);
+                    case ActionBlock.EnumBlockType.BlockRepeat:
+                        CheckRepeat.Checked = (b.PlaybackType == ActionBlock.EnumPlaybackType.PlayMacro);
                         m_repeat.Block = b;
                         break;
-                    case ActionBlock.EnumBlockType.Release:
+                    case ActionBlock.EnumBlockType.BlockBreak:
                         // The release block is always forced to repeat playback, both on load and
                         // on save.
-                        b.PlaybackType = ActionBlock.EnumPlaybackType.Repeat;
+                        b.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
                         m_release.Block = b;
                         m_release.MacroMode = true;
                         break;
@@ -196,16 +195,16 @@ namespace AldeRia
             CommandAction action = m_cmd;
 
             ActionBlock press = m_press.Block;
-            press.BlockType = ActionBlock.EnumBlockType.Press;
+            press.BlockType = ActionBlock.EnumBlockType.BlockMake;
             press.Parent = action;
 
             ActionBlock repeat = m_repeat.Block;
-            repeat.BlockType = ActionBlock.EnumBlockType.Repeat;
+            repeat.BlockType = ActionBlock.EnumBlockType.BlockRepeat;
             repeat.Parent = action;
 
             ActionBlock release = m_release.Block;
-            release.BlockType = ActionBlock.EnumBlockType.Release;
-            release.PlaybackType = ActionBlock.EnumPlaybackType.Repeat;
+            release.BlockType = ActionBlock.EnumBlockType.BlockBreak;
+            release.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
             release.Parent = action;
 
             // A new command gets its id on first save; existing ids are kept.

@@ -267,7 +267,7 @@ namespace AldeRia
       {
         ActionBlock blk = child as ActionBlock;
 
-        if (blk != null && blk.BlockType == ActionBlock.EnumBlockType.Action)
+        if (blk != null && blk.BlockType == ActionBlock.EnumBlockType.BlockMake)
         {
           ActionBlockControl.DrawData(
             graphics, rectangle, cellHeight, blk, background, 
@@ -451,7 +451,7 @@ namespace AldeRia
       {
         ActionBlock blk = child as ActionBlock;
 
-        if (blk != null && blk.BlockType == ActionBlock.EnumBlockType.Action)
+        if (blk != null && blk.BlockType == ActionBlock.EnumBlockType.BlockMake)
         {
           m_block.InitialSelection = true;
           m_block.Block = blk;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Zalvazo.DeviceSeeds;
-using AldeRia.Forms.BandedControls;
 using AldeRia.Utils;
 using BraveRia;
 using BraveRia.Schema.SD;
@@ -103,7 +102,7 @@ namespace AldeRia
             {
                 uint percent = GetPercentage(rectangle, y);
                 // Adding something to the logic for Orientation Reverse
-                if (orientation == ControlAxis.EnumAxisOrientation.Reverse)
+                if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     percent = (uint)(percent * UInt64.MaxValue + 100);
                 }
@@ -274,7 +273,7 @@ namespace AldeRia
             }
         }
 
-        [DefaultValue(ControlAxis.EnumAxisOrientation.Normal)]
+        [DefaultValue(ControlAxis.EnumAxisOrientation.Horizontal)]
         public ControlAxis.EnumAxisOrientation Orientation
         {
             get
@@ -663,7 +662,7 @@ namespace AldeRia
                 rectangle.Y += CellHeight;
                 rectangle.Height -= CellHeight;
 
-                if (m_orientation == ControlAxis.EnumAxisOrientation.Reverse)
+                if (m_orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     // The long arithmetic keeps percent times height from overflowing int. In
                     // Reverse the line is measured up from the bottom. Example: 50%, Top 39,
@@ -852,7 +851,7 @@ namespace AldeRia
             (uint low, uint high,
              Rectangle rect, ControlAxis.EnumAxisOrientation orientation)
         {
-            if (orientation == ControlAxis.EnumAxisOrientation.Reverse)
+            if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
             {
                 //Code for flipping the rectangle, width is same height is inverted
                 int bot = rect.Bottom - (int)Math.Ceiling((((double)rect.Height * high) / 100));
@@ -878,7 +877,7 @@ namespace AldeRia
         {
             // In Bonded orientation the labels count down from 100. Example: a 0..25 band reads
             // "100% - 75%".
-            if (orientation == ControlAxis.EnumAxisOrientation.Bonded)
+            if (orientation == ControlAxis.EnumAxisOrientation.Vertical)
             {
                 low = 100 - low;
                 high = 100 - high;
@@ -1048,19 +1047,19 @@ namespace AldeRia
             {
                 switch (assignmentControl.RoleType)
                 {
-                    case PersistRole.EnumRoleType.None:
-                    case PersistRole.EnumRoleType.Input:
+                    case PersistRole.EnumRoleType.RoleFallback:
+                    case PersistRole.EnumRoleType.RoleUnprogrammed:
                         break;
 
-                    case PersistRole.EnumRoleType.OutputBand:
+                    case PersistRole.EnumRoleType.RoleBands:
                         name += " = " + Localize.Bands;
                         break;
 
-                    case PersistRole.EnumRoleType.OutputX:
+                    case PersistRole.EnumRoleType.RoleMouseX:
                         name += " = " + Localize.MouseX;
                         break;
 
-                    case PersistRole.EnumRoleType.OutputY:
+                    case PersistRole.EnumRoleType.RoleMouseY:
                         name += " = " + Localize.MouseY;
                         break;
                 }
@@ -1139,7 +1138,7 @@ namespace AldeRia
                 graphics.FillRectangle(bandsBackgroundBrush, rc);
                 // In Reverse the band's lower bound lies at its bottom edge, so the separator goes
                 // there.
-                if (orientation == ControlAxis.EnumAxisOrientation.Reverse)
+                if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     graphics.DrawLine(SystemPens.WindowFrame, rc.Left, rc.Bottom , rc.Right, rc.Bottom);
                 }

@@ -178,7 +178,7 @@ namespace AldeRia
             m_lower_quadratic.Checked = false;
             m_lower_cubic.Checked     = false;
 
-            m_envelope.LowerCurve = Envelope.EnumCurveType.Straight;
+            m_envelope.LowerCurve = Envelope.EnumCurveType.CurveStraight;
             // A straight end has no strength to set, so its slider is disabled but keeps its
             // value.
             m_lower_value.Enabled = false;
@@ -190,7 +190,7 @@ namespace AldeRia
             m_lower_quadratic.Checked = true;
             m_lower_cubic.Checked     = false;
 
-            m_envelope.LowerCurve = Envelope.EnumCurveType.Quadratic;
+            m_envelope.LowerCurve = Envelope.EnumCurveType.CurveQuadratic;
             m_lower_value.Enabled = true;
         }
 
@@ -200,7 +200,7 @@ namespace AldeRia
             m_lower_quadratic.Checked = false;
             m_lower_cubic.Checked     = true;
 
-            m_envelope.LowerCurve = Envelope.EnumCurveType.Cubic;
+            m_envelope.LowerCurve = Envelope.EnumCurveType.CurveCubic;
             m_lower_value.Enabled = true;
         }
 
@@ -210,7 +210,7 @@ namespace AldeRia
             m_upper_quadratic.Checked = false;
             m_upper_cubic.Checked     = false;
 
-            m_envelope.UpperCurve = Envelope.EnumCurveType.Straight;
+            m_envelope.UpperCurve = Envelope.EnumCurveType.CurveStraight;
             m_upper_value.Enabled = false;
         }
 
@@ -220,7 +220,7 @@ namespace AldeRia
             m_upper_quadratic.Checked = true;
             m_upper_cubic.Checked     = false;
 
-            m_envelope.UpperCurve = Envelope.EnumCurveType.Quadratic;
+            m_envelope.UpperCurve = Envelope.EnumCurveType.CurveQuadratic;
             m_upper_value.Enabled = true;
         }
 
@@ -230,7 +230,7 @@ namespace AldeRia
             m_upper_quadratic.Checked = false;
             m_upper_cubic.Checked     = true;
 
-            m_envelope.UpperCurve = Envelope.EnumCurveType.Cubic;
+            m_envelope.UpperCurve = Envelope.EnumCurveType.CurveCubic;
             m_upper_value.Enabled = true;
         }
 
@@ -339,21 +339,21 @@ namespace AldeRia
             {
                 // There is no default case, so an unrecognised curve type leaves these buttons and
                 // the slider as they were.
-                case Envelope.EnumCurveType.Straight:
+                case Envelope.EnumCurveType.CurveStraight:
                     m_lower_straight.Checked  = true;
                     m_lower_quadratic.Checked = false;
                     m_lower_cubic.Checked     = false;
                     m_lower_value.Enabled     = false;
                     break;
 
-                case Envelope.EnumCurveType.Quadratic:
+                case Envelope.EnumCurveType.CurveQuadratic:
                     m_lower_straight.Checked  = false;
                     m_lower_quadratic.Checked = true;
                     m_lower_cubic.Checked     = false;
                     m_lower_value.Enabled     = true;
                     break;
 
-                case Envelope.EnumCurveType.Cubic:
+                case Envelope.EnumCurveType.CurveCubic:
                     m_lower_straight.Checked  = false;
                     m_lower_quadratic.Checked = false;
                     m_lower_cubic.Checked     = true;
@@ -368,21 +368,21 @@ namespace AldeRia
 
             switch (m_envelope.UpperCurve)
             {
-                case Envelope.EnumCurveType.Straight:
+                case Envelope.EnumCurveType.CurveStraight:
                     m_upper_straight.Checked  = true;
                     m_upper_quadratic.Checked = false;
                     m_upper_cubic.Checked     = false;
                     m_upper_value.Enabled     = false;
                     break;
 
-                case Envelope.EnumCurveType.Quadratic:
+                case Envelope.EnumCurveType.CurveQuadratic:
                     m_upper_straight.Checked  = false;
                     m_upper_quadratic.Checked = true;
                     m_upper_cubic.Checked     = false;
                     m_upper_value.Enabled     = true;
                     break;
 
-                case Envelope.EnumCurveType.Cubic:
+                case Envelope.EnumCurveType.CurveCubic:
                     m_upper_straight.Checked  = false;
                     m_upper_quadratic.Checked = false;
                     m_upper_cubic.Checked     = true;

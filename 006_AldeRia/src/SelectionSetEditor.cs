@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Zalvazo.Menu;
 
-using TorvavoDeviceMgmt;
 using BraveRia;
 using BraveRia.Schema.SD;
 using BrilaDex;

@@ -4,11 +4,9 @@ using System.Threading;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
-using Brinenor.Common.Forms;
 
 using Zalvazo.Helpers;
 
-using Brinenor.Common.Base;
 
 using BraveRia.Schema.SD;
 
@@ -125,13 +123,13 @@ namespace AldeRia.Impl
                 }
             }
 
-            if (block.PlaybackType == ActionBlock.EnumPlaybackType.MACRO)
+            if (block.PlaybackType == ActionBlock.EnumPlaybackType.PlayMacro)
             {
-                m_staticartist.PlaybackType = ActionBlock.EnumPlaybackType.MACRO;
+                m_staticartist.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
             }
             else
             {
-                m_staticartist.PlaybackType = ActionBlock.EnumPlaybackType.DEVICE;
+                m_staticartist.PlaybackType = ActionBlock.EnumPlaybackType.PlayRegular;
             }
 
             uint timeN = 0;
@@ -215,13 +213,13 @@ namespace AldeRia.Impl
 			{
 				if (value)
 				{
-					m_playback = ActionBlock.EnumPlaybackType.MACRO;
-					m_artist.PlaybackType = ActionBlock.EnumPlaybackType.MACRO;
+					m_playback = ActionBlock.EnumPlaybackType.PlayMacro;
+					m_artist.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
 				}
 				else
 				{
-					m_playback = ActionBlock.EnumPlaybackType.DEVICE;
-					m_artist.PlaybackType = ActionBlock.EnumPlaybackType.DEVICE;
+					m_playback = ActionBlock.EnumPlaybackType.PlayRegular;
+					m_artist.PlaybackType = ActionBlock.EnumPlaybackType.PlayRegular;
 				}
 
 				Invalidate();
@@ -760,7 +758,7 @@ namespace AldeRia.Impl
 					list.Add(new ActionClipboard(item.Action));
 
 					//Copy text to clipboard if singlular key
-					if (item.Action.DeviceType == Event.EnumDeviceType.KEYBOARD && item.Action.Value == 1)
+					if (item.Action.DeviceType == Event.EnumDeviceType.DevKeyboard && item.Action.Value == 1)
 					{
 						if (Zalvazo.Helpers.Keyboard.IsNormalKey(item.Action.Usage))
 						{
@@ -805,8 +803,8 @@ namespace AldeRia.Impl
 
 					if (key != 0)
 					{
-						InsertAction(Event.EnumDeviceType.KEYBOARD, key, 7, 1);
-						InsertAction(Event.EnumDeviceType.KEYBOARD, key, 7, 0);
+						InsertAction(Event.EnumDeviceType.DevKeyboard, key, 7, 1);
+						InsertAction(Event.EnumDeviceType.DevKeyboard, key, 7, 0);
 					}
 				}
 
@@ -876,30 +874,30 @@ namespace AldeRia.Impl
 		//---
 		private void OnMenuInsertLeftWindows(Object o, EventArgs args)
 		{
-			InsertAction(Event.EnumDeviceType.KEYBOARD, 227, 7, 1);
-			InsertAction(Event.EnumDeviceType.KEYBOARD, 227, 7, 0);
+			InsertAction(Event.EnumDeviceType.DevKeyboard, 227, 7, 1);
+			InsertAction(Event.EnumDeviceType.DevKeyboard, 227, 7, 0);
 			Invalidate();
 		}
 
 		//---
 		private void OnMenuInsertRightWindows(Object o, EventArgs args)
 		{
-			InsertAction(Event.EnumDeviceType.KEYBOARD, 231, 7, 1);
-			InsertAction(Event.EnumDeviceType.KEYBOARD, 231, 7, 0);
+			InsertAction(Event.EnumDeviceType.DevKeyboard, 231, 7, 1);
+			InsertAction(Event.EnumDeviceType.DevKeyboard, 231, 7, 0);
 			Invalidate();
 		}
 
 		//---
 		private void OnMenuInsertScrollUp(Object o, EventArgs args)
 		{
-			InsertAction(Event.EnumDeviceType.MOUSE, 56, 1, 1);
+			InsertAction(Event.EnumDeviceType.DevMouse, 56, 1, 1);
 			Invalidate();
 		}
 
 		//---
 		private void OnMenuInsertScrollDown(Object o, EventArgs args)
 		{
-			InsertAction(Event.EnumDeviceType.MOUSE, 56, 1, 255);
+			InsertAction(Event.EnumDeviceType.DevMouse, 56, 1, 255);
 			Invalidate();
 		}
 
@@ -909,7 +907,7 @@ namespace AldeRia.Impl
 
 			if (dialog.ShowDialog() == DialogResult.OK)
 			{
-				InsertAction(Event.EnumDeviceType.HOTKEY, dialog.Usage, 12, 1);
+				InsertAction(Event.EnumDeviceType.DevHotKey, dialog.Usage, 12, 1);
 				Invalidate();
 			}
 		}
@@ -1218,7 +1216,7 @@ namespace AldeRia.Impl
 			switch (action.DeviceType)
 			{
 				//Only mouse buttons have up and down events
-				case Event.EnumDeviceType.MOUSE:
+				case Event.EnumDeviceType.DevMouse:
 					{
 						if (action.Page != 9)
 						{
@@ -1229,7 +1227,7 @@ namespace AldeRia.Impl
 					}
 
 				//Hot keys have no up event
-				case Event.EnumDeviceType.HOTKEY:
+				case Event.EnumDeviceType.DevHotKey:
 					{
 						return 0;
 					}
@@ -1257,7 +1255,7 @@ namespace AldeRia.Impl
 
 				//Ensure we adjust the scroll
 				var rectangle = InsertAction(
-					Event.EnumDeviceType.MOUSE,
+					Event.EnumDeviceType.DevMouse,
 					(UInt32)args.Usage,
 					(UInt32)args.Page,
 					(uint)args.Value,
@@ -1282,7 +1280,7 @@ namespace AldeRia.Impl
 
 				//Ensure we adjust the scroll
 				var rectangle = InsertAction(
-					Event.EnumDeviceType.KEYBOARD,
+					Event.EnumDeviceType.DevKeyboard,
 					(UInt32)args.Usage,
 					(UInt32)args.Page,
 					(uint)args.Value,

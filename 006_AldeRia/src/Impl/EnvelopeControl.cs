@@ -339,22 +339,22 @@ namespace AldeRia.Impl
             };
             switch(env.LCurveType)
             {
-                case Envelope.EnumCurveType.Quadratic:
+                case Envelope.EnumCurveType.CurveQuadratic:
                     points[2] = GetQuadraticPoint1(env.LCurve, points[1], points[4]);
                     points[3] = GetQuadraticPoint2(env.LCurve, points[1], points[4]);
                     break;
-                case Envelope.EnumCurveType.Cubic:
+                case Envelope.EnumCurveType.CurveCubic:
                     points[2] = GetCubicPoint1(env.LCurve, points[1], points[4]);
                     points[3] = GetCubicPoint2(env.LCurve, points[1], points[4]);
                     break;
             }
             switch(env.HCurveType)
             {
-                case Envelope.EnumCurveType.Quadratic:
+                case Envelope.EnumCurveType.CurveQuadratic:
                     points[6] = GetQuadraticPoint1(env.HCurve, points[5], points[8]);
                     points[7] = GetQuadraticPoint2(env.HCurve, points[5], points[8]);
                     break;
-                case Envelope.EnumCurveType.Cubic:
+                case Envelope.EnumCurveType.CurveCubic:
                     points[6] = GetCubicPoint1(env.HCurve, points[5], points[8]);
                     points[7] = GetCubicPoint2(env.HCurve, points[5], points[8]);
                     break;
@@ -548,12 +548,12 @@ namespace AldeRia.Impl
         private static void DrawEnvelope(Graphics graphics, Envelope envelope, Point[] points)
         {
             graphics.DrawLine(m_pen, points[0], points[1]);
-            if (envelope.LCurveType == Envelope.EnumCurveType.None)
+            if (envelope.LCurveType == Envelope.EnumCurveType.CurveStraight)
                 graphics.DrawLine(m_pen, points[1], points[4]);
             else
                 graphics.DrawBezier(m_pen, points[1], points[2], points[3], points[4]);
             graphics.DrawLine(m_pen, points[4], points[5]);
-            if (envelope.HCurveType == Envelope.EnumCurveType.None)
+            if (envelope.HCurveType == Envelope.EnumCurveType.CurveStraight)
                 graphics.DrawLine(m_pen, points[5], points[8]);
             else
                 graphics.DrawBezier(m_pen, points[5], points[6], points[7], points[8]);

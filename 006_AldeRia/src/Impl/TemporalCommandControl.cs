@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Threading;
 
-using TorvavoBase;
 
 namespace AldeRia.Impl
 {
