@@ -71,6 +71,18 @@ namespace Zalvazo.Tests.AppCore
         }
 
         [Fact]
+        public void ACommandAddedToAProfileWithoutCommandsIsKept()
+        {
+            ProfileParts.Instance.Profile = Profile.CreateNode(null);
+            CommandAction command = ProfileOperations.CreateNewCommand();
+
+            ProfileOperations.AddCommandToCommandList(command);
+
+            Assert.Same(command, ProfileOperations.FindCommand(command.Guid));
+            Assert.Equal(new[] { command.Guid }, ProfileOperations.UnusedCommandGuids());
+        }
+
+        [Fact]
         public void AUsedCommandIsNotDeleted()
         {
             Select(LoadSample());

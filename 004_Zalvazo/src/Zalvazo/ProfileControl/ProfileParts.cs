@@ -42,9 +42,12 @@ namespace Zalvazo.ProfileControl
             get { return Seeds.Instance.CurSeed.CommandList; }
         }
 
+        /// <summary>
+        /// A profile without commands gets an empty command list, so commands can be added to it.
+        /// </summary>
         public static CommandList FindCommandList(Profile profile)
         {
-            return profile.FindChildRecursive(CommandList.StaticTag) as CommandList;
+            return profile.FindChildRecursive(CommandList.StaticTag) as CommandList ?? CommandList.CreateNode(profile);
         }
     }
 }
