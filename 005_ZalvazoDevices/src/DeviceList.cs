@@ -34,9 +34,10 @@ namespace Zalvazo.Devices
 		private IntPtr m_windowHandle = IntPtr.Zero;
 
 		/// <summary>
-		/// Hook we have placed in the Window's message loop.
+		/// Hook we have placed in the Window's message loop (an HwndSourceHook, held as Delegate so
+		/// the class loads where WPF is absent, as under Mono).
 		/// </summary>
-		private HwndSourceHook m_windowHook = null;
+		private Delegate m_windowHook = null;
 
 		/// <summary>
 		/// Indicates if we are using the hidden window.
@@ -629,7 +630,7 @@ namespace Zalvazo.Devices
 				m_windowHook = new HwndSourceHook(WindowProc);
 				// FromHwnd returns null when the handle has no HwndSource, and the call then
 				// throws.
-				HwndSource.FromHwnd(handle).AddHook(m_windowHook);
+				HwndSource.FromHwnd(handle).AddHook((HwndSourceHook)m_windowHook);
 			}
 		}
 
@@ -653,7 +654,7 @@ namespace Zalvazo.Devices
 					try
 					{
 						// Running inside WPF application
-						HwndSource.FromHwnd(m_windowHandle).RemoveHook(m_windowHook);
+						HwndSource.FromHwnd(m_windowHandle).RemoveHook((HwndSourceHook)m_windowHook);
 					}
 					catch (NullReferenceException)
 					{

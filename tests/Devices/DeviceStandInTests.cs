@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+using Zalvazo.Devices;
+
+namespace Zalvazo.Tests.Devices
+{
+    /// <summary>
+    /// A fresh folder for the Windows stand-in (stubs/win32) of each test; the tests that use it
+    /// share one collection, since the folder is named by a process-wide environment variable.
+    /// </summary>
+    public sealed class StubFolder : IDisposable
+    {
+        public const string HidLink = @"\\?\HID#VID_06A3&PID_0764#7&2A7D1B3C&0&0000#{4D1E55B2-F16F-11CF-88CB-001111000030}";
+
+        public StubFolder()
+        {
+            Dir = Path.Combine(Path.GetTempPath(), "zalvazo-stub-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Dir);
+            Environment.SetEnvironmentVariable("ZALVAZO_STUB_DIR", Dir);
+        }
+
+        public string Dir { get; private set; }
+
+        public string[] Log(string name)
+        {
+            string file = Path.Combine(Dir, name);
+            return File.Exists(file) ? File.ReadAllLines(file) : new string[0];
+        }
+
+        public void Put(string name, params byte[] data)
+        {
+            File.WriteAllBytes(Path.Combine(Dir, name), data);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Dir, true);
+        }
+    }
+
+    [Collection("win32 stand-in")]
+    public class DeviceStandInTests : IDisposable
+    {
+        private readonly StubFolder m_stub = new StubFolder();
+
+        public void Dispose()
+        {
+            m_stub.Dispose();
+        }
+
+        [Fact]
+        public void DeviceListEnumeratesThePedalsAndRaisesDeviceAdded()
+        {
+            DeviceList list = new DeviceList(TorontoDevice.InterfaceGuid);
+            List<Device> added = new List<Device>();
+            list.OnDeviceAdded += (s, e) => added.Add(e.Device);
+
+            list.EnumerateExistingDevices();
+
+            Device device = Assert.Single(added);
+            Assert.Same(device, list.Devices.Single());
+            Assert.Equal(0x06A3, device.Vid);
+            Assert.Equal(0x0764, device.Pid);
+            Assert.EndsWith("#{" + TorontoDevice.InterfaceGuid.ToString().ToUpper() + "}", device.LinkName);
+            Assert.Empty(new List<Device>(Enumerate(XInputDevice.InterfaceGuid)));
+        }
+
+        private static IEnumerable<Device> Enumerate(Guid guid)
+        {
+            DeviceList list = new DeviceList(guid);
+            list.EnumerateExistingDevices();
+            return list.Devices;
+        }
+
+        [Fact]
+        public void HidDeviceOpensAndReadsAttributesAndStrings()
+        {
+            using (HidDevice device = new HidDevice(Enumerate(HidDevice.InterfaceGuid).Single().LinkName))
+            {
+                Assert.Equal(0x0100, device.Rev);
+                Assert.Equal(7, device.Capabilities.InputReportByteLength);
+                Assert.Equal("ProFlight Combat Rudder Pedals", device.FriendlyName);
+                Assert.Equal("Zalvazo", device.Manufacturer);
+                Assert.Equal("00000001", device.SerialNumber);
+            }
+            Assert.Throws<Zalvazo.Exceptions.DeviceException>(() => new HidDevice(@"\\?\HID#VID_0000&PID_0000#1#{4D1E55B2-F16F-11CF-88CB-001111000030}"));
+        }
+
+        [Fact]
+        public void TorontoDeviceSendsReportsAndClearsAProfile()
+        {
+            string link = Enumerate(TorontoDevice.InterfaceGuid).Single().LinkName;
+            m_stub.Put("ioctl_a06.bin", Guid.Parse("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d").ToByteArray());
+            m_stub.Put("ioctl_a08.bin", 1, 0, 0, 0, 2, 0, 0, 0, 3, 0, 0, 0, 4, 0, 0, 0);
+
+            TorontoDevice.SetActiveProfile(link, @"C:\Profiles\Combat.pr0");
+
+            using (TorontoDevice device = new TorontoDevice(link))
+            {
+                Assert.True(device.IsProfileActive);
+                Assert.Equal(@"C:\Profiles\Combat.pr0", device.Profile);
+                Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), device.Alias);
+                VersionInfo version = device.Version;
+                Assert.Equal("1.2.3.4", version.ToString());
+                Assert.True(device.ClearProfile());
+                Assert.False(device.IsProfileActive);
+                Assert.Equal(string.Empty, device.Profile);
+            }
+            Assert.Equal(string.Empty, TorontoDevice.GetActiveProfile(link));
+            Assert.StartsWith("a00 00000001ffffffff0000", m_stub.Log("ioctl.log")[0]);
+        }
+    }
+}
