@@ -101,7 +101,7 @@ namespace AldeRia
             if (bands != null)
             {
                 uint percent = GetPercentage(rectangle, y);
-                // Adding something to the logic for Orientation Reverse
+                // Adding something to the logic for Orientation InVertical
                 if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     percent = (uint)(percent * UInt64.MaxValue + 100);
@@ -665,8 +665,8 @@ namespace AldeRia
                 if (m_orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     // The long arithmetic keeps percent times height from overflowing int. In
-                    // Reverse the line is measured up from the bottom. Example: 50%, Top 39,
-                    // Height 111 gives y 94 in Normal orientation.
+                    // InVertical the line is measured up from the bottom. Example: 50%, Top 39,
+                    // Height 111 gives y 94 in the other orientations.
                     int fy = (int)(rectangle.Bottom - ((((long)(ulong)m_axispercent * rectangle.Height) / 100)));
                     e.Graphics.DrawLine(m_axispen, rectangle.Left + left, fy, rectangle.Right - right, fy);
                 }
@@ -855,7 +855,7 @@ namespace AldeRia
             {
                 //Code for flipping the rectangle, width is same height is inverted
                 int bot = rect.Bottom - (int)Math.Ceiling((((double)rect.Height * high) / 100));
-                // In Reverse orientation bands grow upward from the bottom edge, so the band's top
+                // In InVertical orientation bands grow upward from the bottom edge, so the band's top
                 // is found from its high bound. Example: Bottom 300, Height 200, low 25, high 50
                 // gives Y 200 and height 50.
                 int top = (int)Math.Ceiling((((double)rect.Height * (high - low)) / 100));
@@ -875,7 +875,7 @@ namespace AldeRia
         private static string FormatBandString
             (uint low, uint high, ControlAxis.EnumAxisOrientation orientation)
         {
-            // In Bonded orientation the labels count down from 100. Example: a 0..25 band reads
+            // In Vertical orientation the labels count down from 100. Example: a 0..25 band reads
             // "100% - 75%".
             if (orientation == ControlAxis.EnumAxisOrientation.Vertical)
             {
@@ -1136,7 +1136,7 @@ namespace AldeRia
 
 
                 graphics.FillRectangle(bandsBackgroundBrush, rc);
-                // In Reverse the band's lower bound lies at its bottom edge, so the separator goes
+                // In InVertical the band's lower bound lies at its bottom edge, so the separator goes
                 // there.
                 if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {

@@ -257,7 +257,7 @@ namespace Zalvazo.Helpers
 
         internal static class Native
         {
-            [DllImport("user32", CharSet = CharSet.Unicode, SetLastError = true)]
+            [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
             internal static extern int GetKeyNameTextW(uint lParam,  StringBuilder lpString, int nSize);
         }
     }
