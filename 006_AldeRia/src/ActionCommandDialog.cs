@@ -161,7 +161,7 @@ namespace AldeRia
                         m_repeat.Block = b;
                         break;
                     case ActionBlock.EnumBlockType.BlockBreak:
-                        // The release block is always forced to repeat playback, both on load and
+                        // The release block is always forced to macro playback, both on load and
                         // on save.
                         b.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
                         m_release.Block = b;

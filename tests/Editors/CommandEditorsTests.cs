@@ -76,6 +76,29 @@ namespace Zalvazo.Tests.Editors
             }
         }
 
+        [Fact]
+        public void ActionCommandDialogLoadsBlocksAndKeepsGivenName()
+        {
+            var cmd = CommandAction.CreateNode(null);
+            cmd.Name = "Old";
+            foreach (var type in new[] { ActionBlock.EnumBlockType.BlockMake, ActionBlock.EnumBlockType.BlockRepeat, ActionBlock.EnumBlockType.BlockBreak })
+            {
+                var block = ActionBlock.CreateNode(cmd);
+                block.BlockType = type;
+                block.PlaybackType = type == ActionBlock.EnumBlockType.BlockMake ? ActionBlock.EnumPlaybackType.PlayMacro : ActionBlock.EnumPlaybackType.PlayRegular;
+            }
+            using (var dialog = new ActionCommandDialog("New"))
+            {
+                dialog.Command = cmd;
+                Assert.True(dialog.CheckPress.Checked);
+                Assert.False(dialog.CheckRepeat.Checked);
+                var saved = dialog.Command;
+                Assert.Equal("New", saved.Name);
+                Assert.Equal(new[] { ActionBlock.EnumPlaybackType.PlayMacro, ActionBlock.EnumPlaybackType.PlayRegular, ActionBlock.EnumPlaybackType.PlayMacro },
+                    Kids<ActionBlock>(saved).Select(b => b.PlaybackType).ToArray());
+            }
+        }
+
         static CommandList Commands(params string[] names)
         {
             var list = CommandList.CreateNode(null);
@@ -209,6 +232,9 @@ namespace Zalvazo.Tests.Editors
             using (var hotkeys = new HotKeyDialog())
             {
                 hotkeys.Show();
+                hotkeys.ButtonOk.PerformClick();
+                Assert.True(hotkeys.Visible);
+                Assert.NotEqual(DialogResult.OK, hotkeys.DialogResult);
                 var item = hotkeys.ListView.Items.Cast<ListViewItem>().Single(i => (uint)i.Tag == 0xCD);
                 Assert.Equal("Play/Pause", item.Text);
                 Assert.Equal("Media", item.Group.Header);
@@ -235,6 +261,21 @@ namespace Zalvazo.Tests.Editors
                 Assert.NotEqual(DialogResult.OK, quantize.DialogResult);
                 Assert.Equal(100u, quantize.Value);
             }
+        }
+
+        // Answers the next modal dialog of type T the menu opens: sets its value and presses OK.
+        static void Answer<T>(Func<T, NumericUpDown> box, decimal value) where T : AldeRiaRes.DialogResource
+        {
+            EventHandler answer = null;
+            answer = (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (dialog == null) return;
+                Application.Idle -= answer;
+                box(dialog).Value = value;
+                dialog.ButtonOk.PerformClick();
+            };
+            Application.Idle += answer;
         }
 
         static uint[] Values(ActionBlockControl block) => Kids<Action>(block.Block).Select(a => a.Value).ToArray();
@@ -265,18 +306,12 @@ namespace Zalvazo.Tests.Editors
                 Assert.Equal(new uint[] { 1, 0xFF, 1, 0xFF }, Values(block));
 
                 Menu(RightClick(block), 6);
-                EventHandler answer = null;
-                answer = (s, e) =>
-                {
-                    var dialog = Application.OpenForms.OfType<SetDelayDialog>().FirstOrDefault();
-                    if (dialog == null) return;
-                    Application.Idle -= answer;
-                    dialog.UpDownValue.Value = 0.25M;
-                    dialog.ButtonOk.PerformClick();
-                };
-                Application.Idle += answer;
+                Answer<SetDelayDialog>(d => d.UpDownValue, 0.25M);
                 Menu(RightClick(block), 14);    // set delay
                 Assert.All(Kids<Action>(block.Block), a => Assert.Equal(250u, a.Time));
+                Answer<QuantizeTimeDialog>(d => d.UpDownValue, 0.1M);
+                Menu(RightClick(block), 15);    // quantize: the first action gets no delay
+                Assert.Equal(new uint[] { 0, 100, 100, 100 }, Kids<Action>(block.Block).Select(a => a.Time).ToArray());
 
                 Menu(RightClick(block), 4);     // delete
                 Assert.Empty(Values(block));

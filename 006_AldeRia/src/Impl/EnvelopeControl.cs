@@ -317,7 +317,7 @@ namespace AldeRia.Impl
         /// Returns ten points from left to right: 0 left edge, 1 low saturation, 2 and 3 lower
         /// curve control points, 4 low dead zone, 5 high dead zone, 6 and 7 upper curve control
         /// points, 8 high saturation, 9 right edge. Control points stay at (0,0) when their curve
-        /// type is None, and DrawEnvelope draws a straight line there instead.
+        /// type is CurveStraight, and DrawEnvelope draws a straight line there instead.
         /// </summary>
         private static Point[] GeneratePoints(Rectangle rect, BraveRia.Schema.SD.Envelope env)
         {
