@@ -54,7 +54,8 @@ namespace Zalvazo.Devices.FirmwareUpdate._505F
 
 		public void UploadDldStream(StreamReader stream)
 		{
-			if (!Open(false))
+			// The replies are read with a timeout, which needs the overlapped handle as well.
+			if (!Open(false) || !Open(true))
 			{
 				throw new DeviceException("UploadDldFile: Failed to open device handle");
 			}
