@@ -915,13 +915,11 @@ namespace Zalvazo.Devices
                                 PR("Device: ", "Failed to Parse: " + strIdPart.Substring(3) + " in to a hex number (COL)");
                             }
                         }
-                        // Matches "REV" without the underscore, so Substring(3) keeps it and the
-                        // parse of "_xxxx" fails, logging and leaving rev at 0.
-                        if (strIdPart.StartsWith("REV", StringComparison.OrdinalIgnoreCase))
+                        if (strIdPart.StartsWith("REV_", StringComparison.OrdinalIgnoreCase))
                         {
-                            if (UInt16.TryParse(strIdPart.Substring(3), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rev) == false)
+                            if (UInt16.TryParse(strIdPart.Substring(4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rev) == false)
                             {
-                                PR("Device: ", "Failed to Parse: " + strIdPart.Substring(3) + " in to a hex number (REV)");
+                                PR("Device: ", "Failed to Parse: " + strIdPart.Substring(4) + " in to a hex number (REV)");
                             }
                         }
                     }

@@ -31,8 +31,9 @@ namespace Zalvazo.Devices.Sensors.PLN2037
         public static double GetValidLiftHeightValue(double value)
         {
             value = System.Math.Round(value, 4);
-            // The cast truncates toward zero, so 0.3456 becomes 345 steps and then 0.345.
-            var newValue = (ushort)(value/STEP_VALUE);
+            // The cast truncates toward zero, so 0.3456 becomes 345 steps and then 0.345. The
+            // quotient is rounded first, since 0.7 / 0.001 gives 699.999... in floating point.
+            var newValue = (ushort)System.Math.Round(value/STEP_VALUE, 4);
             value = (newValue*STEP_VALUE);
 
             if (value > MAXIMUM)

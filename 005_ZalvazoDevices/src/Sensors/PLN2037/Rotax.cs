@@ -111,7 +111,7 @@ namespace Zalvazo.Devices.Sensors.PLN2037
                 rounded = -32768;
             if (rounded > 32767)
                 rounded = 32767;
-            return (ushort)rounded;
+            return (ushort)(short)rounded;
         }
         /// <summary>
         /// Words of 0x8000 and above are negative: 0xE000 becomes -8192 and then -0.5.

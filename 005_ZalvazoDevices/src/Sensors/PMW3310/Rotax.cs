@@ -26,7 +26,7 @@ namespace Zalvazo.Devices.Sensors.PMW3310
 
             // A negative angle cast to byte keeps its two's complement bits, so -5 is written as
             // 0xFB.
-            data[start] = (byte)value;
+            data[start] = (byte)(sbyte)value;
         }
         /// <summary>
         /// Reads the byte as a signed two's complement angle: 0xFB becomes -5.

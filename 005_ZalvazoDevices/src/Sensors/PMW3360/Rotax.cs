@@ -38,7 +38,7 @@ namespace Zalvazo.Devices.Sensors.PMW3360
                 value = 0;
             }
 
-            data[start] = (byte)value;
+            data[start] = (byte)(sbyte)value;
         }
 
         /// <summary>
