@@ -77,6 +77,27 @@ namespace Zalvazo.Tests.Editors
         }
 
         [Fact]
+        public void ActionCommandEditorRecordsNamedKeyPressCommand()
+        {
+            using (var form = new Form())
+            {
+                var editor = new ActionCommandEditor { ShowName = true };
+                form.Controls.Add(editor);
+                var cmd = CommandAction.CreateNode(null);
+                cmd.Name = "Reload";
+                editor.Command = cmd;
+                form.Show();
+                Type((ActionBlockControl)editor.Controls["m_block"], 0x13);   // r
+
+                var blocks = Kids<ActionBlock>(editor.Command);
+                Assert.Equal("Reload", cmd.Name);
+                Assert.Equal(ActionBlock.EnumBlockType.BlockMake, blocks.Single().BlockType);
+                Assert.Equal(new uint[] { 21 }, Kids<Action>(blocks[0]).Select(a => a.Usage).ToArray());
+                Assert.Equal(new uint[] { 1 }, Kids<Action>(blocks[0]).Select(a => a.Value).ToArray());
+            }
+        }
+
+        [Fact]
         public void ActionCommandDialogLoadsBlocksAndKeepsGivenName()
         {
             var cmd = CommandAction.CreateNode(null);
