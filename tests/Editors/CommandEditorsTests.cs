@@ -238,7 +238,7 @@ namespace Zalvazo.Tests.Editors
                 form.Show();
                 bool? ok = null;
                 var slider = new AxisSensitivitySlider(form, new System.Drawing.Rectangle(0, 0, 290, 20), 1, 30, node, System.Drawing.Brushes.White);
-                slider.InplaceFinished += (s, e) => ok = e.Ok;
+                slider.InplaceFinished += (s, e) => ok = e.Oked;
                 Call(slider, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 145, 10, 0));
                 Application.DoEvents();
                 Assert.Equal(15u, node.Sensitivity);

@@ -17,7 +17,7 @@ namespace AldeRia.Utils
 			m_ok = ok;
 		}
 
-		public bool Ok { get { return m_ok; } }
+		public bool Oked { get { return m_ok; } }
 	}
 
 	/// <summary>
