@@ -27,12 +27,12 @@ namespace Zalvazo.Tests.Devices
         public string[] Log(string name)
         {
             string file = Path.Combine(Dir, name);
-            return File.Exists(file) ? File.ReadAllLines(file) : new string[0];
+            return System.IO.File.Exists(file) ? System.IO.File.ReadAllLines(file) : new string[0];
         }
 
         public void Put(string name, params byte[] data)
         {
-            File.WriteAllBytes(Path.Combine(Dir, name), data);
+            System.IO.File.WriteAllBytes(Path.Combine(Dir, name), data);
         }
 
         public void Dispose()
