@@ -18,6 +18,7 @@ namespace Zalvazo.Devices
 		private Dictionary<uint, HidControl> m_controls = new Dictionary<uint, HidControl>();
 		private Thread m_thread;
 		private volatile bool m_stop;
+		private const int ReadTimeout = 100;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="HidDeviceReader"/> class; throws
@@ -47,6 +48,8 @@ namespace Zalvazo.Devices
 			m_valueCaps = new HID.HIDP_VALUE_CAPS[count];
 			HID.HidP_GetValueCaps(HID.HidP_Report_Type.HidP_Input, m_valueCaps, ref count, m_preparsedData);
 
+			// Short timed reads let the thread see a stop request soon.
+			m_device.ReadTimeout = ReadTimeout;
 			m_thread = new Thread(ReadThread);
 			m_thread.IsBackground = true;
 			m_thread.Start();
@@ -54,11 +57,13 @@ namespace Zalvazo.Devices
 		}
 
 		/// <summary>
-		/// Stops reading and closes the device; the thread ends at its next read.
+		/// Stops reading, waits for the read thread to end (unless called on it) and closes the device.
 		/// </summary>
 		public void Dispose()
 		{
 			m_stop = true;
+			if (m_thread != null && m_thread != Thread.CurrentThread)
+				m_thread.Join();
 			m_device.Dispose();
 		}
 
