@@ -418,6 +418,15 @@ int GetRawInputData(void *h, DWORD command, void *data, int *size, int header) {
 int GetRawInputBuffer(void *data, int *size, int header) { *size = 0; return 0; }
 int DefRawInputProc(void **raw, int n, DWORD header) { return 0; }
 
+/* Hooks are accepted but never called: no input events come from this stand-in. */
+void *SetWindowsHookEx(int id, void *proc, void *module, DWORD thread) { return malloc(1); }
+BOOL UnhookWindowsHookEx(void *hook) { free(hook); return 1; }
+intptr_t CallNextHookEx(void *hook, int code, uintptr_t w, intptr_t l) { return 0; }
+
+/* Windows of the Mono toolkit are not user32 windows, so their scroll bars cannot be queried. */
+BOOL GetScrollInfo(void *wnd, int bar, void *info) { return fail(1400); }
+BOOL GetScrollBarInfo(void *wnd, DWORD id, void *info) { return fail(1400); }
+
 void *FindWindow(const char *cls, const char *title) { return NULL; }
 intptr_t SendMessage(void *wnd, DWORD msg, uintptr_t w, intptr_t l) { return 0; }
 int GetKeyNameTextW(int32_t lParam, WCHAR *buffer, int n) { if (n > 0) buffer[0] = 0; return 0; }
