@@ -4,11 +4,11 @@ using System.Windows.Forms;
 using Pr0fileEditorForms;
 using Zalvazo.Menu;
 using Zalvazo.ProfileControl;
-using Zalvazo.AldeRia;
-using Zalvazo.NorvaDor;
-using Zalvazo.BraveRia.Schema;
-using Zalvazo.BraveRia.Schema.SD;
-using Zalvazo.BrilaDex;
+using AldeRia;
+using NorvaDor;
+using SD = BraveRia.Schema.SD;
+using BraveRia.Schema.SD;
+using BrilaDex;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Drawing.Size;
@@ -81,7 +81,7 @@ namespace Zalvazo.ViewData
             else
             {
                 SD.ControlProgrammable assignedControl = CellControl.RoleProgramming ?? CellControl as SD.ControlProgrammable;
-                if (SD.PersistRole.EnumRoleType.Bands == assignedControl.RoleType)
+                if (SD.PersistRole.EnumRoleType.RoleBands == assignedControl.RoleType)
                 {
                     DrawBands(graphics, rectangle, assignedControl, (int)CellRegion.All, false, true);
                 }
@@ -121,11 +121,11 @@ namespace Zalvazo.ViewData
             {
                 int height = 1;
                 SD.ControlProgrammable assignedControl = CellControl.RoleProgramming ?? CellControl as SD.ControlProgrammable;
-                if (SD.PersistRole.EnumRoleType.Bands == assignedControl.RoleType)
+                if (SD.PersistRole.EnumRoleType.RoleBands == assignedControl.RoleType)
                 {
                     height = 4;
                 }
-                else if (SD.PersistRole.EnumRoleType.Directional == assignedControl.RoleType)
+                else if (SD.PersistRole.EnumRoleType.RoleDirectional == assignedControl.RoleType)
                 {
                     height = 3;
                 }
@@ -142,14 +142,14 @@ namespace Zalvazo.ViewData
             assignedControl = assignedControl ?? CellControl as SD.ControlProgrammable;
             switch (assignedControl.RoleType)
             {
-                case SD.PersistRole.EnumRoleType.Bands:
+                case SD.PersistRole.EnumRoleType.RoleBands:
                     DrawBands(graphics, rectangle, assignedControl, (int)CellRegion.All, false);
                     break;
-                case SD.PersistRole.EnumRoleType.Directional:
+                case SD.PersistRole.EnumRoleType.RoleDirectional:
                     DrawDirections(graphics, rectangle, assignedControl, (int)CellRegion.All, false);
                     break;
             }
-            if (SD.PersistRole.EnumRoleType.Bands != assignedControl.RoleType && Highlighted)
+            if (SD.PersistRole.EnumRoleType.RoleBands != assignedControl.RoleType && Highlighted)
             {
                 HighlightRectangle(graphics, rectangle);
             }
@@ -170,21 +170,21 @@ namespace Zalvazo.ViewData
             }
             switch (assignedControl.RoleType)
             {
-                case SD.PersistRole.EnumRoleType.MouseX:
-                case SD.PersistRole.EnumRoleType.MouseY:
+                case SD.PersistRole.EnumRoleType.RoleMouseX:
+                case SD.PersistRole.EnumRoleType.RoleMouseY:
                     if (hitTestCells.HitTestRectangle(MouseSliderRectangle(rectangle), this, rectangle, (int)CellRegion.Name, Cursors.Hand))
                     {
                         return true;
                     }
                     break;
-                case SD.PersistRole.EnumRoleType.Bands:
+                case SD.PersistRole.EnumRoleType.RoleBands:
                     SD.Bands assignedBands = BandsData;
                     SD.ControlAxis axis = assignedControl as SD.ControlAxis;
                     int token = (int)CellRegion.Data;
                     // When the cell itself is None (fallback), the bands come from the fallback
                     // target and not from BandsData. The same substitution is repeated in Clicked
                     // and HotTrack, and all three must stay in step.
-                    if ((CellControl.RoleType == SD.PersistRole.EnumRoleType.None) && (assignedControl != null))
+                    if ((CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback) && (assignedControl != null))
                     {
                         assignedBands = assignedControl.FindChild(SD.Bands.StaticTag) as SD.Bands;
                     }
@@ -221,7 +221,7 @@ namespace Zalvazo.ViewData
                         }
                     }
                     break;
-                case SD.PersistRole.EnumRoleType.Directional:
+                case SD.PersistRole.EnumRoleType.RoleDirectional:
                     // Order matters: the menu buttons and name areas sit inside the Up and Down
                     // rows, so they must be tested before the whole row. The sensitivity slider
                     // area is also tested before the Up row.
@@ -233,7 +233,7 @@ namespace Zalvazo.ViewData
                     {
                         return true;
                     }
-                    if (hitTestCells.HitTestRectangle(AssignmentDataRectangle(rectangle), this, rectangle, (int)CellRegion.Name, CellControl.RoleType == SD.PersistRole.EnumRoleType.None ? Cursors.Arrow : Cursors.Hand))
+                    if (hitTestCells.HitTestRectangle(AssignmentDataRectangle(rectangle), this, rectangle, (int)CellRegion.Name, CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback ? Cursors.Arrow : Cursors.Hand))
                     {
                         return true;
                     }
@@ -306,15 +306,15 @@ namespace Zalvazo.ViewData
                         if (sliderRectangle.Contains(e.X, e.Y))
                         {
                             assignedControl = assignedControl ?? CellControl as SD.ControlProgrammable;
-                            if ((SD.PersistRole.EnumRoleType.MouseX == assignedControl.RoleType) ||
-                                (SD.PersistRole.EnumRoleType.MouseY == assignedControl.RoleType))
+                            if ((SD.PersistRole.EnumRoleType.RoleMouseX == assignedControl.RoleType) ||
+                                (SD.PersistRole.EnumRoleType.RoleMouseY == assignedControl.RoleType))
                             {
                                 SD.SensitivityNode sensitivity = null;
-                                if (SD.PersistRole.EnumRoleType.MouseX == assignedControl.RoleType)
+                                if (SD.PersistRole.EnumRoleType.RoleMouseX == assignedControl.RoleType)
                                 {
                                     sensitivity = assignedControl.FindChild(SD.MouseX.StaticTag) as SD.SensitivityNode;
                                 }
-                                else if (SD.PersistRole.EnumRoleType.MouseY == assignedControl.RoleType)
+                                else if (SD.PersistRole.EnumRoleType.RoleMouseY == assignedControl.RoleType)
                                 {
                                     sensitivity = assignedControl.FindChild(SD.MouseY.StaticTag) as SD.SensitivityNode;
                                 }
@@ -325,10 +325,10 @@ namespace Zalvazo.ViewData
                                     new AxisSensitivitySlider(parent, sliderRectangle, 1, 30, sensitivity, CellBackground).InplaceFinished += OnDataChanged;
                                 }
                             }
-                            else if (SD.PersistRole.EnumRoleType.Directional == assignedControl.RoleType)
+                            else if (SD.PersistRole.EnumRoleType.RoleDirectional == assignedControl.RoleType)
                             {
                                 SD.Directional directional = assignedControl.FindChild(SD.Directional.StaticTag) as SD.Directional;
-                                if (CellControl.RoleType == SD.PersistRole.EnumRoleType.None)
+                                if (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
                                 {
                                     directional = GetFallbackDirectional();
                                 }
@@ -394,14 +394,14 @@ namespace Zalvazo.ViewData
                 if (token == (int) CellRegion.Data)
                 {
                     SD.Bands assignedBands = BandsData;
-                    if ((CellControl.RoleType == SD.PersistRole.EnumRoleType.None) && (assignedControl != null))
+                    if ((CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback) && (assignedControl != null))
                     {
                         assignedBands = assignedControl.FindChild(SD.Bands.StaticTag) as SD.Bands;
                     }
                     // Bands are edited in place only when this cell is in band mode or falls back.
                     // The orientation comes from CellControl, not from the fallback target.
-                    if ((SD.PersistRole.EnumRoleType.Bands == CellControl.RoleType) ||
-                        (CellControl.RoleType == SD.PersistRole.EnumRoleType.None))
+                    if ((SD.PersistRole.EnumRoleType.RoleBands == CellControl.RoleType) ||
+                        (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback))
                     {
                         SD.ControlAxis axis = CellControl as SD.ControlAxis;
                         SD.Band workingBand = BandedEditor.BandFromY(hitRectangle, assignedBands, e.Y, axis.Orientation);
@@ -438,7 +438,7 @@ namespace Zalvazo.ViewData
                 bool drawMenuButton = true;
                 rectangle.Height = Height - 1;
                 assignedControl = assignedControl ?? CellControl as SD.ControlProgrammable;
-                if (SD.PersistRole.EnumRoleType.Directional == assignedControl.RoleType)
+                if (SD.PersistRole.EnumRoleType.RoleDirectional == assignedControl.RoleType)
                 {
                     DrawDirections(gp.graphics, gp.rectangle, assignedControl, token, hot);
                     // In the direction rows each row draws its own menu button, so the cell-level
@@ -455,7 +455,7 @@ namespace Zalvazo.ViewData
                             break;
                     }
                 }
-                if (SD.PersistRole.EnumRoleType.Bands == assignedControl.RoleType)
+                if (SD.PersistRole.EnumRoleType.RoleBands == assignedControl.RoleType)
                 {
                     if ((region == CellRegion.Data) ||
                         (region == CellRegion.Name) ||
@@ -464,7 +464,7 @@ namespace Zalvazo.ViewData
                         DrawBands(gp.graphics, gp.rectangle, assignedControl, token, hot);
 
                         SD.Bands assignedBands = BandsData;
-                        if ((CellControl.RoleType == SD.PersistRole.EnumRoleType.None) && (assignedControl != null))
+                        if ((CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback) && (assignedControl != null))
                         {
                             assignedBands = assignedControl.FindChild(SD.Bands.StaticTag) as SD.Bands;
                         }
@@ -577,11 +577,11 @@ namespace Zalvazo.ViewData
             PaintAxisAssignment(graphics, rectangle, assignedControl);
             switch (assignedControl.RoleType)
             {
-                case SD.PersistRole.EnumRoleType.MouseX:
-                case SD.PersistRole.EnumRoleType.MouseY:
+                case SD.PersistRole.EnumRoleType.RoleMouseX:
+                case SD.PersistRole.EnumRoleType.RoleMouseY:
                     PaintMouseAxisSensitivitySlider(graphics, AssignmentDataRectangle(rectangle), assignedControl, ((CellRegion.Name == region) && hot));
                     break;
-                case SD.PersistRole.EnumRoleType.Directional:
+                case SD.PersistRole.EnumRoleType.RoleDirectional:
                     PaintDirectionalSensitivitySlider(graphics, AssignmentDataRectangle(rectangle), assignedControl, ((CellRegion.Name == region) && hot));
                     break;
             }
@@ -596,16 +596,16 @@ namespace Zalvazo.ViewData
             {
                 switch (assignmentControl.RoleType)
                 {
-                    case SD.PersistRole.EnumRoleType.Bands:
+                    case SD.PersistRole.EnumRoleType.RoleBands:
                         assignmentString = assignmentString + " = " + Localize.Bands;
                         break;
-                    case SD.PersistRole.EnumRoleType.Directional:
+                    case SD.PersistRole.EnumRoleType.RoleDirectional:
                         assignmentString = assignmentString + " = " + Localize.DirectionalAxis;
                         break;
-                    case SD.PersistRole.EnumRoleType.MouseX:
+                    case SD.PersistRole.EnumRoleType.RoleMouseX:
                         assignmentString = assignmentString + " = " + Localize.MouseX;
                         break;
-                    case SD.PersistRole.EnumRoleType.MouseY:
+                    case SD.PersistRole.EnumRoleType.RoleMouseY:
                         assignmentString = assignmentString + " = " + Localize.MouseY;
                         break;
                 }
@@ -688,11 +688,11 @@ namespace Zalvazo.ViewData
                     // the grid-wide Grid.CellHeight where this one passes CellHeight.
                     if ((HidControl != null) && Highlighted)
                     {
-                        BandedEditor.DrawData(graphics, rectangle, CellHeight, CellBackground, SystemColors.Control, CommandList, TemplateNodeControl, assignmentControl, assignBands, axis.Orientation, SystemBrushes.Window, SystemColors.Window, false, false, 6, hot, CellControl.RoleType == SD.PersistRole.EnumRoleType.None, hidValue);
+                        BandedEditor.DrawData(graphics, rectangle, CellHeight, CellBackground, SystemColors.Control, CommandList, TemplateNodeControl, assignmentControl, assignBands, axis.Orientation, SystemBrushes.Window, SystemColors.Window, false, false, 6, hot, CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback, hidValue);
                     }
                     else
                     {
-                        BandedEditor.DrawData(graphics, rectangle, Grid.CellHeight, CellBackground, SystemColors.Control, CommandList, TemplateNodeControl, assignmentControl, assignBands, axis.Orientation, SystemBrushes.Window, SystemColors.Window, false, false, 6, hot, CellControl.RoleType == SD.PersistRole.EnumRoleType.None);
+                        BandedEditor.DrawData(graphics, rectangle, Grid.CellHeight, CellBackground, SystemColors.Control, CommandList, TemplateNodeControl, assignmentControl, assignBands, axis.Orientation, SystemBrushes.Window, SystemColors.Window, false, false, 6, hot, CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback);
                     }
                     if (Highlighted && !JustBands)
                     {
@@ -867,11 +867,11 @@ namespace Zalvazo.ViewData
             // The Programming role is labelled unprogrammed and None is labelled fallback. The
             // checked item is the current role, and it gets no click handler, so choosing it again
             // does nothing.
-            bool isUnassigned = SD.PersistRole.EnumRoleType.Programming == CellControl.RoleType;
-            bool isFallback =  SD.PersistRole.EnumRoleType.None == CellControl.RoleType;
-            bool isBands = SD.PersistRole.EnumRoleType.Bands == CellControl.RoleType;
-            bool isMouseX = SD.PersistRole.EnumRoleType.MouseX == CellControl.RoleType;
-            bool isMouseY = SD.PersistRole.EnumRoleType.MouseY == CellControl.RoleType;
+            bool isUnassigned = SD.PersistRole.EnumRoleType.RoleUnprogrammed == CellControl.RoleType;
+            bool isFallback =  SD.PersistRole.EnumRoleType.RoleFallback == CellControl.RoleType;
+            bool isBands = SD.PersistRole.EnumRoleType.RoleBands == CellControl.RoleType;
+            bool isMouseX = SD.PersistRole.EnumRoleType.RoleMouseX == CellControl.RoleType;
+            bool isMouseY = SD.PersistRole.EnumRoleType.RoleMouseY == CellControl.RoleType;
             ColouredMenuStrip menu = new ColouredMenuStrip();
             ToolStripMenuItem unprogrammedMenuItem = new ToolStripMenuItem();
             unprogrammedMenuItem.Text = Localize.Unprogrammed;
@@ -916,7 +916,7 @@ namespace Zalvazo.ViewData
                 // The role is changed for a moment to Bands so that Height reflects the band
                 // layout, and then put back. The menu item keeps the enlarged rectangle in its
                 // Tag. An exception here would leave the role changed.
-                CellControl.RoleType = SD.PersistRole.EnumRoleType.Bands; // To get the right rectangle.
+                CellControl.RoleType = SD.PersistRole.EnumRoleType.RoleBands; // To get the right rectangle.
                 if (rect.Height <= Height)
                 {
                     tempRect.Height = Height;
@@ -926,7 +926,7 @@ namespace Zalvazo.ViewData
             }
             ToolStripMenuItem directionalMenuItem = new ToolStripMenuItem();
             directionalMenuItem.Text = Localize.DirectionalAxis;
-            if (SD.PersistRole.EnumRoleType.Directional == CellControl.RoleType)
+            if (SD.PersistRole.EnumRoleType.RoleDirectional == CellControl.RoleType)
             {
                 directionalMenuItem.CheckState = CheckState.Checked;
             }
@@ -1042,7 +1042,7 @@ namespace Zalvazo.ViewData
             Rectangle rectangle = Rectangle.Empty;
             // A fallback cell looks up bands on the fallback target and sends both the band set
             // and the band to the menu. Otherwise the band under y is stored in BandData.
-            if (axis.RoleType == SD.PersistRole.EnumRoleType.None)
+            if (axis.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
             {
                 if (assignedControl != null)
                 {
@@ -1058,7 +1058,7 @@ namespace Zalvazo.ViewData
             }
             Guid actionGuid = BandData == null ? Guid.Empty : BandData.Command;
             // A band with no command in band mode shows no checked item in the menu.
-            bool ignoreCheck = ((SD.PersistRole.EnumRoleType.Bands == CellControl.RoleType) && (Guid.Empty == actionGuid));
+            bool ignoreCheck = ((SD.PersistRole.EnumRoleType.RoleBands == CellControl.RoleType) && (Guid.Empty == actionGuid));
             MenuItemEventArgs eventArgs = fallbackBands == null ? new MenuItemEventArgs(BandData, rectangle) : new MenuItemEventArgs(fallbackBands, fallbackBand, rectangle);
             if (fallbackBands == null)
             {
@@ -1080,7 +1080,7 @@ namespace Zalvazo.ViewData
             // If neither this cell nor its fallback target has a Directional node, one is made
             // here before the menu opens.
             SD.Directional directional = CellControl.FindChild(SD.Directional.StaticTag) as SD.Directional;
-            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.None)
+            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
             {
                 directional =  CellControl.RoleProgramming.FindChild(SD.Directional.StaticTag) as SD.Directional;
             }
@@ -1121,7 +1121,7 @@ namespace Zalvazo.ViewData
         /// </summary>
         private new void OnAssignCommandClick(Object sender, EventArgs e)
         {
-            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.None)
+            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
             {
                 CellControl.RoleType = CellControl.RoleFallbackEndPoint.RoleType;
             }
@@ -1152,7 +1152,7 @@ namespace Zalvazo.ViewData
                 band.Save = true;
             }
 
-            CellControl.RoleType = SD.PersistRole.EnumRoleType.Bands;
+            CellControl.RoleType = SD.PersistRole.EnumRoleType.RoleBands;
             Notifications.CallDataChanged(CellControl);
             Parent.Invalidate();
             ICellCallback.Broadcast(new ICellCallbackArgs(CallbackMessage.ScrollToControl, this));
@@ -1169,7 +1169,7 @@ namespace Zalvazo.ViewData
                 directional.Sensitivity = 29;
             }
 
-            CellControl.RoleType = SD.PersistRole.EnumRoleType.Directional;
+            CellControl.RoleType = SD.PersistRole.EnumRoleType.RoleDirectional;
             Notifications.CallDataChanged(CellControl);
             Parent.Invalidate();
             ICellCallback.Broadcast(new ICellCallbackArgs(CallbackMessage.ScrollToControl, this));
@@ -1177,14 +1177,14 @@ namespace Zalvazo.ViewData
 
         private void Event_MouseY_Click(object sender, EventArgs e)
         {
-            ProfileOperations.SetControlRole(CellControl, SD.PersistRole.EnumRoleType.MouseY);
+            ProfileOperations.SetControlRole(CellControl, SD.PersistRole.EnumRoleType.RoleMouseY);
             Parent.Invalidate();
             ICellCallback.Broadcast(new ICellCallbackArgs(CallbackMessage.ScrollToControl, this));
         }
 
         private void Event_MouseX_Click(object sender, EventArgs e)
         {
-            ProfileOperations.SetControlRole(CellControl, SD.PersistRole.EnumRoleType.MouseX);
+            ProfileOperations.SetControlRole(CellControl, SD.PersistRole.EnumRoleType.RoleMouseX);
             Parent.Invalidate();
             ICellCallback.Broadcast(new ICellCallbackArgs(CallbackMessage.ScrollToControl, this));
         }
@@ -1232,7 +1232,7 @@ namespace Zalvazo.ViewData
             SD.ControlProgrammable assignedControl = CellControl.RoleProgramming;
             assignedControl = assignedControl ?? CellControl as SD.ControlProgrammable;
             SD.Directional directional = assignedControl.FindChild(SD.Directional.StaticTag) as SD.Directional;
-            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.None)
+            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
             {
                 directional = GetFallbackDirectional();
             }
@@ -1253,7 +1253,7 @@ namespace Zalvazo.ViewData
         {
             int width = hitRectangle.Width;
             SD.Directional directional = CellControl.FindChild(SD.Directional.StaticTag) as SD.Directional;
-            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.None)
+            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
             {
                 directional = GetFallbackDirectional();
             }
@@ -1287,7 +1287,7 @@ namespace Zalvazo.ViewData
         private SD.Directional GetFallbackDirectional()
         {
             SD.Directional directional = null;
-            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.None)
+            if (CellControl.RoleType == SD.PersistRole.EnumRoleType.RoleFallback)
             {
                 directional = CellControl.RoleProgramming.FindChild(SD.Directional.StaticTag) as SD.Directional;
             }

@@ -2,14 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Zalvazo.Action;
 using Zalvazo.DeviceSeeds;
 using Zalvazo.Menu;
-using Brinenor.Commands;
-using TorvavoMap;
 using BraveRia;
 using BraveRia.Schema.SD;
-using TorvavoLog;
 using BrilaDex;
 using AldeRia;
 using Pr0fileEditorForms;
@@ -103,7 +99,7 @@ namespace Zalvazo.ViewData
 			{
 				// An unprogrammed or empty button takes clicks anywhere in the cell with a hand
 				// cursor, ahead of the name and data regions.
-				if (PersistRole.EnumRoleType.Unprogrammed==CellControl.RoleType || null==AssignedCommand())
+				if (PersistRole.EnumRoleType.RoleUnprogrammed==CellControl.RoleType || null==AssignedCommand())
 				{
 					if (hitTestCells.HitTestRectangle(rectangle, this, rectangle, (int)CellRegion.None, Cursors.Hand))
 					{
@@ -166,12 +162,12 @@ namespace Zalvazo.ViewData
 
 			// Only assigned and fallback roles are editable by left click; unprogrammed buttons
 			// ignore it.
-			if (CellControl.RoleType == PersistRole.EnumRoleType.Assigned)
+			if (CellControl.RoleType == PersistRole.EnumRoleType.RoleBands)
 			{
 				command = AssignedCommand();
 			}
 			else
-			if (CellControl.RoleType == PersistRole.EnumRoleType.Fallback)
+			if (CellControl.RoleType == PersistRole.EnumRoleType.RoleFallback)
 			{
 				command = AssignedCommand();
 			}
@@ -285,13 +281,13 @@ namespace Zalvazo.ViewData
 			
 			// Get current roletype and descriptor
 
-			bool roleFallback = PersistRole.EnumRoleType.Fallback == CellControl.RoleType;
-			bool roleUnprogrammed = PersistRole.EnumRoleType.Unprogrammed == CellControl.RoleType;
-			bool roleAssigned = PersistRole.EnumRoleType.Assigned == CellControl.RoleType;
+			bool roleFallback = PersistRole.EnumRoleType.RoleFallback == CellControl.RoleType;
+			bool roleUnprogrammed = PersistRole.EnumRoleType.RoleUnprogrammed == CellControl.RoleType;
+			bool roleAssigned = PersistRole.EnumRoleType.RoleBands == CellControl.RoleType;
 			Guid guid = AssignedGuid();
 
 			 // Disable Unassigned on assigned buttons with null assignments.
-			bool disableNone = PersistRole.EnumRoleType.Assigned == CellControl.RoleType && Guid.Empty == guid;
+			bool disableNone = PersistRole.EnumRoleType.RoleBands == CellControl.RoleType && Guid.Empty == guid;
 
 			// Latched?
 
@@ -408,7 +404,7 @@ namespace Zalvazo.ViewData
 			}
 			else
 			{
-				CellControl.RoleType = PersistRole.EnumRoleType.Assigned;
+				CellControl.RoleType = PersistRole.EnumRoleType.RoleBands;
 
 				// force data changed..
 				Notifications.CallDataChanged(CellControl);
@@ -538,7 +534,7 @@ namespace Zalvazo.ViewData
 
 			string description = TemplateName;
 
-			if (IsShiftButton || (PersistRole.EnumRoleType.Unprogrammed == CellControl.RoleType) || null == assignment)
+			if (IsShiftButton || (PersistRole.EnumRoleType.RoleUnprogrammed == CellControl.RoleType) || null == assignment)
 			{
 				DrawString(graphics, rectangle, description);
 				if (Highlighted)

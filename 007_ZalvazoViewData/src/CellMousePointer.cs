@@ -96,8 +96,8 @@ namespace Zalvazo.ViewData
           }
           else //set to sensitivity because no sensitivity stored
           {
-            m_xAxis.EnvelopeType = PersistEnvelopes.EnumEnvelopeType.Sensitivity;
-            m_yAxis.EnvelopeType = PersistEnvelopes.EnumEnvelopeType.Sensitivity;
+            m_xAxis.EnvelopeType = PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity;
+            m_yAxis.EnvelopeType = PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity;
           }
         }
         else //y axis should take on x
@@ -122,7 +122,7 @@ namespace Zalvazo.ViewData
       {
         if (hitTestCells.HitTestRectangle(MenuButtonRectangle(rectangle), this, rectangle, (int)CellRegion.MenuButton, Cursors.Arrow)) { return true; }
         if (hitTestCells.HitTestRectangle(MouseSliderRectangle(rectangle), this, rectangle, (int)CellRegion.CommandData,
-            CellControl.EnvelopeType != PersistEnvelopes.EnumEnvelopeType.Sensitivity ? Cursors.Arrow : Cursors.Hand)) { return true; }
+            CellControl.EnvelopeType != PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity ? Cursors.Arrow : Cursors.Hand)) { return true; }
         if (hitTestCells.HitTestRectangle(rectangle, this, rectangle, (int)CellRegion.EntireRectangle, Cursors.Arrow)) { return true; }
         return false;
       }
@@ -160,12 +160,12 @@ namespace Zalvazo.ViewData
         rc = MouseSliderRectangle(rect);
         // The slider only edits while the mode is Sensitivity, which matches the hand cursor set
         // in HitTest.
-        if (rc.Contains(x, y) && CellControl.EnvelopeType == PersistEnvelopes.EnumEnvelopeType.Sensitivity)
+        if (rc.Contains(x, y) && CellControl.EnvelopeType == PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity)
         {
           ControlMousePointer mp = m_mouse as ControlMousePointer;   
           if (null != mp)
           {
-            m_mouse.EnvelopeType = PersistEnvelopes.EnumEnvelopeType.Sensitivity;
+            m_mouse.EnvelopeType = PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity;
             // Marks the pointer and its ancestors and descendants for saving before the slider
             // changes it.
             mp.UpSaveFlag(true);
@@ -199,11 +199,11 @@ namespace Zalvazo.ViewData
         y = y;
         var cm = new Zalvazo.Menu.ColouredMenuStrip();
         
-        bool IsfallingBack = (CellControl.EnvelopeType == PersistEnvelopes.EnumEnvelopeType.Fallback);
+        bool IsfallingBack = (CellControl.EnvelopeType == PersistEnvelopes.EnumEnvelopeType.EnvelopeFallback);
 
 
-        bool IsUnprogrammed = (PersistEnvelopes.EnumEnvelopeType.Unprogrammed == CellControl.EnvelopeType);
-        bool IsProgrammed = (PersistEnvelopes.EnumEnvelopeType.Sensitivity == CellControl.EnvelopeType);
+        bool IsUnprogrammed = (PersistEnvelopes.EnumEnvelopeType.EnvelopeUnprogrammed == CellControl.EnvelopeType);
+        bool IsProgrammed = (PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity == CellControl.EnvelopeType);
 
         
         var unprogrammedToolStripMenuItem = new ToolStripMenuItem();
@@ -251,15 +251,15 @@ namespace Zalvazo.ViewData
 
       private void OnMenuItemUnprogrammedClick(object sender, EventArgs e)
       {
-        SetEnvelopeType(PersistEnvelopes.EnumEnvelopeType.Unprogrammed);
+        SetEnvelopeType(PersistEnvelopes.EnumEnvelopeType.EnvelopeUnprogrammed);
       }
       private void OnMenuItemFallbackClick(object sender, EventArgs e)
       {
-        SetEnvelopeType(PersistEnvelopes.EnumEnvelopeType.Fallback);
+        SetEnvelopeType(PersistEnvelopes.EnumEnvelopeType.EnvelopeFallback);
       }
       private void OnMenuItemSensitivity_Click(object sender, EventArgs e)
       {
-        SetEnvelopeType(PersistEnvelopes.EnumEnvelopeType.Sensitivity);
+        SetEnvelopeType(PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity);
       }
 
       /// <summary>
@@ -290,7 +290,7 @@ namespace Zalvazo.ViewData
         base.PaintHot(graphics, rectangle, hot, hotButton);
 
         // With no CellControl the type falls back to Fallback, so the fallback icon is drawn.
-        var originalEnvelopeType = CellControl != null ? CellControl.EnvelopeType : PersistEnvelopes.EnumEnvelopeType.Fallback;
+        var originalEnvelopeType = CellControl != null ? CellControl.EnvelopeType : PersistEnvelopes.EnumEnvelopeType.EnvelopeFallback;
 
         //----new bit to show sencesitivey control  in header
         ControlProgrammable activeAxis = CellControl.EnvelopeProgramming;
@@ -300,7 +300,7 @@ namespace Zalvazo.ViewData
         
         if (null != activeAxis)
         {
-          if (PersistEnvelopes.EnumEnvelopeType.Sensitivity == activeAxis.EnvelopeType)
+          if (PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity == activeAxis.EnvelopeType)
           {
             activeMousePointer = activeAxis.Parent as ControlMousePointer;
             if (null != activeMousePointer )
@@ -333,7 +333,7 @@ namespace Zalvazo.ViewData
       private void PaintMouseSensitivitySlider(Graphics graphics, Rectangle rectangle, ControlMousePointer cmp, bool hot)
       {
         FillRectangle(graphics, rectangle);
-        if( PersistEnvelopes.EnumEnvelopeType.Sensitivity == cmp.EnvelopeType )
+        if( PersistEnvelopes.EnumEnvelopeType.EnvelopeSensitivity == cmp.EnvelopeType )
         {
           DrawString(graphics, rectangle, Pr0fileEditorForms.Localize.Sensitivity);
           // The text width moves the slider right past the label. For example, a 70 px label plus

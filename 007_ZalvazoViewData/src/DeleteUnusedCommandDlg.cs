@@ -5,7 +5,7 @@ using Zalvazo.ProfileControl;
 using BraveRia;
 using Zalvazo.DeviceSeeds;
 using BraveRia.Schema.SD;
-using Zalvazo.Pr0fileEditorForms;
+using Pr0fileEditorForms;
 
 namespace Zalvazo.ViewData
 {

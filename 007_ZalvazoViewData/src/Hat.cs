@@ -35,7 +35,7 @@ namespace Zalvazo.ViewData
 
             public bool Mouse
             {
-                get { return PersistRole.EnumRoleType.Mouse == Hat.RoleType; }
+                get { return PersistRole.EnumRoleType.RoleMouse == Hat.RoleType; }
             }
 
             protected override Brush CellBackground
@@ -71,7 +71,7 @@ namespace Zalvazo.ViewData
                 ControlProgrammable programmingControl = CellControl.RoleProgramming;
 
                 PaintHatAssignment(graphics, AssignmentDescriptionRectangle(rectangle), programmingControl);
-                if (programmingControl != null && PersistRole.EnumRoleType.Mouse == programmingControl.RoleType)
+                if (programmingControl != null && PersistRole.EnumRoleType.RoleMouse == programmingControl.RoleType)
                 {
                     PaintMouseSensitivitySlider(graphics, AssignmentDataRectangle(rectangle), programmingControl, hot);
                 }
@@ -88,7 +88,7 @@ namespace Zalvazo.ViewData
                 {
                     switch (assignmentControl.RoleType)
                     {
-                        case PersistRole.EnumRoleType.Unprogrammed:
+                        case PersistRole.EnumRoleType.RoleUnprogrammed:
                             // An unprogrammed hat gets the extra label only when it is a real hat.
                             // Otherwise just the template name is shown.
                             if (m_hat.IsRealHat)
@@ -96,10 +96,10 @@ namespace Zalvazo.ViewData
                                 role += " = " + Localize.Pov;
                             }
                             break;
-                        case PersistRole.EnumRoleType.Buttons:
+                        case PersistRole.EnumRoleType.RoleBands:
                             role += " = " + Localize.Buttons;
                             break;
-                        case PersistRole.EnumRoleType.Mouse:
+                        case PersistRole.EnumRoleType.RoleMouse:
                             role += " = " + Localize.Mouse;
                             break;
                     }
@@ -127,7 +127,7 @@ namespace Zalvazo.ViewData
                 var mouseRole = MouseRole(assignmentControl);
                 // If the control has no Mouse child, the area is cleared instead of drawing a
                 // slider that has nothing to edit.
-                if (mouseRole != null && assignmentControl.RoleType == PersistRole.EnumRoleType.Mouse)
+                if (mouseRole != null && assignmentControl.RoleType == PersistRole.EnumRoleType.RoleMouse)
                 {
                     DrawString(graphics, rectangle, Localize.Sensitivity);
                     var x = TextRenderer.MeasureText(Localize.Sensitivity, SystemFonts.DefaultFont).Width;
@@ -176,9 +176,9 @@ namespace Zalvazo.ViewData
                 // The menu is opened 10 pixels to the left of the click point.
                 x += -10; y = y;
 
-                bool commandsAssigned = m_hat.RoleType == PersistRole.EnumRoleType.Buttons;
-                bool fallbackAssigned = m_hat.RoleType == PersistRole.EnumRoleType.Fallback;
-                bool unassigned = m_hat.RoleType == PersistRole.EnumRoleType.Unprogrammed;
+                bool commandsAssigned = m_hat.RoleType == PersistRole.EnumRoleType.RoleBands;
+                bool fallbackAssigned = m_hat.RoleType == PersistRole.EnumRoleType.RoleFallback;
+                bool unassigned = m_hat.RoleType == PersistRole.EnumRoleType.RoleUnprogrammed;
                 var cms = new ColouredMenuStrip();
                 var unassignedMenuItem = new ToolStripMenuItem();
                 unassignedMenuItem.Text = Localize.Unprogrammed;
@@ -230,7 +230,7 @@ namespace Zalvazo.ViewData
             {
                 // Buttons is set directly on m_hat and then announced, while Mouse goes through
                 // ProfileOperations.SetControlRole.
-                m_hat.RoleType = PersistRole.EnumRoleType.Buttons;
+                m_hat.RoleType = PersistRole.EnumRoleType.RoleBands;
                 Notifications.CallDataChanged(m_hat);
                 Parent.Invalidate();
                 ICellCallback.Broadcast(new ICellCallbackArgs(CallbackMessage.ScrollToControl, this));
@@ -264,7 +264,7 @@ namespace Zalvazo.ViewData
 
             private void Mouse_Click(Object sender, EventArgs e)
             {
-                ProfileOperations.SetControlRole(m_hat, PersistRole.EnumRoleType.Mouse);
+                ProfileOperations.SetControlRole(m_hat, PersistRole.EnumRoleType.RoleMouse);
                 Parent.Invalidate();
             }
 
@@ -280,7 +280,7 @@ namespace Zalvazo.ViewData
                         this,
                         rectangle,
                         (int)CellRegion.CommandData,
-                        CellControl.RoleType == PersistRole.EnumRoleType.Fallback ? Cursors.Arrow : Cursors.Hand))
+                        CellControl.RoleType == PersistRole.EnumRoleType.RoleFallback ? Cursors.Arrow : Cursors.Hand))
                 {
                     return true;
                 }
@@ -307,7 +307,7 @@ namespace Zalvazo.ViewData
                     if (r.Contains(x, y))
                     {
                         var controlProgrammable = CellControl.RoleProgramming;
-                        if (controlProgrammable != null && PersistRole.EnumRoleType.Mouse == controlProgrammable.RoleType)
+                        if (controlProgrammable != null && PersistRole.EnumRoleType.RoleMouse == controlProgrammable.RoleType)
                         {
                             var mouseRole = MouseRole(controlProgrammable);
                             if (mouseRole != null)
@@ -416,7 +416,7 @@ namespace Zalvazo.ViewData
             get
             {
                 ControlProgrammable programming = CellControl.RoleProgramming;
-                if (programming != null && PersistRole.EnumRoleType.Buttons == programming.RoleType)
+                if (programming != null && PersistRole.EnumRoleType.RoleBands == programming.RoleType)
                 {
                     if (9 == m_header.Way)
                     {
@@ -460,7 +460,7 @@ namespace Zalvazo.ViewData
                 // When there is no separate role-programming control, the cell's own control
                 // decides the height.
                 var controlProgramming = CellControl.RoleProgramming ?? CellControl;
-                if (PersistRole.EnumRoleType.Buttons == controlProgramming.RoleType)
+                if (PersistRole.EnumRoleType.RoleBands == controlProgramming.RoleType)
                 {
                     // The height is one unit per band plus one for the header. For example, way 9
                     // gives 10 units and way 5 gives 6, which matches the child lists returned by

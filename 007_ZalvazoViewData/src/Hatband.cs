@@ -37,19 +37,19 @@ namespace Zalvazo.ViewData
             }
 
             // Assignment description
-            if (hitTestCells.HitTestRectangle(AssignmentDescriptionRectangle(rectangle), this, rectangle, (int)CellRegion.Name, (CellControl.RoleType != PersistRole.EnumRoleType.Fallback ? Cursors.IBeam : Cursors.Arrow)))
+            if (hitTestCells.HitTestRectangle(AssignmentDescriptionRectangle(rectangle), this, rectangle, (int)CellRegion.Name, (CellControl.RoleType != PersistRole.EnumRoleType.RoleFallback ? Cursors.IBeam : Cursors.Arrow)))
             {
                 return true;
             }
 
             // Data
-            if (hitTestCells.HitTestRectangle(AssignmentDataRectangle(rectangle), this, rectangle, (int)CellRegion.CommandData, (CellControl.RoleType != PersistRole.EnumRoleType.Fallback ? Cursors.Hand : Cursors.Arrow)))
+            if (hitTestCells.HitTestRectangle(AssignmentDataRectangle(rectangle), this, rectangle, (int)CellRegion.CommandData, (CellControl.RoleType != PersistRole.EnumRoleType.RoleFallback ? Cursors.Hand : Cursors.Arrow)))
             {
                 return true;
             }
 
             // group
-            if ((CellControl.RoleType == PersistRole.EnumRoleType.Shift) || AssignedCommand(BandData.Value) == null)
+            if ((CellControl.RoleType == PersistRole.EnumRoleType.RoleUnprogrammed) || AssignedCommand(BandData.Value) == null)
             {
                 if (hitTestCells.HitTestRectangle(rectangle, this, rectangle, (int)CellRegion.All, Cursors.Arrow))
                 {
@@ -82,12 +82,12 @@ namespace Zalvazo.ViewData
             }
             
             Command command = null;
-            if (CellControl.RoleType == PersistRole.EnumRoleType.Programming)
+            if (CellControl.RoleType == PersistRole.EnumRoleType.RoleBands)
             {
                 // get the current band and assigned command
                 command = AssignedCommand(BandData.Value);
             }
-            else if (CellControl.RoleType == PersistRole.EnumRoleType.Fallback)
+            else if (CellControl.RoleType == PersistRole.EnumRoleType.RoleFallback)
             {
                 // get the fallback band and assigned command
                 band = GetFallbackBand();
@@ -137,7 +137,7 @@ namespace Zalvazo.ViewData
         private Band GetFallbackBand()
         {
             Band fallbackBand = null;
-            if (CellControl.RoleType == PersistRole.EnumRoleType.Fallback)
+            if (CellControl.RoleType == PersistRole.EnumRoleType.RoleFallback)
             {
                 ControlProgrammable fallback = CellControl.RoleProgramming;
                 if (fallback != null)
@@ -189,7 +189,7 @@ namespace Zalvazo.ViewData
             }
 
             // The menu button is drawn only in the programming role.
-            if (role == PersistRole.EnumRoleType.Programming)
+            if (role == PersistRole.EnumRoleType.RoleBands)
             {
                 DrawMenuButton(paintRect.graphics, MenuButtonRectangle(paintRect.rectangle), CellBackground, hot && (region == CellRegion.MenuButton), hot);
             }
@@ -205,14 +205,14 @@ namespace Zalvazo.ViewData
 
             var assignedGuid = BandData.Command;
             // A macro can be set only while programming and when nothing is assigned yet.
-            bool canSetMacroTo = PersistRole.EnumRoleType.Programming == CellControl.RoleType && Guid.Empty == assignedGuid;
+            bool canSetMacroTo = PersistRole.EnumRoleType.RoleBands == CellControl.RoleType && Guid.Empty == assignedGuid;
 
             // programming menu
             var menuItemArgs = new MenuItemEventArgs(BandData, rect);
             menu = GetStandardMenu(menu, assignedGuid, menuItemArgs, canSetMacroTo, BandData);
 
             // fallback menu
-            if (CellControl.RoleType == PersistRole.EnumRoleType.Fallback)
+            if (CellControl.RoleType == PersistRole.EnumRoleType.RoleFallback)
             {
                 var fallbackBand = GetFallbackBand();
                 menuItemArgs = new MenuItemEventArgs(fallbackBand, rect);
@@ -233,9 +233,9 @@ namespace Zalvazo.ViewData
         {
             // Assigning a command from the fallback role switches the control to programming
             // first, so the command lands on this control.
-            if (CellControl.RoleType == PersistRole.EnumRoleType.Fallback)
+            if (CellControl.RoleType == PersistRole.EnumRoleType.RoleFallback)
             {
-                CellControl.RoleType = PersistRole.EnumRoleType.Programming;
+                CellControl.RoleType = PersistRole.EnumRoleType.RoleBands;
             }
 
             base.OnAssignCommandClick(sender, e);
@@ -297,14 +297,14 @@ namespace Zalvazo.ViewData
             // Should we paint the command name?
             switch (role)
             {
-                case PersistRole.EnumRoleType.Fallback:
+                case PersistRole.EnumRoleType.RoleFallback:
                     if (Guid.Empty != assignedGuid)
                     {
                         DrawCommandName(graphics, rectangle, assignedCommand);
                     }
                     break;
 
-                case PersistRole.EnumRoleType.Programming:
+                case PersistRole.EnumRoleType.RoleBands:
                     if (Guid.Empty != assignedGuid)
                     {
                         DrawCommandName(graphics, rectangle, assignedCommand);

@@ -2,13 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Zalvazo.Action;
 using Zalvazo.DeviceSeeds;
-using TorvavoMap;
 using BraveRia;
 using BrilaDex;
 using BraveRia.Schema.SD;
-using TorvavoLog;
 using NorvaDor;
 using Pr0fileEditorForms;
 

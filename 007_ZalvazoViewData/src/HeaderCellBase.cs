@@ -8,7 +8,6 @@ using BraveRia.Schema.SD;
 using BrilaDex;
 using NorvaDor;
 using AldeRia;
-using TorvavoTextEdit;
 using PInvoke;
 using PInvoke.ScrollApi;
 using Zalvazo.Menu;

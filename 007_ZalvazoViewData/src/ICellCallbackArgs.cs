@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Zalvazo.DeviceSeeds;
 using BraveRia;
 using BraveRia.Schema.SD;
-using BraveRia.Schema.SD.Configuration;
 
 namespace Zalvazo.ViewData
 {

@@ -97,7 +97,7 @@ namespace Zalvazo.ViewData
               var ctrl = b as ControlProgrammable;
               if (ctrl != null)
               {
-                ctrl.RoleType = PersistRole.EnumRoleType.WheelUp;
+                ctrl.RoleType = PersistRole.EnumRoleType.RoleBands;
                 break;
               }
             }
@@ -119,7 +119,7 @@ namespace Zalvazo.ViewData
               var ctrl = b as ControlProgrammable;
               if (ctrl != null)
               {
-                ctrl.RoleType = PersistRole.EnumRoleType.POVUp;
+                ctrl.RoleType = PersistRole.EnumRoleType.RoleDirectional;
                 break;
               }
             }

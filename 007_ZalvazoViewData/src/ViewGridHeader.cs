@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using Brinenor.Main;
-using Brinenor.Tools;
 
 namespace Zalvazo.ViewData
 {

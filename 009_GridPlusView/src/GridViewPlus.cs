@@ -1,12 +1,10 @@
 using System.Drawing;
 using System.Windows.Forms;
-using Pr0file;
 using Zalvazo.CustomArgs;
 using Zalvazo.Devices;
 using Zalvazo.Interfaces;
 using Zalvazo.ViewData;
 using BraveRia.Schema.SD;
-using TorvavoProfileCommon;
 
 namespace GridPlusView
 {

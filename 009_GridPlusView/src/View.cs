@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
-using Pr0file;
 using Pr0fileEditorForms;
 using Zalvazo.CustomArgs;
 using Zalvazo.Devices;
