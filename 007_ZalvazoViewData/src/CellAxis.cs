@@ -1018,7 +1018,7 @@ namespace Zalvazo.ViewData
                 // 63 - Ceiling(63*67/100) = 20 pixels down. Every other orientation starts a band
                 // at its previous value, so a band starting at 33 starts Ceiling(63*33/100) = 21
                 // pixels down.
-                if (axis.Orientation == SD.ControlAxis.EnumAxisOrientation.InvertHalfSpring)
+                if (axis.Orientation == SD.ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     rectangle.Y += cellHeight - ((int)Math.Ceiling(cellHeight * (double)workingValue /100F));
                 }

@@ -302,6 +302,27 @@ namespace Zalvazo.ViewData
         {
             return roleType == PersistRole.EnumRoleType.RoleFallback;
         }
+
+        protected static bool IsFallingBack(PersistEnvelopes.EnumEnvelopeType envelopeType)
+        {
+            return envelopeType == PersistEnvelopes.EnumEnvelopeType.EnvelopeFallback;
+        }
+
+        /// <summary>
+        /// The label, then the mouse axis sensitivity on the 1 to 30 slider it is edited with.
+        /// </summary>
+        protected void PaintMouseAxisSensitivitySlider(Graphics graphics, Rectangle rectangle, ControlProgrammable control, bool hot)
+        {
+            SensitivityNode sensitivity = control.RoleType == PersistRole.EnumRoleType.RoleMouseX
+                ? control.FindChild(MouseX.StaticTag) as SensitivityNode : control.FindChild(MouseY.StaticTag) as SensitivityNode;
+            if (sensitivity == null)
+                return;
+            DrawString(graphics, rectangle, Localize.Sensitivity);
+            int width = TextRenderer.MeasureText(Localize.Sensitivity, SystemFonts.DefaultFont).Width;
+            rectangle.X += width;
+            rectangle.Width -= width + 2;
+            AxisSensitivitySlider.Draw(graphics, rectangle, 1, 30, (int)sensitivity.Sensitivity, hot, CellBackground);
+        }
         #endregion
 
         #region Icons

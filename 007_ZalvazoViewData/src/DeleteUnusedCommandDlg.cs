@@ -158,10 +158,10 @@ namespace Zalvazo.ViewData
                     foreach (Base child in command)
                     {
                         ActionBlock block = child as ActionBlock;
-                        if (block != null && block.BlockType == ActionBlock.EnumBlockType.CommandPrimitive)
+                        if (block != null && block.BlockType == ActionBlock.EnumBlockType.BlockMake)
                         {
                             // Down playback gives 0, any other playback gives 1.
-                            return block.PlaybackType == ActionBlock.EnumPlaybackType.Down ? 0 : 1;
+                            return block.PlaybackType == ActionBlock.EnumPlaybackType.PlayRegular ? 0 : 1;
                         }
                     }
                 }

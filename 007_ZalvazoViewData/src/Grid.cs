@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using BraveRia;
 using BraveRia.Schema.SD;
 
 namespace Zalvazo.ViewData

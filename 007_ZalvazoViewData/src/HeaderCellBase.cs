@@ -887,8 +887,8 @@ namespace Zalvazo.ViewData
                 // the previous block.
                 CommandAction command = CommandAction.CreateNode(null);
                 ActionBlock actionBlock = ActionBlock.CreateNode(command);
-                actionBlock.BlockType = ActionBlock.EnumBlockType.Group;
-                actionBlock.PlaybackType = ActionBlock.EnumPlaybackType.WithPrevious;
+                actionBlock.BlockType = ActionBlock.EnumBlockType.BlockMake;
+                actionBlock.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
 
                 InplaceEditSimpleShiftCommand inplace = new InplaceEditSimpleShiftCommand(CommandList, null, ShiftState, Notifications);
                 inplace.Visible = false;
