@@ -300,7 +300,7 @@ namespace Zalvazo.Profiler
 				catch (Exception)
 				{
 				}
-				Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.Ui, null);
+				Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.ProfilerLaunchSmartTechnology, null);
 			}
 		}
 
@@ -574,7 +574,7 @@ namespace Zalvazo.Profiler
 			}
 
 			this.SetProfile(filename);
-			Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.AssignProfile, null);
+			Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.ProfilerLoadProfile, null);
 		}
 
 		void Event_ToolStripItem_XInput_Click(object sender, EventArgs e)

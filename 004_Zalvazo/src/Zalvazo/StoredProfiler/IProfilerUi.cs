@@ -1,5 +1,4 @@
 using Zalvazo.Devices;
-using Zalvazo.StoredProfiler.Exceptions;
 using System.Drawing;
 
 namespace Zalvazo.StoredProfiler

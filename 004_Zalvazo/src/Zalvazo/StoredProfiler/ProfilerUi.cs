@@ -261,7 +261,7 @@ namespace Zalvazo.StoredProfiler
 
             foreach (String lnk in lnkFiles)
             {
-                ShortcutInformation info = Shortcut.GetShortcutInformation(lnk);
+                ShortcutInformation info = Zalvazo.File.Shortcut.GetShortcutInformation(lnk);
                 // A shortcut that points to an ancestor folder would make this recurse without
                 // end.
                 if (info != null && Directory.Exists(info.TargetPath))
