@@ -1,0 +1,88 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Zalvazo.Alias;
+using Zalvazo.Devices;
+using Zalvazo.Localization;
+using Zalvazo.Profiler.Plugins;
+using Zalvazo.VidPid;
+
+namespace Zalvazo.Profiler
+{
+    /// <summary>
+    /// The profiler tray program: a tray icon per device, whose menu sends the profiles of the
+    /// profile folder to it, and a linker that switches profiles with the program in front.
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>
+        /// The profiles, and the program-to-profile links the editor keeps beside them.
+        /// </summary>
+        public static readonly string ProfileFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Calbelia", "Profiles");
+        public static readonly string LinksFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Calbelia", "ProfileLinks.xml");
+
+        /// <summary>
+        /// The flight sticks and throttles that show their hardware icon.
+        /// </summary>
+        private static readonly ushort[] FlightPids = { Pid.X55_RhinoStick, Pid.X55_RhinoThrottle, Pid.X56_RhinoStick, Pid.X56_RhinoThrottle };
+
+        [STAThread]
+        public static void Main()
+        {
+            Language.RestoreLocalization();
+            ProfilerControlBase[] controls = Start(EditorPath(), ProfileFolder, LinksFile);
+            Application.Run();
+            foreach (ProfilerControlBase control in controls)
+            {
+                control.Close();
+            }
+        }
+
+        /// <summary>
+        /// Creates the profiler controls with their plugins and starts them.
+        /// </summary>
+        public static ProfilerControlBase[] Start(string editor, string profileFolder, string linksFile)
+        {
+            Icon unprofiled = BlankIcon();
+            Icon profiled = BlankIcon();
+
+            // Every device with a known alias; an empty name shows the device's own.
+            TorontoProfilerControl toronto = new TorontoProfilerControl();
+            foreach (Guid alias in Aliases.GetAliases().Keys)
+            {
+                toronto.AddSupportedAlias(alias);
+            }
+            toronto.AddPlugin(new DeviceProfiler(string.Empty, unprofiled, profiled, editor, profileFolder));
+            toronto.AddPlugin(new ProfileLinker(linksFile));
+            toronto.AddPlugin(new DeviceGroupProfiler(string.Empty, unprofiled, profiled, editor, profileFolder));
+
+            FightProfilerControl fight = new FightProfilerControl(device => device.Vid == Vid.GalraZo && Array.IndexOf(FlightPids, device.Pid) >= 0);
+            fight.AddPlugin(new FightDeviceProfiler(BlankIcon()));
+
+            toronto.Start();
+            fight.Start();
+            return new ProfilerControlBase[] { toronto, fight };
+        }
+
+        /// <summary>
+        /// The editor start's output, built beside this one: Pr0fileEditor/bin/(configuration)/net48.
+        /// </summary>
+        public static string EditorPath()
+        {
+            DirectoryInfo output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            return Path.Combine(output.Parent.Parent.Parent.Parent.FullName, "Pr0fileEditor", "bin", output.Parent.Name, output.Name, "Pr0fileEditor.exe");
+        }
+
+        /// <summary>
+        /// The tray artwork is not in the source: blank placeholders, each its own icon.
+        /// </summary>
+        private static Icon BlankIcon()
+        {
+            using (Bitmap bitmap = new Bitmap(16, 16))
+            {
+                return Icon.FromHandle(bitmap.GetHicon());
+            }
+        }
+    }
+}
