@@ -8,6 +8,7 @@ using Zalvazo;
 
 namespace Zalvazo.Tests.Foundation
 {
+    using File = System.IO.File;
     public class AnalyticsTests
     {
         /// <summary>

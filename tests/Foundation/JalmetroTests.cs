@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Zalvazo.Tests.Foundation
 {
+    using File = System.IO.File;
     public class JalmetroTests
     {
         [Fact]
