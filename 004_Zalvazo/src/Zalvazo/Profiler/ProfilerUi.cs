@@ -212,11 +212,13 @@ namespace Zalvazo.Profiler
 
 					A.ContextMenuStrip explorerContextMenu = BuildExplorerContextMenu(m_profileDirectory);
 
-					// Adding an item to another strip removes it from its old owner, so index 0
-					// always points to the next item to move.
+					// Each item is taken off the temporary strip before it is added (Mono's strips
+					// do not give it up on adding), so index 0 always points to the next item to move.
 					while (explorerContextMenu.Items.Count > 0)
 					{
-						m_notifyIcon.ContextMenuStrip.Items.Add(explorerContextMenu.Items[0]);
+						A.ToolStripItem item = explorerContextMenu.Items[0];
+						explorerContextMenu.Items.RemoveAt(0);
+						m_notifyIcon.ContextMenuStrip.Items.Add(item);
 					}
 
 					// Only the empty temporary strip is disposed; its moved items now belong to
