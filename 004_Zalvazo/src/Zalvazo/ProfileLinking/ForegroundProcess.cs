@@ -2,23 +2,10 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-namespace Zalvazo
-{
-    /// <summary>
-    /// user32 calls of both profiler tray UIs.
-    /// </summary>
-    internal static class SafeNativeMethods
-    {
-        [DllImport("user32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        internal static extern bool SetForegroundWindow(IntPtr hWnd);
-    }
-}
-
 namespace Zalvazo.Profiler.Plugins.SafeNativeMethods
 {
     /// <summary>
-    /// user32 calls of both profile linkers.
+    /// user32 functions the profile linkers poll the program in front with.
     /// </summary>
     internal static class ProfileLinker
     {
@@ -29,12 +16,13 @@ namespace Zalvazo.Profiler.Plugins.SafeNativeMethods
         private static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId);
 
         /// <summary>
-        /// The process owning the window in front, or null when there is none.
+        /// The process owning the foreground window; null when there is none or it has ended.
+        /// The caller disposes it.
         /// </summary>
         internal static Process GetProcessOfForegroundWindow()
         {
-            uint processId;
             IntPtr window = GetForegroundWindow();
+            uint processId;
             if (window == IntPtr.Zero || GetWindowThreadProcessId(window, out processId) == 0)
             {
                 return null;
@@ -45,7 +33,6 @@ namespace Zalvazo.Profiler.Plugins.SafeNativeMethods
             }
             catch (ArgumentException)
             {
-                // The process has already exited.
                 return null;
             }
         }
