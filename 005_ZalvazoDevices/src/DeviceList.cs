@@ -6,6 +6,7 @@ namespace Zalvazo.Devices
 	using System.Collections.ObjectModel;
 	using System.Globalization;
 	using System.Linq;
+	using System.Runtime.CompilerServices;
 	using System.Runtime.InteropServices;
 	using System.Text;
 	using System.Windows;
@@ -597,7 +598,7 @@ namespace Zalvazo.Devices
 		private IntPtr InstallWndProcHook()
 		{
 			// Without a WPF main window fall back to the hidden window
-			if ((Application.Current == null) || (Application.Current.MainWindow == null))
+			if ((Type.GetType(HiddenWindow.WpfApplication) == null) || !HasWpfMainWindow())
 			{
 				// Use the hidden window approach
 				m_windowHandle =  HiddenWindow.WindowHandle;
@@ -610,7 +611,7 @@ namespace Zalvazo.Devices
 			else
 			{
 				// Running inside WPF application
-				m_windowHandle = new WindowInteropHelper(Application.Current.MainWindow).Handle;
+				m_windowHandle = WpfMainWindowHandle();
 				InstallWndProcHook(m_windowHandle);
 			}
 
@@ -618,9 +619,31 @@ namespace Zalvazo.Devices
 		}
 
 		/// <summary>
+		/// The WPF parts stand in methods of their own: Mono has no WPF and cannot compile them.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static bool HasWpfMainWindow()
+		{
+			return (Application.Current != null) && (Application.Current.MainWindow != null);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static IntPtr WpfMainWindowHandle()
+		{
+			return new WindowInteropHelper(Application.Current.MainWindow).Handle;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void RemoveWpfHook()
+		{
+			HwndSource.FromHwnd(m_windowHandle).RemoveHook((HwndSourceHook)m_windowHook);
+		}
+
+		/// <summary>
 		/// Installs the hook into the window procedure chain, so we can listen for WM_DEVICECHANGE messages.
 		/// </summary>
 		/// <param name="handle">Handle to hook</param>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InstallWndProcHook(IntPtr handle)
 		{
 			// Only hook if this is the first time.
@@ -654,7 +677,7 @@ namespace Zalvazo.Devices
 					try
 					{
 						// Running inside WPF application
-						HwndSource.FromHwnd(m_windowHandle).RemoveHook((HwndSourceHook)m_windowHook);
+						RemoveWpfHook();
 					}
 					catch (NullReferenceException)
 					{

@@ -2,6 +2,7 @@ namespace Zalvazo.Devices
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Runtime.CompilerServices;
 	using System.Windows.Interop;
 
 	/// <summary>
@@ -10,22 +11,35 @@ namespace Zalvazo.Devices
 	/// </summary>
 	internal static class HiddenWindow
 	{
-		private static HwndSource s_window;
+		internal const string WpfApplication = "System.Windows.Application, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35";
+
+		private static object s_window;
 		private static readonly List<DeviceList> s_deviceLists = new List<DeviceList>();
 
+		/// <summary>
+		/// Zero without WPF (Mono): there is no window then, and device changes are not reported.
+		/// </summary>
 		internal static IntPtr WindowHandle
 		{
 			get
 			{
-				if (s_window == null)
-				{
-					HwndSourceParameters parameters = new HwndSourceParameters("HiddenWindow");
-					parameters.WindowStyle = 0;
-					s_window = new HwndSource(parameters);
-					s_window.AddHook(WindowProc);
-				}
-				return s_window.Handle;
+				if (Type.GetType(WpfApplication) == null)
+					return IntPtr.Zero;
+				return WpfWindowHandle();
 			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static IntPtr WpfWindowHandle()
+		{
+			if (s_window == null)
+			{
+				HwndSourceParameters parameters = new HwndSourceParameters("HiddenWindow");
+				parameters.WindowStyle = 0;
+				s_window = new HwndSource(parameters);
+				((HwndSource)s_window).AddHook(WindowProc);
+			}
+			return ((HwndSource)s_window).Handle;
 		}
 
 		internal static void AddDeviceList(DeviceList list)
