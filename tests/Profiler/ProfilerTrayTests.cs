@@ -102,10 +102,15 @@ namespace Zalvazo.Tests.Profiler
             return ((IList)Get(profiler, "m_controlList")).Cast<object>().Single();
         }
 
+        /// <summary>
+        /// Closes the controls and gives the tray threads a poll to leave their loops, so the
+        /// domain does not unload under them.
+        /// </summary>
         static void Close(ProfilerControlBase[] controls)
         {
             foreach (ProfilerControlBase control in controls)
                 control.Close();
+            Thread.Sleep(1000);
         }
 
         /// <summary>
