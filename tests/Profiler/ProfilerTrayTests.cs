@@ -38,7 +38,7 @@ namespace Zalvazo.Tests.Profiler
                 stub.Put("ioctl_a06.bin", new Guid(PedalsAlias).ToByteArray());
                 Directory.CreateDirectory(Path.Combine(stub.Dir, "profiles", "Sub"));
                 Directory.CreateDirectory(Path.Combine(stub.Dir, "other"));
-                foreach (string name in new[] { "profiles/A.pr0", "profiles/Sub/B.pr0", "other/C.pr0" })
+                foreach (string name in new[] { "profiles/A.pr0", "profiles/Sub/B.pr0", "other/Default.pr0" })
                     File.WriteAllText(Path.Combine(stub.Dir, name), "");
                 AppDomain domain = AppDomain.CreateDomain("profiler", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "false" });
                 try
@@ -175,7 +175,10 @@ namespace Zalvazo.Tests.Profiler
             object ui = StartTray(out ProfilerControlBase[] controls);
             ToolStripItemCollection items = OpenMenu(ui);
             Assert.Equal(new[] { "other", "Sub", "A", "", Pr0fileEditorForms.Localize.Clear }, items.Cast<ToolStripItem>().Select(i => i.Text ?? ""));
-            Assert.Equal(Dir("other/C.pr0"), ((ToolStripMenuItem)items[0]).DropDownItems[0].Tag);
+            // A profile named Default shows the localized label.
+            ToolStripItem byDefault = ((ToolStripMenuItem)items[0]).DropDownItems[0];
+            Assert.Equal(Pr0fileEditorForms.Localize.CalbeliaDefault, byDefault.Text);
+            Assert.Equal(Dir("other/Default.pr0"), byDefault.Tag);
             Assert.Equal(Dir("profiles/Sub/B.pr0"), ((ToolStripMenuItem)items[1]).DropDownItems[0].Tag);
             Close(controls);
         }
