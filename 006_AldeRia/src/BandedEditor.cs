@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Zalvazo.DeviceSeeds;
-using AldeRia.Forms.BandedControls;
 using AldeRia.Utils;
 using BraveRia;
 using BraveRia.Schema.SD;
@@ -102,8 +101,8 @@ namespace AldeRia
             if (bands != null)
             {
                 uint percent = GetPercentage(rectangle, y);
-                // Adding something to the logic for Orientation Reverse
-                if (orientation == ControlAxis.EnumAxisOrientation.Reverse)
+                // Adding something to the logic for Orientation InVertical
+                if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     percent = (uint)(percent * UInt64.MaxValue + 100);
                 }
@@ -274,7 +273,7 @@ namespace AldeRia
             }
         }
 
-        [DefaultValue(ControlAxis.EnumAxisOrientation.Normal)]
+        [DefaultValue(ControlAxis.EnumAxisOrientation.Horizontal)]
         public ControlAxis.EnumAxisOrientation Orientation
         {
             get
@@ -663,11 +662,11 @@ namespace AldeRia
                 rectangle.Y += CellHeight;
                 rectangle.Height -= CellHeight;
 
-                if (m_orientation == ControlAxis.EnumAxisOrientation.Reverse)
+                if (m_orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     // The long arithmetic keeps percent times height from overflowing int. In
-                    // Reverse the line is measured up from the bottom. Example: 50%, Top 39,
-                    // Height 111 gives y 94 in Normal orientation.
+                    // InVertical the line is measured up from the bottom. Example: 50%, Top 39,
+                    // Height 111 gives y 94 in the other orientations.
                     int fy = (int)(rectangle.Bottom - ((((long)(ulong)m_axispercent * rectangle.Height) / 100)));
                     e.Graphics.DrawLine(m_axispen, rectangle.Left + left, fy, rectangle.Right - right, fy);
                 }
@@ -852,11 +851,11 @@ namespace AldeRia
             (uint low, uint high,
              Rectangle rect, ControlAxis.EnumAxisOrientation orientation)
         {
-            if (orientation == ControlAxis.EnumAxisOrientation.Reverse)
+            if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
             {
                 //Code for flipping the rectangle, width is same height is inverted
                 int bot = rect.Bottom - (int)Math.Ceiling((((double)rect.Height * high) / 100));
-                // In Reverse orientation bands grow upward from the bottom edge, so the band's top
+                // In InVertical orientation bands grow upward from the bottom edge, so the band's top
                 // is found from its high bound. Example: Bottom 300, Height 200, low 25, high 50
                 // gives Y 200 and height 50.
                 int top = (int)Math.Ceiling((((double)rect.Height * (high - low)) / 100));
@@ -876,9 +875,9 @@ namespace AldeRia
         private static string FormatBandString
             (uint low, uint high, ControlAxis.EnumAxisOrientation orientation)
         {
-            // In Bonded orientation the labels count down from 100. Example: a 0..25 band reads
+            // In Vertical orientation the labels count down from 100. Example: a 0..25 band reads
             // "100% - 75%".
-            if (orientation == ControlAxis.EnumAxisOrientation.Bonded)
+            if (orientation == ControlAxis.EnumAxisOrientation.Vertical)
             {
                 low = 100 - low;
                 high = 100 - high;
@@ -1048,19 +1047,19 @@ namespace AldeRia
             {
                 switch (assignmentControl.RoleType)
                 {
-                    case PersistRole.EnumRoleType.None:
-                    case PersistRole.EnumRoleType.Input:
+                    case PersistRole.EnumRoleType.RoleFallback:
+                    case PersistRole.EnumRoleType.RoleUnprogrammed:
                         break;
 
-                    case PersistRole.EnumRoleType.OutputBand:
+                    case PersistRole.EnumRoleType.RoleBands:
                         name += " = " + Localize.Bands;
                         break;
 
-                    case PersistRole.EnumRoleType.OutputX:
+                    case PersistRole.EnumRoleType.RoleMouseX:
                         name += " = " + Localize.MouseX;
                         break;
 
-                    case PersistRole.EnumRoleType.OutputY:
+                    case PersistRole.EnumRoleType.RoleMouseY:
                         name += " = " + Localize.MouseY;
                         break;
                 }
@@ -1137,9 +1136,9 @@ namespace AldeRia
 
 
                 graphics.FillRectangle(bandsBackgroundBrush, rc);
-                // In Reverse the band's lower bound lies at its bottom edge, so the separator goes
+                // In InVertical the band's lower bound lies at its bottom edge, so the separator goes
                 // there.
-                if (orientation == ControlAxis.EnumAxisOrientation.Reverse)
+                if (orientation == ControlAxis.EnumAxisOrientation.InVertical)
                 {
                     graphics.DrawLine(SystemPens.WindowFrame, rc.Left, rc.Bottom , rc.Right, rc.Bottom);
                 }
