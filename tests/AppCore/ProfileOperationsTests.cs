@@ -6,10 +6,6 @@ using Xunit;
 using Zalvazo.File;
 using Zalvazo.ProfileControl;
 
-// The program's schema, event hub and ProfileParts are process-wide singletons that one thread
-// uses at a time (two profiles read at once fail), so the tests run one after another.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Zalvazo.Tests.AppCore
 {
     public class ProfileOperationsTests
