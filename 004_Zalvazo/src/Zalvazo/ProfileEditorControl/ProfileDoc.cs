@@ -1,0 +1,213 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using BraveRia;
+using BraveRia.Schema.SD;
+using ValnoVio;
+using Zalvazo.CustomArgs;
+using Zalvazo.DeviceSeeds;
+using Zalvazo.File;
+using Zalvazo.ProfileControl;
+using Zalvazo.ProfileEvents;
+
+namespace Zalvazo.ProfileEditorControl
+{
+    /// <summary>
+    /// The profile the editor holds: a Doc over an SDFile whose New, Open, Save, Save As and Close
+    /// go through DocFileOps. Any change to the profile marks it dirty, and each profile that opens
+    /// or is created is announced through NewProfileData.
+    /// </summary>
+    public class ProfileDoc : IDocFileOpsParams, IFileDialogSettings
+    {
+        private static readonly ProfileDoc s_instance = new ProfileDoc();
+
+        private readonly SDFile m_file = new SDFile();
+        private readonly Doc m_doc;
+        private string m_openPath;
+        private Base m_closedRoot;
+        private bool m_closedDirty;
+
+        private ProfileDoc()
+        {
+            m_doc = new Doc(m_file);
+            EventsInstance.Events.ShiftStateAdded.Register(delegate { m_doc.Dirty(); });
+            EventsInstance.Events.ShiftStateDeleted.Register(delegate { m_doc.Dirty(); });
+            EventsInstance.Events.ShiftStateDataChange.Register(delegate { m_doc.Dirty(); });
+            EventsInstance.Events.ControlDataChange.Register(delegate { m_doc.Dirty(); });
+        }
+
+        public static ProfileDoc Instance
+        {
+            get { return s_instance; }
+        }
+
+        /// <summary>
+        /// The editor holds one document, its profile.
+        /// </summary>
+        public ProfileDoc Profile
+        {
+            get { return this; }
+        }
+
+        public IDoc Doc
+        {
+            get { return m_doc; }
+        }
+
+        public bool IsDirty
+        {
+            get { return m_doc.Title.IsDirty; }
+        }
+
+        public BraveRia.Schema.SD.Profile Root
+        {
+            get { return m_file.Root as BraveRia.Schema.SD.Profile; }
+        }
+
+        /// <summary>
+        /// The first controller of the profile, the one the editor shows.
+        /// </summary>
+        public Controller Controller
+        {
+            get { return Root == null ? null : Root.FindChildRecursive(Controller.StaticTag) as Controller; }
+        }
+
+        public IFileDialogSettings FileDialogSettings
+        {
+            get { return this; }
+        }
+
+        public bool New()
+        {
+            return DocFileOps.New(this);
+        }
+
+        public bool Open()
+        {
+            return DocFileOps.Open(this);
+        }
+
+        /// <summary>
+        /// Opens a named file without a dialog (the command line); a file that is not a profile
+        /// leaves the current document as it was.
+        /// </summary>
+        public bool Open(string path)
+        {
+            if (m_doc.Open(path))
+            {
+                OnNewDoc();
+                return true;
+            }
+            NotAProfile(path);
+            return false;
+        }
+
+        public bool Save()
+        {
+            return DocFileOps.Save(this);
+        }
+
+        public bool SaveAs()
+        {
+            return DocFileOps.SaveAs(this);
+        }
+
+        public bool Close()
+        {
+            return DocFileOps.Close(this);
+        }
+
+        public DialogResult PromptWantSaveDirtyDoc()
+        {
+            string name = m_doc.Title.HasTitle ? Path.GetFileName(m_doc.Title.Path) : "Untitled";
+            return MessageBox.Show("Save the changes to " + name + "?", "Profile Editor", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+        }
+
+        public bool FileSaveFailed()
+        {
+            MessageBox.Show("The profile could not be saved.", "Profile Editor", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return false;
+        }
+
+        /// <summary>
+        /// DocFileOps has closed the current profile before trying the new file, so it is put
+        /// back as it was, path and changes included.
+        /// </summary>
+        public bool FileOpenFailed()
+        {
+            NotAProfile(m_openPath);
+            if (m_closedRoot == null)
+            {
+                return false;
+            }
+            string path = m_doc.Title.Path;
+            m_doc.New();
+            m_doc.Title.Path = path;
+            m_file.Root = m_closedRoot;
+            if (m_closedDirty)
+            {
+                m_doc.Dirty();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A new document has no profile yet: it gets one, with the seed's controller when the
+        /// controller DLL installed one.
+        /// </summary>
+        public void OnNewDoc()
+        {
+            if (Root == null)
+            {
+                m_file.Root = BraveRia.Schema.SD.Profile.CreateNode(null);
+                if (Seeds.Instance.CurSeed.Controller != null)
+                {
+                    Seeds.Instance.CurSeed.AddTo(m_file.Root);
+                }
+            }
+            ProfileParts.Instance.Profile = Root;
+            EventsInstance.Events.NewProfileData.Broadcast(new NewProfileDataArgs(Root, Controller));
+        }
+
+        public void OnSavingDoc(string path)
+        {
+            Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.AppSaveProfile, path);
+        }
+
+        public void OnClosingDoc()
+        {
+            m_closedRoot = m_file.Root;
+            m_closedDirty = m_doc.Title.IsDirty;
+        }
+
+        public void BeforeShowFileOpenDialog(OpenFileDialog ofd)
+        {
+            ofd.Filter = FileFilter;
+        }
+
+        public void AfterShowFileOpenDialog(OpenFileDialog ofd)
+        {
+            m_openPath = ofd.FileName;
+        }
+
+        public void BeforeShowFileSaveDialog(SaveFileDialog sfd)
+        {
+            sfd.Filter = FileFilter;
+            sfd.DefaultExt = Folders.Pr0fileExtension;
+        }
+
+        public void AfterShowFileSaveDialog(SaveFileDialog sfd)
+        {
+        }
+
+        private static string FileFilter
+        {
+            get { return "Profiles (*." + Folders.Pr0fileExtension + ")|*." + Folders.Pr0fileExtension + "|All files (*.*)|*.*"; }
+        }
+
+        private static void NotAProfile(string path)
+        {
+            MessageBox.Show(Path.GetFileName(path) + " is not a profile.", "Profile Editor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+    }
+}
