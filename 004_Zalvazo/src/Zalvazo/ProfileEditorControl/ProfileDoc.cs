@@ -207,7 +207,7 @@ namespace Zalvazo.ProfileEditorControl
 
         private static void NotAProfile(string path)
         {
-            MessageBox.Show(Path.GetFileName(path) + " is not a profile.", "Profile Editor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(Path.GetFileName(path) + " is not a profile.", "Not a profile", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 }

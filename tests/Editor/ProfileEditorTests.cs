@@ -1,0 +1,213 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Pr0fileEditorForms;
+using Xunit;
+using Zalvazo.CustomArgs;
+using Zalvazo.ProfileEditorControl;
+using Zalvazo.ProfileEvents;
+
+namespace Zalvazo.Tests.Editor
+{
+    using File = System.IO.File;
+
+    /// <summary>
+    /// The editor window over ProfileDoc, driven through its File menu; its dialogs are answered as
+    /// a person would, from a timer that runs inside their modal loop. Each test runs in a domain
+    /// whose entry is a program, as Analytics needs (see AnalyticsTests).
+    /// </summary>
+    public class ProfileEditorTests
+    {
+        static readonly string Sample = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../samples/RudderPedals.pr0"));
+
+        static AppDomain ProgramDomain()
+        {
+            return AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "false" });
+        }
+
+        static void InProgramDomain(CrossAppDomainDelegate test)
+        {
+            AppDomain domain = ProgramDomain();
+            domain.ExecuteAssembly(new Uri(typeof(ProfileEditorTests).Assembly.CodeBase).LocalPath);
+            domain.DoCallBack(test);
+            AppDomain.Unload(domain);
+        }
+
+        static EditorForm OpenSample()
+        {
+            Assert.True(ProfileDoc.Instance.Open(Sample));
+            EditorForm editor = new EditorForm(null, null);
+            editor.Show();
+            return editor;
+        }
+
+        static void Close(EditorForm editor)
+        {
+            if (ProfileDoc.Instance.IsDirty)
+                WhenDialogShows(dialog => dialog.DialogResult = DialogResult.No);
+            editor.Close();
+        }
+
+        static void Click(EditorForm editor, string item)
+        {
+            ToolStripMenuItem file = (ToolStripMenuItem)editor.MainMenuStrip.Items[0];
+            file.DropDownItems.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == item).PerformClick();
+        }
+
+        static void WhenDialogShows(Action<Form> answer)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (dialog != null)
+                {
+                    timer.Dispose();
+                    answer(dialog);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>Types the name into a file dialog and presses its accept button.</summary>
+        static void EnterFileName(Form dialog, string path, string accept)
+        {
+            Control[] all = Descendants(dialog).ToArray();
+            all.Last(c => c.GetType() == typeof(ComboBox)).Text = path;
+            all.OfType<Button>().First(b => b.Text.Replace("&", "") == accept).PerformClick();
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        static string TempDir()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        }
+
+        [Fact]
+        public void StartWithTheSampleOpensTheWindowTitledAfterItAndReportsTheLaunch()
+        {
+            string dir = TempDir();
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            File.Copy(Path.Combine(bin, "Pr0fileEditor.exe"), Path.Combine(dir, "Pr0fileEditor.exe"));
+            Directory.CreateDirectory(Path.Combine(dir, "laclient"));
+            File.Copy(Path.Combine(bin, "laclient", "laclient.exe"), Path.Combine(dir, "laclient", "laclient.exe"));
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Calbelia\Zalvazo\LAClient").SetValue("{37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d}", 1);
+            // The parser reads a leading '/' as a switch, so the path is given relative.
+            string sample = Uri.UnescapeDataString(new Uri(Environment.CurrentDirectory + "/").MakeRelativeUri(new Uri(Sample)).ToString());
+
+            AppDomain domain = ProgramDomain();
+            domain.DoCallBack(CloseWhenShown);
+            domain.ExecuteAssembly(Path.Combine(dir, "Pr0fileEditor.exe"), new[] { sample });
+            string title = (string)domain.GetData("title");
+            AppDomain.Unload(domain);
+
+            Assert.Equal("RudderPedals - Profile Editor", title);
+            string log = Path.Combine(dir, "laclient", "laclient.log");
+            for (int i = 0; i < 50 && !File.Exists(log); i++)
+                Thread.Sleep(100);
+            Assert.Contains(File.ReadAllLines(log), l => l.Contains("\"Profile Editor\"") && l.Contains("\"Open Profile\""));
+            Directory.Delete(dir, true);
+        }
+
+        static void CloseWhenShown()
+        {
+            Application.Idle += delegate
+            {
+                Form editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                if (editor != null)
+                {
+                    AppDomain.CurrentDomain.SetData("title", editor.Text);
+                    editor.Close();
+                }
+            };
+        }
+
+        [Fact]
+        public void SaveAsWritesACopyThatReadsBack() => InProgramDomain(SaveAs);
+
+        static void SaveAs()
+        {
+            EditorForm editor = OpenSample();
+            string dir = TempDir();
+            string copy = Path.Combine(dir, "Copy.pr0");
+            WhenDialogShows(dialog => EnterFileName(dialog, copy, "Save"));
+            Click(editor, "Save As...");
+
+            Assert.Equal("Copy - Profile Editor", editor.Text);
+            Assert.True(ProfileDoc.Instance.Open(copy));
+            Assert.Equal("Rudder pedals sample", ProfileDoc.Instance.Root.Name);
+            Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), ProfileDoc.Instance.Controller.Guid);
+            Close(editor);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void NewGivesAnUntitledProfile() => InProgramDomain(New);
+
+        static void New()
+        {
+            EditorForm editor = OpenSample();
+            NewProfileDataArgs raised = null;
+            EventsInstance.Events.NewProfileData.Register(args => raised = args);
+            Click(editor, "New");
+
+            Assert.Equal("Untitled - Profile Editor", editor.Text);
+            Assert.False(ProfileDoc.Instance.Doc.Title.HasTitle);
+            Assert.False(ProfileDoc.Instance.IsDirty);
+            Assert.Same(ProfileDoc.Instance.Root, raised.Profile);
+            Assert.Null(ProfileDoc.Instance.Controller);
+            Close(editor);
+        }
+
+        [Fact]
+        public void CloseOnAChangedProfileAsksToSave() => InProgramDomain(CloseChanged);
+
+        static void CloseChanged()
+        {
+            EditorForm editor = OpenSample();
+            EventsInstance.Events.ControlDataChange.Broadcast(new ControlDataChangeArgs(ProfileDoc.Instance.Controller));
+            Assert.True(ProfileDoc.Instance.IsDirty);
+
+            string asked = null;
+            WhenDialogShows(dialog => { asked = dialog.Text; dialog.DialogResult = DialogResult.Cancel; });
+            Click(editor, "Close");
+
+            Assert.Equal("Profile Editor", asked);
+            Assert.True(editor.Visible);
+            Assert.True(ProfileDoc.Instance.Doc.Title.IsOpen && ProfileDoc.Instance.IsDirty);
+            Close(editor);
+        }
+
+        [Fact]
+        public void OpeningAFileThatIsNotAProfileSaysSoAndKeepsTheCurrentOne() => InProgramDomain(OpenNotAProfile);
+
+        static void OpenNotAProfile()
+        {
+            EditorForm editor = OpenSample();
+            string dir = TempDir();
+            string notes = Path.Combine(dir, "notes.pr0");
+            File.WriteAllText(notes, "These are notes, not a profile.");
+            BraveRia.Schema.SD.Profile current = ProfileDoc.Instance.Root;
+            string said = null;
+            WhenDialogShows(dialog =>
+            {
+                WhenDialogShows(message => { said = message.Text; message.DialogResult = DialogResult.OK; });
+                EnterFileName(dialog, notes, "Open");
+            });
+            Click(editor, "Open...");
+
+            Assert.Equal("Not a profile", said);
+            Assert.Same(current, ProfileDoc.Instance.Root);
+            Assert.Equal("RudderPedals - Profile Editor", editor.Text);
+            Assert.True(ProfileDoc.Instance.Doc.Title.IsOpen);
+            Close(editor);
+            Directory.Delete(dir, true);
+        }
+    }
+}
