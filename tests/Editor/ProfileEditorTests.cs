@@ -92,27 +92,26 @@ namespace Zalvazo.Tests.Editor
         [Fact]
         public void StartWithTheSampleOpensTheWindowTitledAfterItAndReportsTheLaunch()
         {
-            string dir = TempDir();
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            File.Copy(Path.Combine(bin, "Pr0fileEditor.exe"), Path.Combine(dir, "Pr0fileEditor.exe"));
-            Directory.CreateDirectory(Path.Combine(dir, "laclient"));
-            File.Copy(Path.Combine(bin, "laclient", "laclient.exe"), Path.Combine(dir, "laclient", "laclient.exe"));
-            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Calbelia\Zalvazo\LAClient").SetValue("{37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d}", 1);
+            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "laclient", "laclient.log");
+            File.Delete(log);
+            using (Microsoft.Win32.RegistryKey optIn = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Calbelia\Zalvazo\LAClient"))
+            {
+                optIn.SetValue("{37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d}", 1);
+                optIn.Flush();
+            }
             // The parser reads a leading '/' as a switch, so the path is given relative.
             string sample = Uri.UnescapeDataString(new Uri(Environment.CurrentDirectory + "/").MakeRelativeUri(new Uri(Sample)).ToString());
 
             AppDomain domain = ProgramDomain();
             domain.DoCallBack(CloseWhenShown);
-            domain.ExecuteAssembly(Path.Combine(dir, "Pr0fileEditor.exe"), new[] { sample });
+            domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pr0fileEditor.exe"), new[] { sample });
             string title = (string)domain.GetData("title");
             AppDomain.Unload(domain);
 
             Assert.Equal("RudderPedals - Profile Editor", title);
-            string log = Path.Combine(dir, "laclient", "laclient.log");
             for (int i = 0; i < 50 && !File.Exists(log); i++)
                 Thread.Sleep(100);
             Assert.Contains(File.ReadAllLines(log), l => l.Contains("\"Profile Editor\"") && l.Contains("\"Open Profile\""));
-            Directory.Delete(dir, true);
         }
 
         static void CloseWhenShown()
