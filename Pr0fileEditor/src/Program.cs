@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using BraveRia.Schema.SD;
 using Jalmetro.CommandLine;
 using Zalvazo;
 using Zalvazo.File;
@@ -25,6 +24,7 @@ namespace Pr0fileEditorForms
             CommandLineEntry link = new CommandLineEntry(CommandType.Flag, "l");
             CommandLineEntry profile = new CommandLineEntry(CommandType.Value);
             parser.Entries.Add(link);
+            // The link takes its own entry, so that it is not read as the profile.
             parser.Entries.Add(new CommandLineEntry(CommandType.Value) { MustFollowEntry = link });
             parser.Entries.Add(profile);
             parser.Parse();
@@ -62,7 +62,17 @@ namespace Pr0fileEditorForms
             {
                 return null;
             }
-            Type deviceClass = ViewHelpers.GetDeviceClass(Assembly.LoadFile(dll));
+            Assembly asm = Assembly.LoadFile(dll);
+            Type deviceClass;
+            try
+            {
+                deviceClass = ViewHelpers.GetDeviceClass(asm);
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Without WPF (Mono) the DLL's WPF types do not load; its device class does.
+                deviceClass = Array.Find(e.Types, t => t != null && t.GetInterface("IProfileDevice") != null);
+            }
             IProfileDevice device = deviceClass == null ? null : Activator.CreateInstance(deviceClass) as IProfileDevice;
             IControllerDllContainsSeed seed = device as IControllerDllContainsSeed;
             if (seed != null)
