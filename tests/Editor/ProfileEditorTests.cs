@@ -31,8 +31,28 @@ namespace Zalvazo.Tests.Editor
         {
             AppDomain domain = ProgramDomain();
             domain.ExecuteAssembly(new Uri(typeof(ProfileEditorTests).Assembly.CodeBase).LocalPath);
-            domain.DoCallBack(test);
+            Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+            string failure = runner.Run(test);
             AppDomain.Unload(domain);
+            if (failure != null)
+                throw new Xunit.Sdk.XunitException(failure);
+        }
+
+        /// <summary>Brings a failure back as text: xunit's exceptions do not cross domains.</summary>
+        public class Runner : MarshalByRefObject
+        {
+            public string Run(CrossAppDomainDelegate test)
+            {
+                try
+                {
+                    test();
+                    return null;
+                }
+                catch (Exception e)
+                {
+                    return e.ToString();
+                }
+            }
         }
 
         static EditorForm OpenSample()
