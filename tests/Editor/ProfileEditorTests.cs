@@ -109,16 +109,30 @@ namespace Zalvazo.Tests.Editor
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         }
 
-        [Fact]
-        public void StartWithTheSampleOpensTheWindowTitledAfterItAndReportsTheLaunch()
+        /// <summary>Opts the sample's controller in to analytics and empties the client's log.</summary>
+        static string OptIn()
         {
-            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "laclient", "laclient.log");
-            File.Delete(log);
             using (Microsoft.Win32.RegistryKey optIn = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Calbelia\Zalvazo\LAClient"))
             {
                 optIn.SetValue("{37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d}", 1);
                 optIn.Flush();
             }
+            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "laclient", "laclient.log");
+            File.Delete(log);
+            return log;
+        }
+
+        static string[] Logged(string log)
+        {
+            for (int i = 0; i < 50 && !File.Exists(log); i++)
+                Thread.Sleep(100);
+            return File.ReadAllLines(log);
+        }
+
+        [Fact]
+        public void StartWithTheSampleOpensTheWindowTitledAfterItAndReportsTheLaunch()
+        {
+            string log = OptIn();
             // The parser reads a leading '/' as a switch, so the path is given relative.
             string sample = Uri.UnescapeDataString(new Uri(Environment.CurrentDirectory + "/").MakeRelativeUri(new Uri(Sample)).ToString());
 
@@ -129,9 +143,7 @@ namespace Zalvazo.Tests.Editor
             AppDomain.Unload(domain);
 
             Assert.Equal("RudderPedals - Profile Editor", title);
-            for (int i = 0; i < 50 && !File.Exists(log); i++)
-                Thread.Sleep(100);
-            Assert.Contains(File.ReadAllLines(log), l => l.Contains("\"Profile Editor\"") && l.Contains("\"Open Profile\""));
+            Assert.Contains(Logged(log), l => l.Contains("\"Profile Editor\"") && l.Contains("\"Open Profile\""));
         }
 
         static void CloseWhenShown()
@@ -148,11 +160,17 @@ namespace Zalvazo.Tests.Editor
         }
 
         [Fact]
-        public void SaveAsWritesACopyThatReadsBack() => InProgramDomain(SaveAs);
+        public void SaveAsWritesACopyThatReadsBackAndIsReported()
+        {
+            string log = OptIn();
+            InProgramDomain(SaveAs);
+            Assert.Contains(Logged(log), l => l.Contains("Copy.pr0"));
+        }
 
         static void SaveAs()
         {
             EditorForm editor = OpenSample();
+            Analytics.Instance.Open("Profile Editor", ProfileDoc.Instance.Controller.Guid);
             string dir = TempDir();
             string copy = Path.Combine(dir, "Copy.pr0");
             WhenDialogShows(dialog => EnterFileName(dialog, copy, "Save"));
@@ -163,6 +181,7 @@ namespace Zalvazo.Tests.Editor
             Assert.Equal("Rudder pedals sample", ProfileDoc.Instance.Root.Name);
             Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), ProfileDoc.Instance.Controller.Guid);
             Close(editor);
+            Analytics.Instance.Terminate();
             Directory.Delete(dir, true);
         }
 
