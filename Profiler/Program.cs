@@ -17,7 +17,7 @@ namespace Zalvazo.Profiler
     public static class Program
     {
         /// <summary>
-        /// The profiles, and the program-to-profile links the editor keeps beside them.
+        /// The user's profiles, and the links of programs to profiles, under the maker's name.
         /// </summary>
         public static readonly string ProfileFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Calbelia", "Profiles");
         public static readonly string LinksFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Calbelia", "ProfileLinks.xml");
