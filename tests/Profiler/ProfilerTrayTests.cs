@@ -230,28 +230,66 @@ namespace Zalvazo.Tests.Profiler
             }
         }
 
+        /// <summary>
+        /// A program whose own file name ends in .exe, as a linked program's does.
+        /// </summary>
+        static Process StartProgram(string name)
+        {
+            File.Copy("/bin/sleep", Dir(name));
+            Process.Start("chmod", "+x " + Dir(name)).WaitForExit();
+            return Process.Start(Dir(name), "30");
+        }
+
+        static void ToFront(Process program) => File.WriteAllText(Dir("foreground.txt"), program.Id.ToString());
+
+        /// <summary>
+        /// Starts the tray with the links file given and the device on profile A, past the
+        /// linker's first reading of the links.
+        /// </summary>
+        static ProfilerControlBase[] StartLinked(params ProfileLink[] links)
+        {
+            using (FileStream stream = File.Create(Dir("links.xml")))
+                new XmlSerializer(typeof(List<ProfileLink>)).Serialize(stream, new List<ProfileLink>(links));
+            Call(StartTray(out ProfilerControlBase[] controls), "SetProfile", Dir("profiles/A.pr0"));
+            Thread.Sleep(1500);
+            return controls;
+        }
+
         [Fact]
         public void ALinkedProgramInFrontSwitchesTheProfileAndTheEarlierOneComesBack() => Run(nameof(Linked));
 
         static void Linked()
         {
-            // An executable whose own file name ends in .exe, as a linked program's does.
-            File.Copy("/bin/sleep", Dir("game.exe"));
-            Process.Start("chmod", "+x " + Dir("game.exe")).WaitForExit();
-            using (Process game = Process.Start(Dir("game.exe"), "30"))
+            using (Process game = StartProgram("game.exe"))
             {
-                using (FileStream stream = File.Create(Dir("links.xml")))
-                    new XmlSerializer(typeof(List<ProfileLink>)).Serialize(stream, new List<ProfileLink> { new ProfileLink(Dir("game.exe"), Dir("profiles/Sub/B.pr0")) });
-                object ui = StartTray(out ProfilerControlBase[] controls);
-                Call(ui, "SetProfile", Dir("profiles/A.pr0"));
-                Thread.Sleep(1500);
-
-                File.WriteAllText(Dir("foreground.txt"), game.Id.ToString());
+                ProfilerControlBase[] controls = StartLinked(new ProfileLink(Dir("game.exe"), Dir("profiles/Sub/B.pr0")));
+                ToFront(game);
                 Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/Sub/B.pr0")));
-                File.WriteAllText(Dir("foreground.txt"), Process.GetCurrentProcess().Id.ToString());
+                ToFront(Process.GetCurrentProcess());
                 Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/A.pr0")));
                 Close(controls);
                 game.Kill();
+            }
+        }
+
+        [Fact]
+        public void GoingFromOneLinkedProgramToAnotherKeepsTheProfileFromBeforeBoth() => Run(nameof(TwoLinked));
+
+        static void TwoLinked()
+        {
+            using (Process game = StartProgram("game.exe"))
+            using (Process sim = StartProgram("sim.exe"))
+            {
+                ProfilerControlBase[] controls = StartLinked(new ProfileLink(Dir("game.exe"), Dir("profiles/Sub/B.pr0")), new ProfileLink(Dir("sim.exe"), Dir("other/Default.pr0")));
+                ToFront(game);
+                Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/Sub/B.pr0")));
+                ToFront(sim);
+                Assert.True(Within(2000, () => DeviceProfile() == Dir("other/Default.pr0")));
+                ToFront(Process.GetCurrentProcess());
+                Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/A.pr0")));
+                Close(controls);
+                game.Kill();
+                sim.Kill();
             }
         }
 
