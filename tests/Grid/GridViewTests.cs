@@ -111,11 +111,12 @@ namespace Zalvazo.Tests.Grid
             return ((CellBase)cell).ControlRectangle;
         }
 
-        static void Press(Control control, Point point, MouseButtons button)
+        static void Press(Control control, Point point, MouseButtons button, bool doEvents = true)
         {
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(control, new object[] {new MouseEventArgs(button, 1, point.X, point.Y, 0)});
-            DoEvents();
+            if (doEvents)
+                DoEvents();
         }
 
         // The context menu a click opened (Mono keeps it as the keyboard capture).
@@ -252,7 +253,8 @@ namespace Zalvazo.Tests.Grid
         public void PicksAFallbackShift()
         {
             // the fallback row lies below the name row
-            Press(m_grid.GridHeader, new Point(20, CellBase.EditHeight + 8), MouseButtons.Left);
+            // the drop list never lets its paint message go, so the message loop waits until it is closed
+            Press(m_grid.GridHeader, new Point(20, CellBase.EditHeight + 8), MouseButtons.Left, false);
             var list = m_grid.GridHeader.Controls.OfType<ComboBox>().Single();
             list.SelectedIndex = list.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "Shifted");
             SaveAndReopen();
