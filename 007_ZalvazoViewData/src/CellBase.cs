@@ -81,8 +81,10 @@ namespace Zalvazo.ViewData
         {
             get
             {
+                NodeControl control = TemplateHid as NodeControl;
                 BaseHidName named = TemplateHid as BaseHidName;
-                return named == null || named.Name == null ? string.Empty : named.Name;
+                string name = control != null ? control.Name : named != null ? named.Name : null;
+                return name ?? string.Empty;
             }
         }
 
