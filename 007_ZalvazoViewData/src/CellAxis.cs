@@ -1167,6 +1167,7 @@ namespace Zalvazo.ViewData
                 // A new Directional node starts with sensitivity 29, within the slider's range of
                 // 1 to 60. EditDirectionalData uses the same value.
                 directional.Sensitivity = 29;
+                directional.Save = true;
             }
 
             CellControl.RoleType = SD.PersistRole.EnumRoleType.RoleDirectional;

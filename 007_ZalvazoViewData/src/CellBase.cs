@@ -570,11 +570,13 @@ namespace Zalvazo.ViewData
             if (args.DirectionalUp != null)
             {
                 args.DirectionalUp.Up = action.Guid;
+                args.DirectionalUp.Save = true;
                 return args.DirectionalUp;
             }
             if (args.DirectionalDown != null)
             {
                 args.DirectionalDown.Down = action.Guid;
+                args.DirectionalDown.Save = true;
                 return args.DirectionalDown;
             }
             Band band = args.BandData;

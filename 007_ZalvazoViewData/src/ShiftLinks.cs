@@ -57,6 +57,7 @@ namespace Zalvazo.ViewData
                 if (control == null)
                 {
                     control = template.CloneEnsureSave(assignments) as NodeControl;
+                    control.Name = null;
                     ControlProgrammable programmable = control as ControlProgrammable;
                     if (programmable != null)
                         programmable.RoleType = PersistRole.EnumRoleType.RoleFallback;

@@ -239,6 +239,26 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
+        public void SetsADirectionalSensitivity()
+        {
+            ICell cell = Cell(Column("Normal"), ToeBrake);
+            Press(Body, Rect(cell).Location + new Size(10, 10), MouseButtons.Right);
+            MenuItem(Pr0fileEditorForms.Localize.DirectionalAxis).PerformClick();
+            // the slider follows the label on the data row of the axis
+            int label = TextRenderer.MeasureText(Pr0fileEditorForms.Localize.Sensitivity, SystemFonts.DefaultFont).Width;
+            Press(Body, Rect(cell).Location + new Size(label + 20, CellBase.EditHeight + 10), MouseButtons.Left);
+            var slider = Body.Controls.OfType<AldeRia.DirectionalSensitivitySlider>().Single();
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(slider, new object[] {new MouseEventArgs(MouseButtons.Left, 1, slider.Width / 4, 5, 0)});
+            DoEvents();
+            SaveAndReopen();
+            var axis = (ControlAxis)Column("Normal").ShiftState.FindControl(ToeBrake);
+            Assert.Equal(PersistRole.EnumRoleType.RoleDirectional, axis.RoleType);
+            // a quarter along the 1 to 60 slider, moved from the 29 the axis started with
+            Assert.InRange(((Directional)axis.FindChild(Directional.StaticTag)).Sensitivity, 14u, 17u);
+        }
+
+        [Fact]
         public void SetsAHatTo4Way()
         {
             ICell cell = Cell(Column("Normal"), HatHid);
