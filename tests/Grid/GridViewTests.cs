@@ -200,7 +200,9 @@ namespace Zalvazo.Tests.Grid
                     b.Controls.OfType<Button>().First(x => x.DialogResult == DialogResult.OK).PerformClick();
                 });
             });
-            ((NewHeaderCell)m_grid.DataGrid.NewShiftColumn.Header).CreateShiftState(m_form);
+            // the "create shift state" button sits at the bottom right of the last column's header
+            int right = m_grid.DataGrid.Columns.Sum(c => c.Width + 1) + m_grid.DataGrid.NewShiftColumn.Width;
+            Press(m_grid.GridHeader, new Point(right - 10, m_grid.GridHeader.Height - 12), MouseButtons.Left);
             Assert.Equal(new[] {"Normal", "Shifted", "Braking"}, m_grid.DataGrid.Columns.Select(c => c.ShiftState.Name));
             Assert.Equal(7, Column("Braking").CellCount);
             Assert.Null(Shifts.ClashesWithSelectionSet(Column("Braking").ShiftState));
