@@ -228,16 +228,23 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
-        public void SetsAnAxisToBands()
+        public void SetsAnAxisToBandsAndEditsThem()
         {
             ICell cell = Cell(Column("Normal"), ToeBrake);
             Press(Body, Rect(cell).Location + new Size(10, 10), MouseButtons.Right);
             MenuItem(Pr0fileEditorForms.Localize.Bands).PerformClick();
             Assert.Equal(4, cell.NCellUnitsHigh);
-            SaveAndReopen();
             var axis = (ControlAxis)Column("Normal").ShiftState.FindControl(ToeBrake);
-            Assert.Equal(PersistRole.EnumRoleType.RoleBands, axis.RoleType);
             Assert.Equal(new uint[] {33, 67, 100}, Children<Band>(Bands.FindBands(axis)).Select(b => b.Value));
+
+            // the "edit bands" button sits in the middle of the axis' data row
+            Rectangle rect = Rect(cell);
+            Press(Body, new Point(rect.X + rect.Width / 2, rect.Y + CellBase.EditHeight + 4 + CellBase.DataHeight / 2), MouseButtons.Left);
+            Body.Controls.OfType<InplaceBandEditor>().Single().ClearAllBands();
+            SaveAndReopen();
+            axis = (ControlAxis)Column("Normal").ShiftState.FindControl(ToeBrake);
+            Assert.Equal(PersistRole.EnumRoleType.RoleBands, axis.RoleType);
+            Assert.Equal(new uint[] {100}, Children<Band>(Bands.FindBands(axis)).Select(b => b.Value));
         }
 
         [Fact]
