@@ -934,6 +934,7 @@ namespace Zalvazo.ViewData
                     if (shiftCommandState == null)
                     {
                         shiftCommandState = ShiftCommand.CreateNode(ShiftState);
+                        shiftCommandState.Save = true;
                     }
 
                     command = dialog.Command;

@@ -228,6 +228,22 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
+        public void MakesANewCommandForAShiftThroughTheCommandDialog()
+        {
+            // the shift's command row lies below the name and fallback rows of the header
+            Press(m_grid.GridHeader, new Point(20, 2 * CellBase.EditHeight + 14), MouseButtons.Right);
+            OnDialog<AldeRia.ActionCommandDialog>(d =>
+            {
+                d.Controls.OfType<TextBox>().First().Text = "Lights";
+                d.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            MenuItem(Pr0fileEditorForms.Localize.CommandNewAdvanced).PerformClick();
+            SaveAndReopen();
+            var shiftCommand = (ShiftCommand)Column("Normal").ShiftState.FindChild(ShiftCommand.StaticTag);
+            Assert.Equal("Lights", ProfileOperations.FindCommand(shiftCommand.Command).Name);
+        }
+
+        [Fact]
         public void SetsAnAxisToBandsAndEditsThem()
         {
             ICell cell = Cell(Column("Normal"), ToeBrake);
