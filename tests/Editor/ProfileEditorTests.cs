@@ -122,9 +122,9 @@ namespace Zalvazo.Tests.Editor
             return log;
         }
 
-        static string[] Logged(string log)
+        static string[] Logged(string log, string text)
         {
-            for (int i = 0; i < 50 && !File.Exists(log); i++)
+            for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllText(log).Contains(text)); i++)
                 Thread.Sleep(100);
             return File.ReadAllLines(log);
         }
@@ -143,7 +143,7 @@ namespace Zalvazo.Tests.Editor
             AppDomain.Unload(domain);
 
             Assert.Equal("RudderPedals - Profile Editor", title);
-            Assert.Contains(Logged(log), l => l.Contains("\"Profile Editor\"") && l.Contains("\"Open Profile\""));
+            Assert.Contains(Logged(log, "Open Profile"), l => l.Contains("\"Profile Editor\"") && l.Contains("\"Open Profile\""));
         }
 
         static void CloseWhenShown()
@@ -164,7 +164,7 @@ namespace Zalvazo.Tests.Editor
         {
             string log = OptIn();
             InProgramDomain(SaveAs);
-            Assert.Contains(Logged(log), l => l.Contains("Copy.pr0"));
+            Assert.Contains(Logged(log, "Copy.pr0"), l => l.Contains("Copy.pr0"));
         }
 
         static void SaveAs()
