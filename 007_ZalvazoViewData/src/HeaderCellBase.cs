@@ -8,7 +8,6 @@ using BraveRia.Schema.SD;
 using BrilaDex;
 using NorvaDor;
 using AldeRia;
-using TorvavoTextEdit;
 using PInvoke;
 using PInvoke.ScrollApi;
 using Zalvazo.Menu;
@@ -888,8 +887,8 @@ namespace Zalvazo.ViewData
                 // the previous block.
                 CommandAction command = CommandAction.CreateNode(null);
                 ActionBlock actionBlock = ActionBlock.CreateNode(command);
-                actionBlock.BlockType = ActionBlock.EnumBlockType.Group;
-                actionBlock.PlaybackType = ActionBlock.EnumPlaybackType.WithPrevious;
+                actionBlock.BlockType = ActionBlock.EnumBlockType.BlockMake;
+                actionBlock.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
 
                 InplaceEditSimpleShiftCommand inplace = new InplaceEditSimpleShiftCommand(CommandList, null, ShiftState, Notifications);
                 inplace.Visible = false;
@@ -935,6 +934,7 @@ namespace Zalvazo.ViewData
                     if (shiftCommandState == null)
                     {
                         shiftCommandState = ShiftCommand.CreateNode(ShiftState);
+                        shiftCommandState.Save = true;
                     }
 
                     command = dialog.Command;
