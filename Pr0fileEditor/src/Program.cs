@@ -1,13 +1,17 @@
 using System;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Jalmetro.CommandLine;
 using Zalvazo;
+using Zalvazo.Devices;
+using Zalvazo.Exceptions;
 using Zalvazo.File;
 using Zalvazo.Helpers;
 using Zalvazo.Interfaces;
 using Zalvazo.Localization;
 using Zalvazo.ProfileEditorControl;
+using Zalvazo.ProfileEvents;
 
 namespace Pr0fileEditorForms
 {
@@ -22,10 +26,11 @@ namespace Pr0fileEditorForms
         {
             CommandLineParser parser = new CommandLineParser(args);
             CommandLineEntry link = new CommandLineEntry(CommandType.Flag, "l");
+            CommandLineEntry linkName = new CommandLineEntry(CommandType.Value) { MustFollowEntry = link };
             CommandLineEntry profile = new CommandLineEntry(CommandType.Value);
             parser.Entries.Add(link);
             // The link takes its own entry, so that it is not read as the profile.
-            parser.Entries.Add(new CommandLineEntry(CommandType.Value) { MustFollowEntry = link });
+            parser.Entries.Add(linkName);
             parser.Entries.Add(profile);
             parser.Parse();
 
@@ -34,23 +39,55 @@ namespace Pr0fileEditorForms
             Application.SetCompatibleTextRenderingDefault(false);
 
             ProfileDoc doc = ProfileDoc.Instance;
-            if (!profile.HasValue || !doc.Open(profile.Value))
+            bool opened = profile.HasValue && doc.Open(profile.Value);
+            // The profile's controller, else the alias of the device the editor was started for,
+            // whose DLL's seed (installed by LoadDevice) gives a new profile that controller.
+            Guid controller = doc.Controller != null ? doc.Controller.Guid : linkName.HasValue ? TorontoDevice.GetAlias(linkName.Value) : Guid.Empty;
+            string dll = controller == Guid.Empty ? null : Filenames.MakeDeviceDLLFilename(controller);
+            IProfileDevice device = LoadDevice(dll);
+            if (!opened)
             {
                 doc.New();
             }
             Analytics.Instance.Open("Profile Editor", doc.Controller == null ? Guid.Empty : doc.Controller.Guid);
             Analytics.Instance.AddEvent(doc.Doc.Title.HasTitle ? AnalyticsEvent.NamedEvent.AppOpenProfile : AnalyticsEvent.NamedEvent.AppNewProfile, doc.Doc.Title.Path);
 
-            string dll = doc.Controller == null ? null : Filenames.MakeDeviceDLLFilename(doc.Controller.Guid);
-            IProfileDevice device = LoadDevice(dll);
             EditorForm editor = new EditorForm(device, dll);
+            HidDeviceReader reader = linkName.HasValue ? StartReader(linkName.Value) : null;
             if (device == null
                 || Type.GetType("System.Windows.Application, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") == null
                 || !RunInApplicationView(device, editor))
             {
                 Application.Run(editor);
             }
+            if (reader != null)
+            {
+                reader.Dispose();
+            }
             Analytics.Instance.Terminate();
+        }
+
+        /// <summary>
+        /// The device's live control values, read on their own thread, reach the views on the
+        /// window's. Null when the device cannot be read: the editor then works without them.
+        /// </summary>
+        static HidDeviceReader StartReader(string link)
+        {
+            SynchronizationContext window = new WindowsFormsSynchronizationContext();
+            try
+            {
+                HidDeviceReader reader = new HidDeviceReader(link);
+                reader.ControlValueChanged += (sender, e) => window.Post(delegate { EventsInstance.Events.ControlValueChanged.Broadcast(e); }, null);
+                if (reader.StartReadThread())
+                {
+                    return reader;
+                }
+                reader.Dispose();
+            }
+            catch (DeviceException)
+            {
+            }
+            return null;
         }
 
         /// <summary>

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using Zalvazo.Devices;
+using Zalvazo.File;
+using Zalvazo.ProfileEvents;
+using Zalvazo.Tests.Devices;
+
+namespace Zalvazo.Tests.Editor
+{
+    /// <summary>
+    /// The editor as the tray starts it, "-l" and the link of the Windows stand-in's pedals, in a
+    /// domain of its own; the pedals report one input (X 0x100, Y 5, Rz 0x3ff).
+    /// </summary>
+    [Collection("win32 stand-in")]
+    public class EditorDeviceTests
+    {
+        static readonly Guid PedalsAlias = new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d");
+
+        static AppDomain RunForThePedals()
+        {
+            using (StubFolder stub = new StubFolder())
+            {
+                stub.Put("ioctl_a06.bin", PedalsAlias.ToByteArray());
+                stub.Put("read.bin", 0, 0x00, 0x01, 5, 0, 0xff, 0x03);
+                DeviceList list = new DeviceList(TorontoDevice.InterfaceGuid);
+                list.EnumerateExistingDevices();
+                AppDomain domain = AppDomain.CreateDomain("editor", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "false" });
+                domain.DoCallBack(CloseOnValues);
+                domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pr0fileEditor.exe"), new[] { "-l" + list.Devices.Single().LinkName });
+                return domain;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the values the views are given and what the window says, and closes it once
+        /// three values came (or after five seconds).
+        /// </summary>
+        static void CloseOnValues()
+        {
+            List<int> values = new List<int>();
+            EventsInstance.Events.ControlValueChanged.Register(args => values.Add(args.Value));
+            Timer timer = new Timer { Interval = 100 };
+            int ticks = 0;
+            timer.Tick += delegate
+            {
+                Form editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                if (editor != null && (values.Count == 3 || ++ticks == 50))
+                {
+                    timer.Dispose();
+                    AppDomain.CurrentDomain.SetData("values", string.Join(" ", values));
+                    AppDomain.CurrentDomain.SetData("said", editor.Controls.OfType<Panel>().Single().Controls[0].Text);
+                    editor.Close();
+                }
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void TheEditorForADeviceTakesTheControllerOfItsAlias()
+        {
+            AppDomain domain = RunForThePedals();
+            Assert.Equal("No views: the controller DLL " + Filenames.MakeDeviceDLLFilename(PedalsAlias) + " was not found.", domain.GetData("said"));
+            AppDomain.Unload(domain);
+        }
+
+        [Fact]
+        public void TheDevicesInputReachesTheViewsAsControlValues()
+        {
+            AppDomain domain = RunForThePedals();
+            Assert.Equal("256 5 1023", domain.GetData("values"));
+            AppDomain.Unload(domain);
+        }
+    }
+}
