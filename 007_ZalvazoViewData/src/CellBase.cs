@@ -81,8 +81,10 @@ namespace Zalvazo.ViewData
         {
             get
             {
+                NodeControl control = TemplateHid as NodeControl;
                 BaseHidName named = TemplateHid as BaseHidName;
-                return named == null || named.Name == null ? string.Empty : named.Name;
+                string name = control != null ? control.Name : named != null ? named.Name : null;
+                return name ?? string.Empty;
             }
         }
 
@@ -568,11 +570,13 @@ namespace Zalvazo.ViewData
             if (args.DirectionalUp != null)
             {
                 args.DirectionalUp.Up = action.Guid;
+                args.DirectionalUp.Save = true;
                 return args.DirectionalUp;
             }
             if (args.DirectionalDown != null)
             {
                 args.DirectionalDown.Down = action.Guid;
+                args.DirectionalDown.Save = true;
                 return args.DirectionalDown;
             }
             Band band = args.BandData;

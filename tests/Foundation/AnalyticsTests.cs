@@ -8,6 +8,7 @@ using Zalvazo;
 
 namespace Tests.Foundation
 {
+    using File = System.IO.File;
     public class AnalyticsTests
     {
         /// <summary>

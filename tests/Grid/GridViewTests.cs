@@ -111,11 +111,12 @@ namespace Zalvazo.Tests.Grid
             return ((CellBase)cell).ControlRectangle;
         }
 
-        static void Press(Control control, Point point, MouseButtons button)
+        static void Press(Control control, Point point, MouseButtons button, bool doEvents = true)
         {
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(control, new object[] {new MouseEventArgs(button, 1, point.X, point.Y, 0)});
-            DoEvents();
+            if (doEvents)
+                DoEvents();
         }
 
         // The context menu a click opened (Mono keeps it as the keyboard capture).
@@ -199,7 +200,9 @@ namespace Zalvazo.Tests.Grid
                     b.Controls.OfType<Button>().First(x => x.DialogResult == DialogResult.OK).PerformClick();
                 });
             });
-            ((NewHeaderCell)m_grid.DataGrid.NewShiftColumn.Header).CreateShiftState(m_form);
+            // the "create shift state" button sits at the bottom right of the last column's header
+            int right = m_grid.DataGrid.Columns.Sum(c => c.Width + 1) + m_grid.DataGrid.NewShiftColumn.Width;
+            Press(m_grid.GridHeader, new Point(right - 10, m_grid.GridHeader.Height - 12), MouseButtons.Left);
             Assert.Equal(new[] {"Normal", "Shifted", "Braking"}, m_grid.DataGrid.Columns.Select(c => c.ShiftState.Name));
             Assert.Equal(7, Column("Braking").CellCount);
             Assert.Null(Shifts.ClashesWithSelectionSet(Column("Braking").ShiftState));
@@ -225,16 +228,59 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
-        public void SetsAnAxisToBands()
+        public void MakesANewCommandForAShiftThroughTheCommandDialog()
+        {
+            // the shift's command row lies below the name and fallback rows of the header
+            Press(m_grid.GridHeader, new Point(20, 2 * CellBase.EditHeight + 14), MouseButtons.Right);
+            OnDialog<AldeRia.ActionCommandDialog>(d =>
+            {
+                d.Controls.OfType<TextBox>().First().Text = "Lights";
+                d.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            MenuItem(Pr0fileEditorForms.Localize.CommandNewAdvanced).PerformClick();
+            SaveAndReopen();
+            var shiftCommand = (ShiftCommand)Column("Normal").ShiftState.FindChild(ShiftCommand.StaticTag);
+            Assert.Equal("Lights", ProfileOperations.FindCommand(shiftCommand.Command).Name);
+        }
+
+        [Fact]
+        public void SetsAnAxisToBandsAndEditsThem()
         {
             ICell cell = Cell(Column("Normal"), ToeBrake);
             Press(Body, Rect(cell).Location + new Size(10, 10), MouseButtons.Right);
             MenuItem(Pr0fileEditorForms.Localize.Bands).PerformClick();
             Assert.Equal(4, cell.NCellUnitsHigh);
+            var axis = (ControlAxis)Column("Normal").ShiftState.FindControl(ToeBrake);
+            Assert.Equal(new uint[] {33, 67, 100}, Children<Band>(Bands.FindBands(axis)).Select(b => b.Value));
+
+            // the "edit bands" button sits in the middle of the axis' data row
+            Rectangle rect = Rect(cell);
+            Press(Body, new Point(rect.X + rect.Width / 2, rect.Y + CellBase.EditHeight + 4 + CellBase.DataHeight / 2), MouseButtons.Left);
+            Body.Controls.OfType<InplaceBandEditor>().Single().ClearAllBands();
+            SaveAndReopen();
+            axis = (ControlAxis)Column("Normal").ShiftState.FindControl(ToeBrake);
+            Assert.Equal(PersistRole.EnumRoleType.RoleBands, axis.RoleType);
+            Assert.Equal(new uint[] {100}, Children<Band>(Bands.FindBands(axis)).Select(b => b.Value));
+        }
+
+        [Fact]
+        public void SetsADirectionalSensitivity()
+        {
+            ICell cell = Cell(Column("Normal"), ToeBrake);
+            Press(Body, Rect(cell).Location + new Size(10, 10), MouseButtons.Right);
+            MenuItem(Pr0fileEditorForms.Localize.DirectionalAxis).PerformClick();
+            // the slider follows the label on the data row of the axis
+            int label = TextRenderer.MeasureText(Pr0fileEditorForms.Localize.Sensitivity, SystemFonts.DefaultFont).Width;
+            Press(Body, Rect(cell).Location + new Size(label + 20, CellBase.EditHeight + 10), MouseButtons.Left);
+            var slider = Body.Controls.OfType<AldeRia.DirectionalSensitivitySlider>().Single();
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(slider, new object[] {new MouseEventArgs(MouseButtons.Left, 1, slider.Width / 4, 5, 0)});
+            DoEvents();
             SaveAndReopen();
             var axis = (ControlAxis)Column("Normal").ShiftState.FindControl(ToeBrake);
-            Assert.Equal(PersistRole.EnumRoleType.RoleBands, axis.RoleType);
-            Assert.Equal(new uint[] {33, 67, 100}, Children<Band>(Bands.FindBands(axis)).Select(b => b.Value));
+            Assert.Equal(PersistRole.EnumRoleType.RoleDirectional, axis.RoleType);
+            // a quarter along the 1 to 60 slider, moved from the 29 the axis started with
+            Assert.InRange(((Directional)axis.FindChild(Directional.StaticTag)).Sensitivity, 14u, 17u);
         }
 
         [Fact]
@@ -252,7 +298,8 @@ namespace Zalvazo.Tests.Grid
         public void PicksAFallbackShift()
         {
             // the fallback row lies below the name row
-            Press(m_grid.GridHeader, new Point(20, CellBase.EditHeight + 8), MouseButtons.Left);
+            // the drop list never lets its paint message go, so the message loop waits until it is closed
+            Press(m_grid.GridHeader, new Point(20, CellBase.EditHeight + 8), MouseButtons.Left, false);
             var list = m_grid.GridHeader.Controls.OfType<ComboBox>().Single();
             list.SelectedIndex = list.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "Shifted");
             SaveAndReopen();
