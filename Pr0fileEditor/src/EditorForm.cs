@@ -22,6 +22,7 @@ namespace Pr0fileEditorForms
         {
             InitializeComponent();
             EventsInstance.Events.NewProfileData.Register(Event_NewProfileData);
+            EventsInstance.Events.SetViewById.Register(Event_SetViewById);
             ShowViews(device, dll);
             UpdateTitle();
         }
@@ -68,6 +69,21 @@ namespace Pr0fileEditorForms
             UpdateTitle();
         }
 
+        /// <summary>
+        /// A view asks for another (the bitmap view's change-view buttons): its tab is selected.
+        /// </summary>
+        private void Event_SetViewById(SetViewByIdArgs args)
+        {
+            TabControl tabs = m_viewArea.Controls[0] as TabControl;
+            for (int i = 0; tabs != null && i < m_views.Count; i++)
+            {
+                if (m_views[i].Id == args.Id)
+                {
+                    tabs.SelectedIndex = i;
+                }
+            }
+        }
+
         private void Event_New_Click(object sender, EventArgs e)
         {
             ProfileDoc.Instance.New();
@@ -107,6 +123,7 @@ namespace Pr0fileEditorForms
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             EventsInstance.Events.NewProfileData.Unregister(Event_NewProfileData);
+            EventsInstance.Events.SetViewById.Unregister(Event_SetViewById);
             if (m_views != null)
             {
                 foreach (IProfileView view in m_views)
