@@ -79,6 +79,8 @@ namespace BmpView
             ActiveImage active = images.FindChild(ActiveImage.StaticTag) as ActiveImage;
             m_activeImage = active == null ? null : LoadImage(resources, active.Value);
             m_picture.Size = m_staticImage.Size;
+            // Room for the picture and a column of commands beside it, however small the view's host.
+            MinimumSize = new Size(m_picture.Width + Zalvazo.ViewData.Grid.InitialColumnWidth, m_picture.Height);
 
             Base controls = definition.FindChild(BmpView.Controls.StaticTag);
             if (controls != null)
