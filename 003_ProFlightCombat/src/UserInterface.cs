@@ -11,8 +11,6 @@ namespace ProFlightCombat
     using Zalvazo.DeviceSeeds;
     using Zalvazo.Interfaces;
     using Zalvazo.Localization;
-    using Zalvazo.Localization.Interfaces;
-    using Zalvazo.WpfControls;
     using BraveRia.Schema.SD;
 
     /// <summary>
@@ -282,7 +280,7 @@ namespace ProFlightCombat
 
             // Registers the language-change handler that is removed in Uninitialize. The two calls
             // must stay paired.
-            ProfileEvents.EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged_Event);
+            Zalvazo.ProfileEvents.EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged_Event);
             // Applies the culture-based theme now, so the first view matches the current language
             // before any language change arrives.
             ApplyLocalization();
@@ -298,7 +296,7 @@ namespace ProFlightCombat
                 ViewUninitialized(this, null);
             }
 
-            ProfileEvents.EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged_Event);
+            Zalvazo.ProfileEvents.EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged_Event);
         }
 
         /// <summary>
@@ -360,7 +358,7 @@ namespace ProFlightCombat
                 // A Japanese UI culture selects Calvara and every other language selects
                 // CalbeliaBlue. Assigning Theme merges the dictionary again even when the value
                 // does not change.
-                if (String.CompareOrdinal(Language.GetCulture().TwoLetterISOLanguageName.ToLower(), "ja") == 0)
+                if (String.CompareOrdinal(Zalvazo.Localization.Language.GetCulture().TwoLetterISOLanguageName.ToLower(), "ja") == 0)
                 {
                     Theme = UiTheme.Calvara;
                 }
