@@ -42,10 +42,19 @@ namespace Zalvazo.Helpers
         static public Type GetInterfaceClass(Assembly asm, string findInterface)
         {
             Type retType = null;
-            Type[] asmTypes = asm.GetTypes();
+            Type[] asmTypes;
+            try
+            {
+                asmTypes = asm.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // A controller DLL's WPF types do not load where WPF is absent (Mono); the others do.
+                asmTypes = ex.Types;
+            }
             foreach (Type asmType in asmTypes)
             {
-                if (asmType.IsClass && asmType.GetInterface(findInterface) != null)
+                if (asmType != null && asmType.IsClass && asmType.GetInterface(findInterface) != null)
                 {
                     retType = asmType;
                     break;
