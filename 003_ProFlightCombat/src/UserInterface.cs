@@ -59,6 +59,7 @@ namespace ProFlightCombat
         /// </summary>
         public UserInterface()
         { InitializeComponent();
+          ProfileEditor = w_profileEditor;
         }
 
         /// <summary>
