@@ -36,7 +36,7 @@ namespace ProFlightCombat
 
             foreach (string dll in ViewDlls)
             {
-                IProfileView view = ViewHelpers.GetInitializedView(dll, resources, null, null);
+                IProfileView view = ViewHelpers.GetInitializedView(dll, resources, null, null, null, typeof(ProfileDevice).Assembly);
                 if (view != null)
                 {
                     views.Add(view);
