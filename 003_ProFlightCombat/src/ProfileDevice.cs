@@ -13,7 +13,8 @@ namespace ProFlightCombat
     public class ProfileDevice : IProfileDevice
     {
         /// <summary>
-        /// The views offered, in order; a view whose DLL is not in Folders.Views is left out.
+        /// The views offered, in order, each with its DLL's name as id (what SetViewById asks for); a view
+        /// whose DLL is not in Folders.Views is left out.
         /// </summary>
         private static readonly string[] ViewDlls = { "GridPlusView.dll", "BmpView.dll" };
 
@@ -36,7 +37,7 @@ namespace ProFlightCombat
 
             foreach (string dll in ViewDlls)
             {
-                IProfileView view = ViewHelpers.GetInitializedView(dll, resources, null, null, null, typeof(ProfileDevice).Assembly);
+                IProfileView view = ViewHelpers.GetInitializedView(dll, resources, null, null, System.IO.Path.GetFileNameWithoutExtension(dll), typeof(ProfileDevice).Assembly);
                 if (view != null)
                 {
                     views.Add(view);

@@ -127,7 +127,7 @@ namespace Tests.BitmapView
             {
                 EventsInstance.Events.SetViewById.Unregister(handler);
             }
-            Assert.Equal("grid", asked);
+            Assert.Equal("GridPlusView", asked);
         }
 
         [Fact]
