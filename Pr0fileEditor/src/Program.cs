@@ -125,6 +125,8 @@ namespace Pr0fileEditorForms
         /// </summary>
         static bool RunInApplicationView(IProfileDevice device, EditorForm editor)
         {
+            // The application view sets its theme through Application.Current.
+            System.Windows.Application application = new System.Windows.Application();
             IApplicationView view = device.ApplicationView(null);
             if (view == null)
             {
@@ -146,7 +148,7 @@ namespace Pr0fileEditorForms
             view.Close_Clicked += delegate { window.Close(); };
             view.Minimize_Clicked += delegate { window.WindowState = System.Windows.WindowState.Minimized; };
             view.Maximize_Clicked += delegate { window.WindowState = window.WindowState == System.Windows.WindowState.Maximized ? System.Windows.WindowState.Normal : System.Windows.WindowState.Maximized; };
-            new System.Windows.Application().Run(window);
+            application.Run(window);
             view.Uninitialize();
             return true;
         }
