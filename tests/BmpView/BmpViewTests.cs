@@ -12,6 +12,7 @@ using Zalvazo.Interfaces;
 using Zalvazo.ProfileControl;
 using Zalvazo.ProfileEvents;
 using Zalvazo.Tests.AppCore;
+using Zalvazo.Tests.Grid;
 using Zalvazo.ViewData;
 
 namespace Tests.BitmapView
@@ -28,22 +29,8 @@ namespace Tests.BitmapView
         readonly BmpView.View m_view = new BmpView.View {Dock = DockStyle.Fill};
         readonly Profile m_profile = ProfileOperationsTests.LoadSample();
 
-        static Exception s_error;
-
-        static BmpViewTests()
-        {
-            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
-            Application.ThreadException += (sender, e) => s_error = e.Exception;
-        }
-
         // Events run in the message loop; what they throw is thrown again here.
-        static void DoEvents()
-        {
-            s_error = null;
-            Application.DoEvents();
-            if (s_error != null)
-                throw new Exception("in the message loop", s_error);
-        }
+        static void DoEvents() => GridViewTests.DoEvents();
 
         public BmpViewTests()
         {

@@ -17,7 +17,7 @@ namespace Zalvazo.Tests.DocumentModel
     {
         static readonly Guid Pedals = new Guid(Zalvazo.Alias.Aliases.ProFlightCombatRudderPedals);
 
-        static string Sample()
+        internal static string Sample()
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
             {

@@ -38,7 +38,7 @@ namespace Zalvazo.Tests.Grid
         }
 
         // Events run in the message loop; what they throw is thrown again here.
-        static void DoEvents()
+        internal static void DoEvents()
         {
             s_error = null;
             Application.DoEvents();
@@ -48,23 +48,12 @@ namespace Zalvazo.Tests.Grid
 
         public GridViewTests()
         {
-            string text = System.IO.File.ReadAllText(Sample());
+            string text = System.IO.File.ReadAllText(Zalvazo.Tests.DocumentModel.DocumentModelTests.Sample());
             text = text.Replace("[button=0x00090003 name='Button 3']]",
                 "[button=0x00090003 name='Button 3']\n        [hat=0x00390001 name=Hat way=9\n          [bands [band=0] [band=1] [band=2] [band=3] [band=4] [band=5] [band=6] [band=7] [band=8]]]]");
             text = text.Replace("  [commands\n", "  [commands\n    [actioncommand=11111111-2222-3333-4444-555555555555 name=Unused]\n");
             System.IO.File.WriteAllText(m_path, text);
             Open();
-        }
-
-        static string Sample()
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(dir.FullName, "samples", "RudderPedals.pr0");
-                if (System.IO.File.Exists(path))
-                    return path;
-            }
-            throw new FileNotFoundException("samples/RudderPedals.pr0");
         }
 
         void Open()
