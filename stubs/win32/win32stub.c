@@ -429,7 +429,34 @@ BOOL GetScrollBarInfo(void *wnd, DWORD id, void *info) { return fail(1400); }
 
 void *FindWindow(const char *cls, const char *title) { return NULL; }
 intptr_t SendMessage(void *wnd, DWORD msg, uintptr_t w, intptr_t l) { return 0; }
-int GetKeyNameTextW(int32_t lParam, WCHAR *buffer, int n) { if (n > 0) buffer[0] = 0; return 0; }
+/* Key names of a US keyboard, by scan code (bits 16-23 of lParam; bit 24 marks an extended key). */
+static const char *const key_names[0x59] = {
+    0, "Esc", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0", "-", "=", "Backspace", "Tab",
+    "Q", "W", "E", "R", "T", "Y", "U", "I", "O", "P", "[", "]", "Enter", "Ctrl", "A", "S",
+    "D", "F", "G", "H", "J", "K", "L", ";", "'", "`", "Shift", "\\", "Z", "X", "C", "V",
+    "B", "N", "M", ",", ".", "/", "Right Shift", "Num *", "Alt", "Space", "Caps Lock", "F1", "F2", "F3",
+    "F4", "F5", "F6", "F7", "F8", "F9", "F10", "Pause", "Scroll Lock", "Num 7", "Num 8", "Num 9", "Num -", "Num 4", "Num 5", "Num 6",
+    "Num +", "Num 1", "Num 2", "Num 3", "Num 0", "Num Del", 0, 0, 0, "F11", "F12" };
+static const struct { int code; const char *name; } extended_names[] = {
+    {0x1C, "Num Enter"}, {0x1D, "Right Ctrl"}, {0x35, "Num /"}, {0x37, "Prnt Scrn"}, {0x38, "Right Alt"},
+    {0x45, "Num Lock"}, {0x47, "Home"}, {0x48, "Up"}, {0x49, "Page Up"}, {0x4B, "Left"}, {0x4D, "Right"},
+    {0x4F, "End"}, {0x50, "Down"}, {0x51, "Page Down"}, {0x52, "Insert"}, {0x53, "Delete"},
+    {0x5B, "Left Windows"}, {0x5C, "Right Windows"}, {0x5D, "Application"} };
+
+int GetKeyNameTextW(int32_t lParam, WCHAR *buffer, int n)
+{
+    int code = (lParam >> 16) & 0xFF, i;
+    const char *name = 0;
+    if (lParam & 0x1000000) {
+        for (i = 0; i < (int)(sizeof extended_names / sizeof extended_names[0]); i++)
+            if (extended_names[i].code == code) name = extended_names[i].name;
+    } else if (code < 0x59)
+        name = key_names[code];
+    if (n <= 0) return 0;
+    for (i = 0; name && name[i] && i < n - 1; i++) buffer[i] = (WCHAR)name[i];
+    buffer[i] = 0;
+    return i;
+}
 
 /* The window in front belongs to the process whose id foreground.txt holds. */
 static DWORD foreground_pid(void)
