@@ -4,30 +4,11 @@ using System.Windows.Forms;
 namespace AldeRia.Utils
 {
 	/// <summary>
-	/// While hooked, reports the key presses and releases that reach this application's message
-	/// loop as keyboard usages (page 7; value 1 pressed, 0 released). The messages go on as usual.
+	/// A message filter of this application that Hook adds and Unhook removes.
 	/// </summary>
-	public sealed class KeyboardHook : IMessageFilter
+	public abstract class MessageHook : IMessageFilter
 	{
-		const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
-
 		bool m_hooked;
-
-		public sealed class KeyboardHookEventArgs : EventArgs
-		{
-			public KeyboardHookEventArgs(uint usage, uint page, uint value)
-			{
-				Usage = usage;
-				Page = page;
-				Value = value;
-			}
-
-			public uint Usage { get; private set; }
-			public uint Page { get; private set; }
-			public uint Value { get; private set; }
-		}
-
-		public event EventHandler<KeyboardHookEventArgs> KeyboardHookEvent;
 
 		public void Hook()
 		{
@@ -43,7 +24,42 @@ namespace AldeRia.Utils
 			m_hooked = false;
 		}
 
-		public bool PreFilterMessage(ref Message m)
+		public abstract bool PreFilterMessage(ref Message m);
+
+		/// <summary>
+		/// An input reported as HID usage, page and value.
+		/// </summary>
+		public abstract class UsageEventArgs : EventArgs
+		{
+			protected UsageEventArgs(uint usage, uint page, uint value)
+			{
+				Usage = usage;
+				Page = page;
+				Value = value;
+			}
+
+			public uint Usage { get; private set; }
+			public uint Page { get; private set; }
+			public uint Value { get; private set; }
+		}
+	}
+
+	/// <summary>
+	/// While hooked, reports the key presses and releases that reach this application's message
+	/// loop as keyboard usages (page 7; value 1 pressed, 0 released). The messages go on as usual.
+	/// </summary>
+	public sealed class KeyboardHook : MessageHook
+	{
+		const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
+
+		public sealed class KeyboardHookEventArgs : UsageEventArgs
+		{
+			public KeyboardHookEventArgs(uint usage, uint page, uint value) : base(usage, page, value) { }
+		}
+
+		public event EventHandler<KeyboardHookEventArgs> KeyboardHookEvent;
+
+		public override bool PreFilterMessage(ref Message m)
 		{
 			bool down = m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN;
 
@@ -75,41 +91,16 @@ namespace AldeRia.Utils
 	/// 0 released) and wheel steps (page 1, usage 0x38, value 1 up, 0xFF down) that reach this
 	/// application's message loop.
 	/// </summary>
-	public sealed class MouseHook : IMessageFilter
+	public sealed class MouseHook : MessageHook
 	{
-		bool m_hooked;
-
-		public sealed class MouseHookEventArgs : EventArgs
+		public sealed class MouseHookEventArgs : UsageEventArgs
 		{
-			public MouseHookEventArgs(uint usage, uint page, uint value)
-			{
-				Usage = usage;
-				Page = page;
-				Value = value;
-			}
-
-			public uint Usage { get; private set; }
-			public uint Page { get; private set; }
-			public uint Value { get; private set; }
+			public MouseHookEventArgs(uint usage, uint page, uint value) : base(usage, page, value) { }
 		}
 
 		public event EventHandler<MouseHookEventArgs> MouseHookEvent;
 
-		public void Hook()
-		{
-			if (!m_hooked)
-				Application.AddMessageFilter(this);
-			m_hooked = true;
-		}
-
-		public void Unhook()
-		{
-			if (m_hooked)
-				Application.RemoveMessageFilter(this);
-			m_hooked = false;
-		}
-
-		public bool PreFilterMessage(ref Message m)
+		public override bool PreFilterMessage(ref Message m)
 		{
 			// The high word of wParam holds the X button number and the wheel delta.
 			int high = (short)((m.WParam.ToInt64() >> 16) & 0xFFFF);
