@@ -418,7 +418,9 @@ namespace Zalvazo.Profiler
 		void SetupNotifyIcon()
 		{
 			m_notifyIcon.MouseClick += Event_NotifyIcon_MouseClick;
-			
+			// The first image is given here, on the creating thread, so that the tray window
+			// (made when a visible icon gets an image) belongs to the thread that pumps its events.
+			m_notifyIcon.Icon = m_unprofiledIcon;
 			m_notifyIcon.Visible = true;
 		}
 

@@ -375,6 +375,7 @@ namespace Zalvazo.StoredProfiler
         private void SetupNotifyIcon()
         {
             this.m_notifyIcon.MouseClick += this.Event_NotifyIcon_MouseClick;
+            this.m_notifyIcon.Icon = this.m_unprofiledIcon;
             this.m_notifyIcon.Visible = true;
         }
 
