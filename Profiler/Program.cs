@@ -55,7 +55,10 @@ namespace Zalvazo.Profiler
             }
             toronto.AddPlugin(new DeviceProfiler(string.Empty, unprofiled, profiled, editor, profileFolder));
             toronto.AddPlugin(new ProfileLinker(linksFile));
-            toronto.AddPlugin(new DeviceGroupProfiler(string.Empty, unprofiled, profiled, editor, profileFolder));
+            // The devices with a group interface: one icon per group id they report.
+            DeviceGroupProfiler groups = new DeviceGroupProfiler(string.Empty, unprofiled, profiled, editor, profileFolder);
+            groups.AddSupportedDevice(Vid.Zalvazo, Pid.ProFlightCombatPedals);
+            toronto.AddPlugin(groups);
 
             FightProfilerControl fight = new FightProfilerControl(device => device.Vid == Vid.GalraZo && Array.IndexOf(FlightPids, device.Pid) >= 0);
             fight.AddPlugin(new FightDeviceProfiler(BlankIcon()));

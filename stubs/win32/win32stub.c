@@ -5,7 +5,8 @@
  *
  * It simulates one device, the ProFlight Combat rudder pedals: a HID interface (VID 06A3,
  * PID 0764, three 16-bit axes X, Y and Rz in a 7-byte input report) that also offers the
- * profile driver interface of TorontoDevice and the vendor interface of ZalvazoDevice.
+ * profile driver interface of TorontoDevice, the vendor interface of ZalvazoDevice and the
+ * group interface of GroupedDevice (all with one serial number).
  *
  * All state lives in the folder named by ZALVAZO_STUB_DIR (the current folder when unset):
  *   written by the stand-in: write.log (WriteFile), output.log (HidD_SetOutputReport),
@@ -15,7 +16,7 @@
  *   read by the stand-in (zeros where absent): read.bin (input reports, consumed by ReadFile),
  *     feature_XX.bin / input_XX.bin (HidD_GetFeature / HidD_GetInputReport of report id XX),
  *     ioctl_XXX.bin (reply to IOCTL function XXX), foreground.txt (process id of the program
- *     whose window is in front).
+ *     whose window is in front), device.txt (another device's ids and name, see device()).
  * Build: gcc -shared -fPIC -o libwin32stub.so win32stub.c -ldl (005's project file does it).
  */
 #include <ctype.h>
@@ -36,7 +37,7 @@ typedef struct { uintptr_t Internal, InternalHigh; DWORD Offset, OffsetHigh; voi
 #define VID 0x06A3
 #define PID 0x0764
 #define REV 0x0100
-#define INSTANCE_ID "HID\\VID_06A3&PID_0764\\7&2A7D1B3C&0&0000"
+#define PRODUCT "ProFlight Combat Rudder Pedals"
 #define HANDLE_BASE 0x7A000000
 #define MAX_HANDLES 256
 #define INPUT_LEN 7
@@ -48,6 +49,7 @@ typedef struct { uintptr_t Internal, InternalHigh; DWORD Offset, OffsetHigh; voi
 static const GUID HID_GUID = { 0x4d1e55b2, 0xf16f, 0x11cf, { 0x88, 0xcb, 0x00, 0x11, 0x11, 0x00, 0x00, 0x30 } };
 static const GUID TORONTO_GUID = { 0x0c244c6f, 0x2c78, 0x4f0c, { 0xa0, 0x36, 0x8d, 0xb0, 0xe9, 0x01, 0x2b, 0x27 } };
 static const GUID ZALVAZO_GUID = { 0x1493ba78, 0x4807, 0x418c, { 0xa8, 0xca, 0xba, 0xb2, 0xfe, 0x9e, 0xb2, 0x8a } };
+static const GUID GROUP_GUID = { 0xefd7041d, 0xd262, 0x4fb8, { 0x94, 0x35, 0x3a, 0xa1, 0x37, 0x00, 0xdf, 0x8f } };
 static const GUID HIDCLASS_GUID = { 0x745a17a0, 0x74d3, 0x11d0, { 0xb6, 0xfe, 0x00, 0xa0, 0xc9, 0x0f, 0x57, 0xda } };
 static const uint16_t AXES[3] = { 0x30, 0x31, 0x35 };
 
@@ -95,6 +97,39 @@ static void save(const char *name, const uint8_t *data, size_t n)
     fclose(f);
 }
 
+/* ---- the device presented ---- */
+
+/* The pedals, or the device that device.txt gives: its vendor and product ids in hex, then its
+ * name, e.g. "0738 2221 X-56 Rhino Stick". */
+typedef struct { unsigned vid, pid; char name[128]; } DEVICE;
+
+static DEVICE device(void)
+{
+    DEVICE d = { VID, PID, PRODUCT };
+    FILE *f = fopen(path("device.txt"), "r");
+    if (f) {
+        if (fscanf(f, "%x %x %127[^\n]", &d.vid, &d.pid, d.name) < 2) d.vid = VID, d.pid = PID;
+        fclose(f);
+    }
+    return d;
+}
+
+/* The part of the instance id and link names that names the device: VID_XXXX&PID_XXXX. */
+static const char *ids(void)
+{
+    static __thread char buf[32];
+    DEVICE d = device();
+    snprintf(buf, sizeof buf, "VID_%04X&PID_%04X", d.vid, d.pid);
+    return buf;
+}
+
+static const char *instance_id(void)
+{
+    static __thread char buf[64];
+    snprintf(buf, sizeof buf, "HID\\%s\\7&2A7D1B3C&0&0000", ids());
+    return buf;
+}
+
 static int slot(void *h)
 {
     intptr_t i = (intptr_t)h - HANDLE_BASE;
@@ -139,7 +174,7 @@ void *CreateFile(const char *name, DWORD access, DWORD share, void *security, DW
     size_t i;
     for (i = 0; name && name[i] && i < sizeof upper - 1; i++) upper[i] = (char)toupper((unsigned char)name[i]);
     upper[i] = 0;
-    if (!strstr(upper, "VID_06A3&PID_0764")) { errno = 2; return (void *)-1; }
+    if (!strstr(upper, ids())) { errno = 2; return (void *)-1; }
     for (i = 0; i < MAX_HANDLES; i++)
         if (!handles[i].used) {
             handles[i].used = 1;
@@ -235,8 +270,9 @@ typedef struct { GUID guid; DWORD count; } DEVINFO_SET;
 static const char *link_for(const GUID *g, char *buf, size_t n)
 {
     char id[128];
+    const char *instance = instance_id();
     size_t i;
-    for (i = 0; INSTANCE_ID[i]; i++) id[i] = INSTANCE_ID[i] == '\\' ? '#' : INSTANCE_ID[i];
+    for (i = 0; instance[i]; i++) id[i] = instance[i] == '\\' ? '#' : instance[i];
     id[i] = 0;
     snprintf(buf, n, "\\\\?\\%s#{%08x-%04x-%04x-%02x%02x-%02x%02x%02x%02x%02x%02x}", id, g->d1, g->d2, g->d3,
              g->d4[0], g->d4[1], g->d4[2], g->d4[3], g->d4[4], g->d4[5], g->d4[6], g->d4[7]);
@@ -247,7 +283,7 @@ void *SetupDiGetClassDevs(const GUID *g, const char *enumerator, void *parent, D
 {
     DEVINFO_SET *set = calloc(1, sizeof *set);
     set->guid = *g;
-    set->count = (flags & 0x10) && (!memcmp(g, &HID_GUID, 16) || !memcmp(g, &TORONTO_GUID, 16) || !memcmp(g, &ZALVAZO_GUID, 16));
+    set->count = (flags & 0x10) && (!memcmp(g, &HID_GUID, 16) || !memcmp(g, &TORONTO_GUID, 16) || !memcmp(g, &ZALVAZO_GUID, 16) || !memcmp(g, &GROUP_GUID, 16));
     return set;
 }
 
@@ -281,10 +317,10 @@ BOOL SetupDiGetDeviceInterfaceDetail(DEVINFO_SET *set, SP_DEVICE_INTERFACE_DATA 
 
 BOOL SetupDiGetDeviceInstanceId(void *set, SP_DEVINFO_DATA *devinfo, char *buffer, DWORD size, DWORD *required)
 {
-    DWORD need = (DWORD)strlen(INSTANCE_ID) + 1;
+    DWORD need = (DWORD)strlen(instance_id()) + 1;
     if (required) *required = need;
     if (!buffer || size < need) return fail(122);
-    strcpy(buffer, INSTANCE_ID);
+    strcpy(buffer, instance_id());
     return 1;
 }
 
@@ -316,8 +352,8 @@ void HidD_GetHidGuid(GUID *g) { *g = HID_GUID; }
 BOOL HidD_GetAttributes(void *h, HIDD_ATTRIBUTES *a)
 {
     if (slot(h) < 0) return fail(6);
-    a->vid = VID;
-    a->pid = PID;
+    a->vid = (uint16_t)device().vid;
+    a->pid = (uint16_t)device().pid;
     a->version = REV;
     return 1;
 }
@@ -378,7 +414,7 @@ static BOOL wide(void *h, const char *text, WCHAR *buffer, DWORD bytes)
     return 1;
 }
 
-BOOL HidD_GetProductString(void *h, WCHAR *b, DWORD n) { return wide(h, "ProFlight Combat Rudder Pedals", b, n); }
+BOOL HidD_GetProductString(void *h, WCHAR *b, DWORD n) { return wide(h, device().name, b, n); }
 BOOL HidD_GetManufacturerString(void *h, WCHAR *b, DWORD n) { return wide(h, "Zalvazo", b, n); }
 BOOL HidD_GetSerialNumberString(void *h, WCHAR *b, DWORD n) { return wide(h, "00000001", b, n); }
 

@@ -62,5 +62,10 @@ namespace Zalvazo.VidPid
         public const ushort X56_RhinoStick  = 0x2221;
         public const ushort X56_RhinoThrottle  = 0xA221;
 
+        /// <summary>
+        /// Has a group interface (GroupedDevice) beside its programmable one.
+        /// </summary>
+        public const ushort ProFlightCombatPedals = 0x0764;
+
     }
 }
