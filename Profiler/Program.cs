@@ -37,10 +37,11 @@ namespace Zalvazo.Profiler
             {
                 control.Close();
             }
+            Analytics.Instance.Terminate();
         }
 
         /// <summary>
-        /// Creates the profiler controls with their plugins and starts them.
+        /// Creates the profiler controls with their plugins, starts them and opens Analytics.
         /// </summary>
         public static ProfilerControlBase[] Start(string editor, string profileFolder, string linksFile)
         {
@@ -65,6 +66,12 @@ namespace Zalvazo.Profiler
 
             toronto.Start();
             fight.Start();
+
+            // The tray's events report for the device it serves (the first found), as the editor's
+            // start reports for its device's controller.
+            DeviceList served = new DeviceList(TorontoDevice.InterfaceGuid);
+            served.EnumerateExistingDevices();
+            Analytics.Instance.Open("Profiler", served.Devices.Count > 0 ? TorontoDevice.GetAlias(served.Devices[0].LinkName) : Guid.Empty);
             return new ProfilerControlBase[] { toronto, fight };
         }
 
