@@ -110,7 +110,7 @@ namespace Zalvazo.Tests.Editor
         }
 
         /// <summary>Opts the sample's controller in to analytics and empties the client's log.</summary>
-        static string OptIn()
+        internal static string OptIn()
         {
             using (Microsoft.Win32.RegistryKey optIn = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Calbelia\Zalvazo\LAClient"))
             {
@@ -122,7 +122,7 @@ namespace Zalvazo.Tests.Editor
             return log;
         }
 
-        static string[] Logged(string log, string text)
+        internal static string[] Logged(string log, string text)
         {
             for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllText(log).Contains(text)); i++)
                 Thread.Sleep(100);

@@ -15,6 +15,7 @@ using Zalvazo.ProfileLinking;
 using Zalvazo.Profiler;
 using Zalvazo.Profiler.Plugins;
 using Zalvazo.Tests.Devices;
+using Zalvazo.Tests.Editor;
 
 namespace Zalvazo.Tests.Profiler
 {
@@ -98,9 +99,10 @@ namespace Zalvazo.Tests.Profiler
         static object StartTray(out ProfilerControlBase[] controls, string editor = "editor")
         {
             controls = Zalvazo.Profiler.Program.Start(editor, Dir("profiles"), Dir("links.xml"));
-            DeviceProfiler profiler = ((IEnumerable)Get(controls[0], "Plugins")).OfType<DeviceProfiler>().Single();
-            return ((IList)Get(profiler, "m_controlList")).Cast<object>().Single();
+            return ((IList)Get(Plugin<DeviceProfiler>(controls), "m_controlList")).Cast<object>().Single();
         }
+
+        static T Plugin<T>(ProfilerControlBase[] controls) => ((IEnumerable)Get(controls[0], "Plugins")).OfType<T>().Single();
 
         /// <summary>
         /// Closes the controls and gives the tray threads a poll to leave their loops, so the
@@ -110,6 +112,7 @@ namespace Zalvazo.Tests.Profiler
         {
             foreach (ProfilerControlBase control in controls)
                 control.Close();
+            Analytics.Instance.Terminate();
             Thread.Sleep(1000);
         }
 
@@ -161,6 +164,8 @@ namespace Zalvazo.Tests.Profiler
             Assert.True(icon.Visible);
             Assert.Equal("ProFlight Combat Rudder Pedals", icon.Text);
             Assert.True(Within(4000, () => IconIs(ui, "m_unprofiledIcon")));
+            // Without a group id the device is in no group.
+            Assert.Empty((IDictionary)Get(Plugin<DeviceGroupProfiler>(controls), "m_groupedDevices"));
             Close(controls);
         }
 
@@ -184,25 +189,14 @@ namespace Zalvazo.Tests.Profiler
         }
 
         [Fact]
-        public void ChoosingAProfileSendsItToTheDeviceAndShowsTheProfiledIcon() => Run(nameof(Choose));
-
-        static void Choose()
-        {
-            object ui = StartTray(out ProfilerControlBase[] controls);
-            Item(OpenMenu(ui), "A").PerformClick();
-            Assert.Equal(Dir("profiles/A.pr0"), DeviceProfile());
-            Assert.True(Within(4000, () => IconIs(ui, "m_profiledIcon")));
-            Close(controls);
-        }
-
-        [Fact]
-        public void ClearClearsTheDeviceProfile() => Run(nameof(Clear));
+        public void AChosenProfileReachesTheDeviceWithTheProfiledIconAndClearClearsIt() => Run(nameof(Clear));
 
         static void Clear()
         {
             object ui = StartTray(out ProfilerControlBase[] controls);
             ToolStripItemCollection items = OpenMenu(ui);
             Item(items, "A").PerformClick();
+            Assert.Equal(Dir("profiles/A.pr0"), DeviceProfile());
             Assert.True(Within(4000, () => IconIs(ui, "m_profiledIcon")));
             Item(items, Pr0fileEditorForms.Localize.Clear).PerformClick();
             Assert.Equal("", DeviceProfile());
@@ -256,23 +250,6 @@ namespace Zalvazo.Tests.Profiler
         }
 
         [Fact]
-        public void ALinkedProgramInFrontSwitchesTheProfileAndTheEarlierOneComesBack() => Run(nameof(Linked));
-
-        static void Linked()
-        {
-            using (Process game = StartProgram("game.exe"))
-            {
-                ProfilerControlBase[] controls = StartLinked(new ProfileLink(Dir("game.exe"), Dir("profiles/Sub/B.pr0")));
-                ToFront(game);
-                Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/Sub/B.pr0")));
-                ToFront(Process.GetCurrentProcess());
-                Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/A.pr0")));
-                Close(controls);
-                game.Kill();
-            }
-        }
-
-        [Fact]
         public void GoingFromOneLinkedProgramToAnotherKeepsTheProfileFromBeforeBoth() => Run(nameof(TwoLinked));
 
         static void TwoLinked()
@@ -306,6 +283,36 @@ namespace Zalvazo.Tests.Profiler
             Assert.True(Within(3000, () => File.Exists(Dir("editor.args"))));
             // Mono splits a started program's arguments as a shell does, taking backslashes as escapes.
             Assert.Equal("-l" + ((TorontoDevice)Get(ui, "Device")).LinkName.Replace("\\", ""), File.ReadAllText(Dir("editor.args")).Replace("\\", ""));
+            Close(controls);
+        }
+
+        [Fact]
+        public void ADeviceReportingAGroupIdGetsTheGroupsIconWhoseProfileReachesIt() => Run(nameof(Grouped));
+
+        static void Grouped()
+        {
+            Guid group = Guid.NewGuid();
+            File.WriteAllBytes(Dir("feature_08.bin"), new byte[] { 0x08 }.Concat(group.ToByteArray()).ToArray());
+            StartTray(out ProfilerControlBase[] controls);
+            object ui = ((IDictionary)Get(Plugin<DeviceGroupProfiler>(controls), "m_groupedDevices"))[group];
+            Assert.True(((NotifyIcon)Get(ui, "m_notifyIcon")).Visible);
+            Item(OpenMenu(ui), "A").PerformClick();
+            Assert.Equal(Dir("profiles/A.pr0"), DeviceProfile());
+            Close(controls);
+        }
+
+        [Fact]
+        public void AChosenProfileIsReportedToAnalyticsWithTheUsersOptIn()
+        {
+            string log = ProfileEditorTests.OptIn();
+            Run(nameof(Reported));
+            Assert.Contains(ProfileEditorTests.Logged(log, "Profiler Load Profile"), l => l.Contains("\"Profiler\"") && l.Contains("\"Profiler Load Profile\""));
+        }
+
+        static void Reported()
+        {
+            object ui = StartTray(out ProfilerControlBase[] controls);
+            Item(OpenMenu(ui), "A").PerformClick();
             Close(controls);
         }
     }
