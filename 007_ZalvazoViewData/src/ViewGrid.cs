@@ -40,6 +40,7 @@ namespace Zalvazo.ViewData
         private Rectangle m_hotRectangle;
         private int m_hotToken;
         private Column m_dragColumn;
+        private Shift m_selectedShift;
 
         public ViewGrid()
         {
@@ -355,6 +356,7 @@ namespace Zalvazo.ViewData
             InplaceEditManager.Instance.Close(false);
             if (HitTestCells(e.Location))
             {
+                SelectShiftAt(e.X);
                 SelectedCell = m_hitCell;
                 SelectedRectangle = m_hitCellRectangle;
                 m_hitCell.Clicked(e.X, e.Y, m_hitCellRectangle, m_hitRectangle, m_cells, e, m_hitToken);
@@ -363,8 +365,31 @@ namespace Zalvazo.ViewData
 
         private void Header_MouseDown(object sender, MouseEventArgs e)
         {
-            if (HitTestHeaders(e.Location) && m_hitToken != 0)
+            if (!HitTestHeaders(e.Location))
+                return;
+            SelectShiftAt(e.X);
+            if (m_hitToken != 0)
                 m_hitCell.Clicked(e.X, e.Y, m_hitCellRectangle, m_hitRectangle, m_header, e, m_hitToken);
+        }
+
+        /// <summary>
+        /// A click in a shift state's column selects that shift state: each change is broadcast
+        /// once, before the click is passed on (the listeners close an open in-place editor).
+        /// </summary>
+        private void SelectShiftAt(int x)
+        {
+            foreach (Column column in m_grid.Columns)
+            {
+                x -= column.Width + 1;
+                if (x >= 0)
+                    continue;
+                if (column.ShiftState != m_selectedShift)
+                {
+                    m_selectedShift = column.ShiftState;
+                    ProfileEvents.ShiftStateSelectionChange.Broadcast(new ShiftStateSelectionChangeArgs(m_selectedShift));
+                }
+                return;
+            }
         }
 
         private void Cells_MouseMove(object sender, MouseEventArgs e)

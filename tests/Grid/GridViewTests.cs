@@ -9,8 +9,11 @@ using BraveRia.Schema.SD;
 using GridPlusView;
 using NorvaDor;
 using Xunit;
+using Zalvazo.CustomArgs;
 using Zalvazo.File;
+using Zalvazo.Interfaces;
 using Zalvazo.ProfileControl;
+using Zalvazo.ProfileEvents;
 using Zalvazo.ViewData;
 
 namespace Zalvazo.Tests.Grid
@@ -162,6 +165,26 @@ namespace Zalvazo.Tests.Grid
             Assert.Equal("Gear and flaps", ((Command)assigned.Invoke(Cell(Column("Shifted"), Button2), null)).Name);
             using (var bitmap = new Bitmap(m_form.Width, m_form.Height))
                 m_form.DrawToBitmap(bitmap, new Rectangle(Point.Empty, m_form.Size));
+        }
+
+        [Fact]
+        public void AClickInAShiftsColumnSelectsThatShiftOncePerChange()
+        {
+            var selected = new System.Collections.Generic.List<string>();
+            Handler<ShiftStateSelectionChangeArgs> handler = args => selected.Add(args.ShiftState.Name);
+            EventsInstance.Events.ShiftStateSelectionChange.Register(handler);
+            try
+            {
+                Press(Body, Rect(Cell(Column("Shifted"), Button2)).Location + new Size(10, 10), MouseButtons.Left);
+                Press(Body, Rect(Cell(Column("Shifted"), Button2)).Location + new Size(10, 10), MouseButtons.Left);
+                Press(m_grid.GridHeader, new Point(20, 8), MouseButtons.Left);
+            }
+            finally
+            {
+                InplaceEditManager.Instance.Close(false);
+                EventsInstance.Events.ShiftStateSelectionChange.Unregister(handler);
+            }
+            Assert.Equal(new[] {"Shifted", "Normal"}, selected);
         }
 
         [Fact]
