@@ -131,6 +131,16 @@ static BOOL complete(OVERLAPPED *ov, DWORD n)
     return 1;
 }
 
+/* The firmware updaters' side of the device (updaters.c, included at the end). */
+static DWORD updater_devices(const GUID *g);
+static DWORD device_number(const GUID *g, DWORD index);
+static const char *instance_id(DWORD number);
+static int boot_link(const char *upper);
+static void updater_open(int i, const char *upper);
+static int boot_handle(void *h);
+static BOOL boot_get_feature(uint8_t *b, DWORD n);
+static void boot_set_feature(const uint8_t *b, DWORD n);
+
 /* ---- kernel32 ---- */
 
 void *CreateFile(const char *name, DWORD access, DWORD share, void *security, DWORD disposition, DWORD flags, void *templ)
@@ -139,11 +149,12 @@ void *CreateFile(const char *name, DWORD access, DWORD share, void *security, DW
     size_t i;
     for (i = 0; name && name[i] && i < sizeof upper - 1; i++) upper[i] = (char)toupper((unsigned char)name[i]);
     upper[i] = 0;
-    if (!strstr(upper, "VID_06A3&PID_0764")) { errno = 2; return (void *)-1; }
+    if (!strstr(upper, "VID_06A3&PID_0764") && !boot_link(upper)) { errno = 2; return (void *)-1; }
     for (i = 0; i < MAX_HANDLES; i++)
         if (!handles[i].used) {
             handles[i].used = 1;
             handles[i].readOffset = 0;
+            updater_open((int)i, upper);
             return (void *)(intptr_t)(HANDLE_BASE + i);
         }
     errno = 4;
@@ -218,6 +229,8 @@ BOOL DeviceIoControl(void *h, DWORD code, const uint8_t *in, DWORD inSize, uint8
     } else if (driver && function == 0xa02) {
         unlink(path("profile.bin"));
         unlink(path("active.bin"));
+    } else if (out && function == 0xaf2 && inSize >= 5) {
+        load("memory.bin", 2L * (in[3] | in[4] << 8), out, outSize);
     } else if (out) {
         snprintf(name, sizeof name, "ioctl_%03x.bin", function);
         load(name, 0, out, outSize);
@@ -232,11 +245,11 @@ typedef struct { DWORD cbSize; GUID guid; DWORD flags; uintptr_t reserved; } SP_
 typedef struct { DWORD cbSize; GUID classGuid; DWORD devInst; uintptr_t reserved; } SP_DEVINFO_DATA;
 typedef struct { GUID guid; DWORD count; } DEVINFO_SET;
 
-static const char *link_for(const GUID *g, char *buf, size_t n)
+static const char *link_for(const GUID *g, const char *instance, char *buf, size_t n)
 {
     char id[128];
     size_t i;
-    for (i = 0; INSTANCE_ID[i]; i++) id[i] = INSTANCE_ID[i] == '\\' ? '#' : INSTANCE_ID[i];
+    for (i = 0; instance[i]; i++) id[i] = instance[i] == '\\' ? '#' : instance[i];
     id[i] = 0;
     snprintf(buf, n, "\\\\?\\%s#{%08x-%04x-%04x-%02x%02x-%02x%02x%02x%02x%02x%02x}", id, g->d1, g->d2, g->d3,
              g->d4[0], g->d4[1], g->d4[2], g->d4[3], g->d4[4], g->d4[5], g->d4[6], g->d4[7]);
@@ -248,6 +261,7 @@ void *SetupDiGetClassDevs(const GUID *g, const char *enumerator, void *parent, D
     DEVINFO_SET *set = calloc(1, sizeof *set);
     set->guid = *g;
     set->count = (flags & 0x10) && (!memcmp(g, &HID_GUID, 16) || !memcmp(g, &TORONTO_GUID, 16) || !memcmp(g, &ZALVAZO_GUID, 16));
+    if (flags & 0x10) set->count += updater_devices(g);
     return set;
 }
 
@@ -261,17 +275,19 @@ BOOL SetupDiEnumDeviceInterfaces(DEVINFO_SET *set, void *devinfo, const GUID *g,
     if (index >= set->count) return fail(259);
     data->guid = *g;
     data->flags = 1;
+    data->reserved = index;
     return 1;
 }
 
 BOOL SetupDiGetDeviceInterfaceDetail(DEVINFO_SET *set, SP_DEVICE_INTERFACE_DATA *data, void *detail, DWORD size, DWORD *required, SP_DEVINFO_DATA *devinfo)
 {
     char link[256];
-    DWORD need = 4 + (DWORD)strlen(link_for(&data->guid, link, sizeof link)) + 1;
+    DWORD number = device_number(&data->guid, (DWORD)data->reserved);
+    DWORD need = 4 + (DWORD)strlen(link_for(&data->guid, instance_id(number), link, sizeof link)) + 1;
     if (devinfo) {
         if (devinfo->cbSize != sizeof *devinfo) return fail(1784);
         devinfo->classGuid = HIDCLASS_GUID;
-        devinfo->devInst = 1;
+        devinfo->devInst = number;
     }
     if (required) *required = need;
     if (!detail || size < need) return fail(122);
@@ -281,10 +297,11 @@ BOOL SetupDiGetDeviceInterfaceDetail(DEVINFO_SET *set, SP_DEVICE_INTERFACE_DATA 
 
 BOOL SetupDiGetDeviceInstanceId(void *set, SP_DEVINFO_DATA *devinfo, char *buffer, DWORD size, DWORD *required)
 {
-    DWORD need = (DWORD)strlen(INSTANCE_ID) + 1;
+    const char *id = instance_id(devinfo ? devinfo->devInst : 1);
+    DWORD need = (DWORD)strlen(id) + 1;
     if (required) *required = need;
     if (!buffer || size < need) return fail(122);
-    strcpy(buffer, INSTANCE_ID);
+    strcpy(buffer, id);
     return 1;
 }
 
@@ -310,23 +327,29 @@ typedef struct {
 } HIDP_VALUE_CAPS;
 
 static const char PREPARSED[] = "pedals";
+static const void *boot_preparsed(void);
+static BOOL boot_attributes(HIDD_ATTRIBUTES *a);
+static int boot_caps(HIDP_CAPS *c);
+static int boot_value_caps(int type, HIDP_VALUE_CAPS *caps, uint16_t *length);
 
 void HidD_GetHidGuid(GUID *g) { *g = HID_GUID; }
 
 BOOL HidD_GetAttributes(void *h, HIDD_ATTRIBUTES *a)
 {
     if (slot(h) < 0) return fail(6);
+    if (boot_handle(h)) return boot_attributes(a);
     a->vid = VID;
     a->pid = PID;
     a->version = REV;
     return 1;
 }
 
-BOOL HidD_GetPreparsedData(void *h, const void **p) { if (slot(h) < 0) return fail(6); *p = PREPARSED; return 1; }
-BOOL HidD_FreePreparsedData(const void *p) { return p == PREPARSED; }
+BOOL HidD_GetPreparsedData(void *h, const void **p) { if (slot(h) < 0) return fail(6); *p = boot_handle(h) ? boot_preparsed() : PREPARSED; return 1; }
+BOOL HidD_FreePreparsedData(const void *p) { return p == PREPARSED || p == boot_preparsed(); }
 
 int HidP_GetCaps(const void *p, HIDP_CAPS *c)
 {
+    if (p == boot_preparsed()) return boot_caps(c);
     memset(c, 0, sizeof *c);
     c->usage = 4;
     c->usagePage = 1;
@@ -342,6 +365,7 @@ int HidP_GetCaps(const void *p, HIDP_CAPS *c)
 /* Input values: report id 0, then X, Y and Rz as 16-bit little-endian values of 0 to 1023. */
 int HidP_GetValueCaps(int type, HIDP_VALUE_CAPS *caps, uint16_t *length, const void *p)
 {
+    if (p == boot_preparsed()) return boot_value_caps(type, caps, length);
     uint16_t n = type == 0 ? 3 : 0;
     if (n > *length) n = *length;
     for (uint16_t i = 0; i < n; i++) {
@@ -400,9 +424,9 @@ static BOOL set_report(void *h, const char *log, const uint8_t *buffer, DWORD n)
     return 1;
 }
 
-BOOL HidD_GetFeature(void *h, uint8_t *b, DWORD n) { return get_report(h, "feature", b, n); }
+BOOL HidD_GetFeature(void *h, uint8_t *b, DWORD n) { return boot_handle(h) ? boot_get_feature(b, n) : get_report(h, "feature", b, n); }
 BOOL HidD_GetInputReport(void *h, uint8_t *b, DWORD n) { return get_report(h, "input", b, n); }
-BOOL HidD_SetFeature(void *h, const uint8_t *b, DWORD n) { return set_report(h, "feature.log", b, n); }
+BOOL HidD_SetFeature(void *h, const uint8_t *b, DWORD n) { if (boot_handle(h)) boot_set_feature(b, n); return set_report(h, "feature.log", b, n); }
 BOOL HidD_SetOutputReport(void *h, const uint8_t *b, DWORD n) { return set_report(h, "output.log", b, n); }
 
 /* ---- user32 ---- */
@@ -480,13 +504,4 @@ BOOL DeleteObject(void *object) { return object != NULL; }
 void SHChangeNotify(int event, unsigned flags, const void *item1, const void *item2) { }
 DWORD CMP_WaitNoPendingInstallEvents(DWORD timeout) { return 0; }
 
-/* ---- winusb: the pedals have no WinUSB interface ---- */
-
-BOOL WinUsb_Initialize(void *device, void **winusb) { return fail(50); }
-BOOL WinUsb_Free(void *winusb) { return 1; }
-BOOL WinUsb_QueryInterfaceSettings(void) { return fail(6); }
-BOOL WinUsb_QueryPipe(void) { return fail(6); }
-BOOL WinUsb_SetPipePolicy(void) { return fail(6); }
-BOOL WinUsb_ReadPipe(void) { return fail(6); }
-BOOL WinUsb_WritePipe(void) { return fail(6); }
-BOOL WinUsb_GetOverlappedResult(void) { return fail(6); }
+#include "updaters.c"

@@ -78,7 +78,7 @@ namespace Zalvazo.Tests.Devices
         [Fact]
         public void HidDeviceOpensAndReadsAttributesAndStrings()
         {
-            using (HidDevice device = new HidDevice(Enumerate(HidDevice.InterfaceGuid).Single().LinkName))
+            using (HidDevice device = new HidDevice(Enumerate(HidDevice.InterfaceGuid).First().LinkName))
             {
                 Assert.Equal(0x0100, device.Rev);
                 Assert.Equal(7, device.Capabilities.InputReportByteLength);

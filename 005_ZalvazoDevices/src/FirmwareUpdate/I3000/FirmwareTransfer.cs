@@ -183,8 +183,9 @@ namespace Zalvazo.Devices.FirmwareUpdate.I3000
 
                 StartStep("Verifying device", true);
                 // The length is cast to ushort, so an image of 65536 bytes or more wraps; for
-                // example, 0x10010 bytes verifies only 0x10 bytes.
-                rc = NativeMethods.VerifyByAddr(0x0000, (ushort)buffer.Length, 0x0000);
+                // example, 0x10010 bytes verifies only 0x10 bytes. Mono hands back no array
+                // for an out array of unknown size; the loaded program is then as long as the image.
+                rc = NativeMethods.VerifyByAddr(0x0000, (ushort)(buffer ?? m_firmware).Length, 0x0000);
                 StopStep(rc == 0);
 
                 StartStep("Enabling new firmware", false);
