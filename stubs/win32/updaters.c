@@ -3,19 +3,21 @@
  * win32stub.c includes this file): what 005's firmware updaters (FirmwareUpdate/_505F, _506C,
  * _506F, Hawkeye, I3000) find and talk to.
  *
+ * - The vendor-in request (IOCTL af2) reads device memory from memory.bin (the word at index i in
+ *   bytes 2i and 2i+1): the updaters check the VID (word 0), PID (1) and revision (10) there.
  * - The pedals are also listed on the update interfaces: the burning device (_505F), the transfer
  *   device (_506C, whose bulk pipes WinUSB opens) and the burning device of _506F.
  * - A HID bootloader (VID 04D9, PID 8022, vendor page 0xFF00, usage 1) is listed on the HID
  *   interface after the pedals. It speaks the feature-report update protocol (Hawkeye): report 1
  *   is the mode, report 2 the data (offset, length, 512 bytes), report 3 the status. It keeps the
  *   mode it is given (COMMIT restarts it in IDLE); its status follows the mode (IDLE, OPEN in
- *   UPDATE, COMPLETE from VERIFY on) unless boot_status.bin gives one. It is also the DFU device
- *   the I3000 updater waits for.
+ *   UPDATE); from VERIFY on, the status report (from byte 1) is boot_status.bin, COMPLETE where
+ *   that file is absent. It is also the DFU device the I3000 updater waits for.
  * - WinUSB: each device has one interface setting with a bulk-in pipe 0x81 and a bulk-out pipe
  *   0x01 of 64 bytes. WinUsb_WritePipe appends "<pipe> <hex>" to winusb.log; WinUsb_ReadPipe
  *   takes the next bytes of pipe_XX.bin (zeros where it ends).
  * Files in ZALVAZO_STUB_DIR: written: winusb.log, boot_mode.bin (and feature.log, as for the
- * pedals); read: pipe_XX.bin, boot_status.bin (zeros where absent).
+ * pedals); read: memory.bin, pipe_XX.bin, boot_status.bin (zeros where absent).
  */
 
 #define BOOT_IDS "VID_04D9&PID_8022"
@@ -112,7 +114,8 @@ static BOOL boot_get_feature(uint8_t *b, DWORD n)
     b[0] = id;
     if (n < 2) return 1;
     if (id == BOOT_MODE_REPORT) b[1] = mode;
-    else if (id == BOOT_STATUS_REPORT && !load("boot_status.bin", 0, b + 1, n - 1)) b[1] = mode < 5 ? status[mode] : STATUS_IDLE;
+    else if (id == BOOT_STATUS_REPORT && (mode < MODE_VERIFY || !load("boot_status.bin", 0, b + 1, n - 1)))
+        b[1] = mode < 5 ? status[mode] : STATUS_IDLE;
     return 1;
 }
 

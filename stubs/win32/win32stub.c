@@ -16,6 +16,8 @@
  *     feature_XX.bin / input_XX.bin (HidD_GetFeature / HidD_GetInputReport of report id XX),
  *     ioctl_XXX.bin (reply to IOCTL function XXX), foreground.txt (process id of the program
  *     whose window is in front).
+ * The firmware updaters' side (update interfaces, a HID bootloader, WinUSB, device memory) is in
+ * updaters.c, which this file includes.
  * Build: gcc -shared -fPIC -o libwin32stub.so win32stub.c -ldl (005's project file does it).
  */
 #include <ctype.h>
