@@ -100,16 +100,7 @@ namespace Pr0fileEditorForms
                 return null;
             }
             Assembly asm = Assembly.LoadFile(dll);
-            Type deviceClass;
-            try
-            {
-                deviceClass = ViewHelpers.GetDeviceClass(asm);
-            }
-            catch (ReflectionTypeLoadException e)
-            {
-                // Without WPF (Mono) the DLL's WPF types do not load; its device class does.
-                deviceClass = Array.Find(e.Types, t => t != null && t.GetInterface("IProfileDevice") != null);
-            }
+            Type deviceClass = ViewHelpers.GetDeviceClass(asm);
             IProfileDevice device = deviceClass == null ? null : Activator.CreateInstance(deviceClass) as IProfileDevice;
             IControllerDllContainsSeed seed = device as IControllerDllContainsSeed;
             if (seed != null)
