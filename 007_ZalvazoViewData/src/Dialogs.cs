@@ -54,11 +54,11 @@ namespace Pr0fileEditorForms
     {
         public AskDeleteShift() : base(null)
         {
-            Text = "Delete shift state";
-            Message.Text = "Delete this shift state?";
-            ButtonOkay.Text = "Yes";
+            Text = Localize.ShiftstateDelete;
+            Message.Text = Localize.ShiftstateDeleteAsk;
+            ButtonOkay.Text = Localize.Yes;
             ButtonOkay.DialogResult = DialogResult.Yes;
-            ButtonCancel.Text = "No";
+            ButtonCancel.Text = Localize.No;
             ButtonCancel.DialogResult = DialogResult.No;
         }
     }
@@ -167,7 +167,7 @@ namespace Pr0fileEditorForms
         private void ShowClash()
         {
             Shift clash = ShiftList.ClashesWithSelectionSet(Shift);
-            Message.Text = clash == null ? string.Empty : "Clashes with " + clash.Name;
+            Message.Text = clash == null ? string.Empty : string.Format(Localize.ShiftstateClashesWith, clash.Name);
             ButtonOkay.Enabled = clash == null;
         }
     }
@@ -191,9 +191,9 @@ namespace Pr0fileEditorForms
             ListView.SetBounds(10, 10, 340, 240);
             ListView.View = View.List;
             ButtonDeleteAll.SetBounds(10, 262, 80, 26);
-            ButtonDeleteAll.Text = "Delete all";
+            ButtonDeleteAll.Text = Localize.DeleteAll;
             ButtonDeleteSelected.SetBounds(95, 262, 90, 26);
-            ButtonDeleteSelected.Text = "Delete selected";
+            ButtonDeleteSelected.Text = Localize.DeleteSelected;
             ButtonOk.SetBounds(195, 262, 75, 26);
             ButtonOk.Text = Localize.OK;
             ButtonOk.DialogResult = DialogResult.OK;

@@ -32,7 +32,7 @@ namespace BmpView
 
         public View()
         {
-            ViewName = "Bitmap View";
+            ViewName = Pr0fileEditorForms.Localize.BmpView;
             m_picture.Dock = DockStyle.Left;
             m_picture.Paint += Picture_Paint;
             m_dataPanel.Dock = DockStyle.Fill;

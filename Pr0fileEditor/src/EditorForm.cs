@@ -35,9 +35,9 @@ namespace Pr0fileEditorForms
                 Label none = new Label();
                 none.Dock = DockStyle.Fill;
                 none.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                none.Text = dll == null ? "The profile names no controller, so there are no views to show."
-                    : device == null ? "No views: the controller DLL " + dll + " was not found."
-                    : "The controller DLL offers no views.";
+                none.Text = dll == null ? Localize.ControllerNone
+                    : device == null ? string.Format(Localize.ControllerDllNotFound, dll)
+                    : Localize.ControllerDllNoViews;
                 m_viewArea.Controls.Add(none);
                 return;
             }
@@ -61,7 +61,7 @@ namespace Pr0fileEditorForms
         private void UpdateTitle()
         {
             ValnoVio.ITitle title = ProfileDoc.Instance.Doc.Title;
-            Text = (title.HasTitle ? Path.GetFileNameWithoutExtension(title.Path) : "Untitled") + " - Profile Editor";
+            Text = string.Format(Localize.ProfileEditorTitle, title.HasTitle ? Path.GetFileNameWithoutExtension(title.Path) : Localize.Untitled);
         }
 
         private void Event_NewProfileData(NewProfileDataArgs args)
@@ -138,13 +138,13 @@ namespace Pr0fileEditorForms
         {
             m_menu = new MenuStrip();
             m_viewArea = new Panel();
-            ToolStripMenuItem file = new ToolStripMenuItem("&File");
-            file.DropDownItems.Add(new ToolStripMenuItem("&New", null, Event_New_Click, Keys.Control | Keys.N));
-            file.DropDownItems.Add(new ToolStripMenuItem("&Open...", null, Event_Open_Click, Keys.Control | Keys.O));
-            file.DropDownItems.Add(new ToolStripMenuItem("&Save", null, Event_Save_Click, Keys.Control | Keys.S));
-            file.DropDownItems.Add(new ToolStripMenuItem("Save &As...", null, Event_SaveAs_Click));
+            ToolStripMenuItem file = new ToolStripMenuItem(Localize.MenuFile);
+            file.DropDownItems.Add(new ToolStripMenuItem(Localize.MenuNew, null, Event_New_Click, Keys.Control | Keys.N));
+            file.DropDownItems.Add(new ToolStripMenuItem(Localize.MenuOpen, null, Event_Open_Click, Keys.Control | Keys.O));
+            file.DropDownItems.Add(new ToolStripMenuItem(Localize.MenuSave, null, Event_Save_Click, Keys.Control | Keys.S));
+            file.DropDownItems.Add(new ToolStripMenuItem(Localize.MenuSaveAs, null, Event_SaveAs_Click));
             file.DropDownItems.Add(new ToolStripSeparator());
-            file.DropDownItems.Add(new ToolStripMenuItem("&Close", null, Event_Close_Click));
+            file.DropDownItems.Add(new ToolStripMenuItem(Localize.MenuClose, null, Event_Close_Click));
             m_menu.Items.Add(file);
             m_viewArea.Dock = DockStyle.Fill;
             Controls.Add(m_viewArea);

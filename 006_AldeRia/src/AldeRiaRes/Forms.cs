@@ -22,8 +22,8 @@ namespace AldeRiaRes
 			MaximizeBox = false;
 			MinimizeBox = false;
 			ShowInTaskbar = false;
-			Place(ButtonOk, "OK", width - 168, height - 35, 75, 23).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			Place(ButtonCancel, "Cancel", width - 87, height - 35, 75, 23).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+			Place(ButtonOk, Resource.Manager.GetString("dlg_ok"), width - 168, height - 35, 75, 23).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+			Place(ButtonCancel, Resource.Manager.GetString("dlg_cancel"), width - 87, height - 35, 75, 23).Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			ResumeLayout(false);
 		}
 
@@ -44,7 +44,7 @@ namespace AldeRiaRes
 
 		protected NamedCommandResource(int width, int height) : base(width, height)
 		{
-			Place(new Label(), "Name:", 12, 9, 200, 13);
+			Place(new Label(), Resource.Manager.GetString("dlg_name"), 12, 9, 200, 13);
 			Place(EditName, null, 12, 25, width - 24, 20).Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 		}
 	}
@@ -60,33 +60,33 @@ namespace AldeRiaRes
 
 		public ActionCommandResource() : base(482, 420)
 		{
-			Text = "Command";
+			Text = Resource.Manager.GetString("dlg_command");
 			AnchorStyles across = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			Place(new Label(), "Press:", 12, 55, 100, 13);
-			Place(CheckPress, "Play as macro", 352, 51, 118, 17).Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			Place(new Label(), Resource.Manager.GetString("dlg_press"), 12, 55, 100, 13);
+			Place(CheckPress, Resource.Manager.GetString("dlg_playmacro"), 352, 51, 118, 17).Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			Place(Panel1, null, 12, 72, 458, 70).Anchor = across;
-			Place(new Label(), "Repeat:", 12, 150, 100, 13);
-			Place(CheckRepeat, "Play as macro", 352, 146, 118, 17).Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			Place(new Label(), Resource.Manager.GetString("dlg_repeat"), 12, 150, 100, 13);
+			Place(CheckRepeat, Resource.Manager.GetString("dlg_playmacro"), 352, 146, 118, 17).Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			Place(Panel2, null, 12, 167, 458, 70).Anchor = across;
-			Place(new Label(), "Release:", 12, 245, 100, 13);
+			Place(new Label(), Resource.Manager.GetString("dlg_release"), 12, 245, 100, 13);
 			Place(Panel3, null, 12, 262, 458, 70).Anchor = across;
-			Place(CheckRecord, "Record mouse buttons", 12, 345, 200, 17);
+			Place(CheckRecord, Resource.Manager.GetString("dlg_recordmouse"), 12, 345, 200, 17);
 		}
 	}
 
 	public class CycleCommandResource : NamedCommandResource
 	{
-		public CycleCommandResource() : base(434, 165) { Text = "Cycle Command"; }
+		public CycleCommandResource() : base(434, 165) { Text = Resource.Manager.GetString("dlg_cycle"); }
 	}
 
 	public class TemporalCommandResource : NamedCommandResource
 	{
-		public TemporalCommandResource() : base(434, 165) { Text = "Temporal Command"; }
+		public TemporalCommandResource() : base(434, 165) { Text = Resource.Manager.GetString("dlg_temporal"); }
 	}
 
 	public class EnvelopeResource : DialogResource
 	{
-		public EnvelopeResource() : base(340, 418) { Text = "Sensitivity"; }
+		public EnvelopeResource() : base(340, 418) { Text = Resource.Manager.GetString("dlg_sensitivity"); }
 	}
 
 	public class HotKeyResource : DialogResource
@@ -95,7 +95,7 @@ namespace AldeRiaRes
 
 		public HotKeyResource() : base(484, 396)
 		{
-			Text = "Hot Keys";
+			Text = Resource.Manager.GetString("dlg_hotkeys");
 			Place(ListView, null, 12, 12, 460, 340);
 			ListView.MultiSelect = false;
 		}
@@ -109,7 +109,7 @@ namespace AldeRiaRes
 		protected TimeResource(string text) : base(284, 112)
 		{
 			Text = text;
-			Place(new Label(), "Seconds:", 12, 15, 260, 13);
+			Place(new Label(), Resource.Manager.GetString("dlg_seconds"), 12, 15, 260, 13);
 			UpDownValue.DecimalPlaces = 3;
 			UpDownValue.Increment = 0.1M;
 			UpDownValue.Maximum = 3600;
@@ -119,11 +119,11 @@ namespace AldeRiaRes
 
 	public class QuantizeTimeResource : TimeResource
 	{
-		public QuantizeTimeResource() : base("Quantize Time") { }
+		public QuantizeTimeResource() : base(Resource.Manager.GetString("dlg_quantizetime")) { }
 	}
 
 	public class SetDelayResource : TimeResource
 	{
-		public SetDelayResource() : base("Set Delay") { }
+		public SetDelayResource() : base(Resource.Manager.GetString("dlg_setdelay")) { }
 	}
 }

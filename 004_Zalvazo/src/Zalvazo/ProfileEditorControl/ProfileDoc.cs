@@ -119,13 +119,13 @@ namespace Zalvazo.ProfileEditorControl
 
         public DialogResult PromptWantSaveDirtyDoc()
         {
-            string name = m_doc.Title.HasTitle ? Path.GetFileName(m_doc.Title.Path) : "Untitled";
-            return MessageBox.Show("Save the changes to " + name + "?", "Profile Editor", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            string name = m_doc.Title.HasTitle ? Path.GetFileName(m_doc.Title.Path) : Pr0fileEditorForms.Localize.Untitled;
+            return MessageBox.Show(string.Format(Pr0fileEditorForms.Localize.SaveChangesTo, name), Pr0fileEditorForms.Localize.ProfileEditor, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
         }
 
         public bool FileSaveFailed()
         {
-            MessageBox.Show("The profile could not be saved.", "Profile Editor", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(Pr0fileEditorForms.Localize.ProfileNotSaved, Pr0fileEditorForms.Localize.ProfileEditor, MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
         }
 
@@ -202,12 +202,12 @@ namespace Zalvazo.ProfileEditorControl
 
         private static string FileFilter
         {
-            get { return "Profiles (*." + Folders.Pr0fileExtension + ")|*." + Folders.Pr0fileExtension + "|All files (*.*)|*.*"; }
+            get { return string.Format(Pr0fileEditorForms.Localize.ProfileFileFilter, Folders.Pr0fileExtension); }
         }
 
         private static void NotAProfile(string path)
         {
-            MessageBox.Show(Path.GetFileName(path) + " is not a profile.", "Not a profile", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(string.Format(Pr0fileEditorForms.Localize.NotAProfile, Path.GetFileName(path)), Pr0fileEditorForms.Localize.NotAProfileCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 }
