@@ -14,4 +14,11 @@ namespace Zalvazo.Internet
     /// Called with the result of a url lookup.
     /// </summary>
     public delegate void UrlInfoRequestDelegate(Url info);
+
+    /// <summary>
+    /// The result of a url lookup.
+    /// </summary>
+    public class Url
+    {
+    }
 }
