@@ -64,7 +64,8 @@ namespace Pr0fileEditorForms
     }
 
     /// <summary>
-    /// Names a shift state; OK writes the name to the shift.
+    /// Names a shift state; OK writes the name to the shift, an empty one as unnamed (as renaming
+    /// in place does).
     /// </summary>
     public class NameShiftDialog : GridDialog
     {
@@ -79,7 +80,7 @@ namespace Pr0fileEditorForms
         {
             m_name = name;
             Message.Text = Localize.ShiftstateClick2name;
-            ButtonOkay.Click += (sender, e) => m_shift.Name = m_name.Text;
+            ButtonOkay.Click += (sender, e) => m_shift.Name = m_name.Text.Length == 0 ? Localize.ShiftstateUnnamed : m_name.Text;
         }
 
         public Shift Shift

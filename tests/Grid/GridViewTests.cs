@@ -177,9 +177,9 @@ namespace Zalvazo.Tests.Grid
         [Fact]
         public void CreatesAShiftThroughTheNewColumnAndDeletesIt()
         {
+            // left without a name, the new shift is unnamed, as one renamed in place to nothing
             OnDialog<Pr0fileEditorForms.NameShiftDialog>(d =>
             {
-                d.Controls.OfType<TextBox>().Single().Text = "Braking";
                 d.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
                 OnDialog<Pr0fileEditorForms.ShiftButtonsDialog>(b =>
                 {
@@ -192,9 +192,9 @@ namespace Zalvazo.Tests.Grid
             // the "create shift state" button sits at the bottom right of the last column's header
             int right = m_grid.DataGrid.Columns.Sum(c => c.Width + 1) + m_grid.DataGrid.NewShiftColumn.Width;
             Press(m_grid.GridHeader, new Point(right - 10, m_grid.GridHeader.Height - 12), MouseButtons.Left);
-            Assert.Equal(new[] {"Normal", "Shifted", "Braking"}, m_grid.DataGrid.Columns.Select(c => c.ShiftState.Name));
-            Assert.Equal(7, Column("Braking").CellCount);
-            Assert.Null(Shifts.ClashesWithSelectionSet(Column("Braking").ShiftState));
+            Assert.Equal(new[] {"Normal", "Shifted", "Unnamed"}, m_grid.DataGrid.Columns.Select(c => c.ShiftState.Name));
+            Assert.Equal(7, Column("Unnamed").CellCount);
+            Assert.Null(Shifts.ClashesWithSelectionSet(Column("Unnamed").ShiftState));
 
             // the delete button sits at the header's top right
             int x = m_grid.DataGrid.Columns.Take(2).Sum(c => c.Width + 1) + Zalvazo.ViewData.Grid.InitialColumnWidth - 8;
