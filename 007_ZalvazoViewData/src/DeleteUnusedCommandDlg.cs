@@ -160,7 +160,7 @@ namespace Zalvazo.ViewData
                         ActionBlock block = child as ActionBlock;
                         if (block != null && block.BlockType == ActionBlock.EnumBlockType.BlockMake)
                         {
-                            // Down playback gives 0, any other playback gives 1.
+                            // Regular playback gives 0, any other playback gives 1.
                             return block.PlaybackType == ActionBlock.EnumPlaybackType.PlayRegular ? 0 : 1;
                         }
                     }

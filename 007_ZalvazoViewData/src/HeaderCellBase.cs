@@ -883,8 +883,8 @@ namespace Zalvazo.ViewData
             {
                 Rectangle rectangleEditRectangle = (Rectangle)selectedItem.Tag;
 
-                // A macro starts as a new command holding one group action block that plays with
-                // the previous block.
+                // A macro starts as a new command holding one make action block that plays as a
+                // macro.
                 CommandAction command = CommandAction.CreateNode(null);
                 ActionBlock actionBlock = ActionBlock.CreateNode(command);
                 actionBlock.BlockType = ActionBlock.EnumBlockType.BlockMake;

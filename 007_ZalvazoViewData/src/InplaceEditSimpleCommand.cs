@@ -91,7 +91,7 @@ namespace Zalvazo.ViewData
           else if (m_band != null)
           {
             m_band.Command = cmdact.Guid;
-            // Walks up to the nearest programmable control and sets its role to WheelUp.
+            // Walks up to the nearest programmable control and sets its role to bands.
             for (Base b = m_band.Parent; b != null; b = b.Parent)
             {
               var ctrl = b as ControlProgrammable;
@@ -113,7 +113,7 @@ namespace Zalvazo.ViewData
             {
               m_directional.Down = cmdact.Guid;
             }
-            // Walks up to the nearest programmable control and sets its role to POVUp.
+            // Walks up to the nearest programmable control and sets its role to directional.
             for (Base b = m_directional.Parent; b != null; b = b.Parent)
             {
               var ctrl = b as ControlProgrammable;
