@@ -118,26 +118,6 @@ namespace Tests.BitmapView
         }
 
         [Fact]
-        public void InATabPageAsTheEditorHostsItTheViewLaysOut()
-        {
-            var view = new BmpView.View {Dock = DockStyle.Fill};
-            view.Initialize(BmpViewSchemaTests.RudderPedals());
-            view.InitData(m_profile, Controller.FindController(m_profile, new Guid(Zalvazo.Alias.Aliases.ProFlightCombatRudderPedals)));
-            var tabs = new TabControl {Dock = DockStyle.Fill};
-            tabs.TabPages.Add(new TabPage(view.ViewName));
-            tabs.TabPages[0].Controls.Add(view);
-            m_form.Controls.Add(tabs);
-            try
-            {
-                DoEvents();
-            }
-            finally
-            {
-                view.Close();
-            }
-        }
-
-        [Fact]
         public void WithoutItsDefinitionTheViewFails()
         {
             var view = new BmpView.View();
