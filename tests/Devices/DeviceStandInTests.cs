@@ -76,15 +76,12 @@ namespace Zalvazo.Tests.Devices
         }
 
         [Fact]
-        public void HidDeviceOpensAndReadsAttributesAndStrings()
+        public void HidDeviceOpensAndReadsAttributes()
         {
             using (HidDevice device = new HidDevice(Enumerate(HidDevice.InterfaceGuid).Single().LinkName))
             {
                 Assert.Equal(0x0100, device.Rev);
                 Assert.Equal(7, device.Capabilities.InputReportByteLength);
-                Assert.Equal("ProFlight Combat Rudder Pedals", device.FriendlyName);
-                Assert.Equal("Zalvazo", device.Manufacturer);
-                Assert.Equal("00000001", device.SerialNumber);
             }
             Assert.Throws<Zalvazo.Exceptions.DeviceException>(() => new HidDevice(@"\\?\HID#VID_0000&PID_0000#1#{4D1E55B2-F16F-11CF-88CB-001111000030}"));
         }

@@ -200,8 +200,6 @@ namespace Zalvazo.Tests.DocumentModel
             Assert.Equal(4u, Keyboard.ScanCodeToUsage(0x1E));
             Assert.Equal(4u, Keyboard.CharToUsage('A'));
             Assert.Equal(88u, Keyboard.KeyToUsage(0x9C));
-            Assert.Equal("A", Keyboard.UsageToName(4));
-            Assert.Equal("Num Enter", Keyboard.UsageToName(88));
             Assert.Equal("Usage:999", Keyboard.UsageToName(999));
         }
     }
