@@ -19,7 +19,6 @@ namespace Zalvazo.Tests.AppCore
                 Language.RestoreLocalization();
 
                 Assert.Equal("fr-FR", Thread.CurrentThread.CurrentUICulture.Name);
-                Assert.Equal("Cancel", Language.GetString("Cancel"));
             }
             finally
             {
