@@ -1,4 +1,4 @@
-namespace Tests
+namespace Zalvazo.Tests
 {
     /// <summary>
     /// The tests build as an executable so that a test can run program code in a domain whose

@@ -9,7 +9,7 @@ using Zalvazo.Helpers;
 using Zalvazo.Interfaces;
 using Zalvazo.ProfileEditorControl;
 
-namespace Tests.BitmapView
+namespace Zalvazo.Tests.BitmapView
 {
     public class BmpViewInEditorTests
     {
@@ -21,7 +21,7 @@ namespace Tests.BitmapView
             string views = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Views");
             Directory.CreateDirectory(views);
             foreach (string view in Directory.GetFiles(Path.Combine(editor, "Views")))
-                File.Copy(view, Path.Combine(views, Path.GetFileName(view)), true);
+                System.IO.File.Copy(view, Path.Combine(views, Path.GetFileName(view)), true);
             string dll = Path.Combine(editor, "Controllers", "37d6eb8c_03a3_4c5d_8f6c_896f31bbe98d.dll");
             IProfileDevice device = (IProfileDevice)Activator.CreateInstance(ViewHelpers.GetDeviceClass(Assembly.LoadFile(dll)));
 

@@ -6,7 +6,7 @@ using BmpView;
 using Xunit;
 using Zalvazo.Interfaces;
 
-namespace Tests.BitmapView
+namespace Zalvazo.Tests.BitmapView
 {
     public class BmpViewSchemaTests
     {
@@ -15,7 +15,7 @@ namespace Tests.BitmapView
         /// </summary>
         internal static IGetStreamData RudderPedals()
         {
-            return new ViewInterface(typeof(BmpViewSchemaTests).Assembly, "Tests.BmpView.RudderPedals");
+            return new ViewInterface(typeof(BmpViewSchemaTests).Assembly, "Zalvazo.Tests.BmpView.RudderPedals");
         }
 
         static GenericSchemaReader Read(string text)

@@ -15,7 +15,7 @@ using Zalvazo.Tests.AppCore;
 using Zalvazo.Tests.Grid;
 using Zalvazo.ViewData;
 
-namespace Tests.BitmapView
+namespace Zalvazo.Tests.BitmapView
 {
     /// <summary>
     /// The bitmap view in a form on the sample profile, with the rudder pedals' view definition.
@@ -121,7 +121,7 @@ namespace Tests.BitmapView
         public void WithoutItsDefinitionTheViewFails()
         {
             var view = new BmpView.View();
-            Assert.Throws<ViewFailedException>(() => view.Initialize(new ViewInterface(typeof(BmpViewTests).Assembly, "Tests.None")));
+            Assert.Throws<ViewFailedException>(() => view.Initialize(new ViewInterface(typeof(BmpViewTests).Assembly, "Zalvazo.Tests.None")));
             view.Close();
         }
     }

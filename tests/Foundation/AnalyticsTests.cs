@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using Zalvazo;
 
-namespace Tests.Foundation
+namespace Zalvazo.Tests.Foundation
 {
     using File = System.IO.File;
     public class AnalyticsTests

@@ -3,7 +3,7 @@ using Jalmetro;
 using Jalmetro.CommandLine;
 using Xunit;
 
-namespace Tests.Foundation
+namespace Zalvazo.Tests.Foundation
 {
     using File = System.IO.File;
     public class JalmetroTests
