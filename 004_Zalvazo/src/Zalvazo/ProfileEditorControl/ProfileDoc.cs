@@ -153,7 +153,7 @@ namespace Zalvazo.ProfileEditorControl
 
         /// <summary>
         /// A new document has no profile yet: it gets one, with the seed's controller when the
-        /// controller DLL installed one.
+        /// controller DLL installed one, which Save writes.
         /// </summary>
         public void OnNewDoc()
         {
@@ -164,6 +164,10 @@ namespace Zalvazo.ProfileEditorControl
                 {
                     Seeds.Instance.CurSeed.AddTo(m_file.Root);
                 }
+                // Only the parser marks nodes to be saved: the new profile, with a list for the
+                // commands the grid gives it, is saved whole.
+                CommandList.CreateNode(m_file.Root);
+                m_file.Root.DownSaveFlag(true);
             }
             ProfileParts.Instance.Profile = Root;
             EventsInstance.Events.NewProfileData.Broadcast(new NewProfileDataArgs(Root, Controller));
