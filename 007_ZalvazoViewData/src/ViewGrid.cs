@@ -452,6 +452,17 @@ namespace Zalvazo.ViewData
         }
         #endregion
 
+        /// <summary>
+        /// Mono's Invalidate(true) reaches the children alone, not the header and cells inside
+        /// their hosts, so they are invalidated here.
+        /// </summary>
+        protected override void OnInvalidated(InvalidateEventArgs e)
+        {
+            base.OnInvalidated(e);
+            m_header.Invalidate();
+            m_cells.Invalidate();
+        }
+
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
