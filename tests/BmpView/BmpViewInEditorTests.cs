@@ -18,10 +18,7 @@ namespace Tests.BitmapView
         {
             // the controller DLL and the views where the build places them for the editor
             string editor = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/"));
-            string views = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Views");
-            Directory.CreateDirectory(views);
-            foreach (string view in Directory.GetFiles(Path.Combine(editor, "Views")))
-                File.Copy(view, Path.Combine(views, Path.GetFileName(view)), true);
+            string[] parts = Zalvazo.Tests.Editor.EditorDeviceTests.PlaceEditorParts();
             string dll = Path.Combine(editor, "Controllers", "37d6eb8c_03a3_4c5d_8f6c_896f31bbe98d.dll");
             IProfileDevice device = (IProfileDevice)Activator.CreateInstance(ViewHelpers.GetDeviceClass(Assembly.LoadFile(dll)));
 
@@ -42,7 +39,7 @@ namespace Tests.BitmapView
             }
             finally
             {
-                Directory.Delete(views, true);
+                Array.ForEach(parts, folder => Directory.Delete(folder, true));
             }
         }
     }

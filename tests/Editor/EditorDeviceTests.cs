@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using Zalvazo.Devices;
-using Zalvazo.File;
+using Zalvazo.ProfileEditorControl;
 using Zalvazo.ProfileEvents;
 using Zalvazo.Tests.Devices;
 
@@ -20,8 +20,26 @@ namespace Zalvazo.Tests.Editor
     {
         static readonly Guid PedalsAlias = new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d");
 
+        /// <summary>
+        /// The controller DLLs and the views where the build places them for the editor, copied
+        /// into the same folders beside the tests (Folders); the caller deletes the folders returned.
+        /// </summary>
+        internal static string[] PlaceEditorParts()
+        {
+            string editor = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/"));
+            string[] folders = { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Controllers"), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Views") };
+            foreach (string folder in folders)
+            {
+                Directory.CreateDirectory(folder);
+                foreach (string file in Directory.GetFiles(Path.Combine(editor, Path.GetFileName(folder))))
+                    System.IO.File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+            }
+            return folders;
+        }
+
         static AppDomain RunForThePedals()
         {
+            string[] parts = PlaceEditorParts();
             using (StubFolder stub = new StubFolder())
             {
                 stub.Put("ioctl_a06.bin", PedalsAlias.ToByteArray());
@@ -30,13 +48,20 @@ namespace Zalvazo.Tests.Editor
                 list.EnumerateExistingDevices();
                 AppDomain domain = AppDomain.CreateDomain("editor", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "false" });
                 domain.DoCallBack(CloseOnValues);
-                domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pr0fileEditor.exe"), new[] { "-l" + list.Devices.Single().LinkName });
+                try
+                {
+                    domain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pr0fileEditor.exe"), new[] { "-l" + list.Devices.Single().LinkName });
+                }
+                finally
+                {
+                    Array.ForEach(parts, folder => Directory.Delete(folder, true));
+                }
                 return domain;
             }
         }
 
         /// <summary>
-        /// Keeps the values the views are given and what the window says, and closes it once
+        /// Keeps the values the views are given, the views shown and the profile's controller, and closes it once
         /// three values came (or after five seconds).
         /// </summary>
         static void CloseOnValues()
@@ -52,7 +77,8 @@ namespace Zalvazo.Tests.Editor
                 {
                     timer.Dispose();
                     AppDomain.CurrentDomain.SetData("values", string.Join(" ", values));
-                    AppDomain.CurrentDomain.SetData("said", editor.Controls.OfType<Panel>().Single().Controls[0].Text);
+                    AppDomain.CurrentDomain.SetData("views", string.Join(", ", editor.Controls.OfType<Panel>().Single().Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().Select(p => p.Text)));
+                    AppDomain.CurrentDomain.SetData("controller", ProfileDoc.Instance.Controller.Guid);
                     editor.Close();
                 }
             };
@@ -60,10 +86,11 @@ namespace Zalvazo.Tests.Editor
         }
 
         [Fact]
-        public void TheEditorForADeviceTakesTheControllerOfItsAlias()
+        public void TheEditorForADeviceOpensOnANewProfileOfTheControllerOfItsAlias()
         {
             AppDomain domain = RunForThePedals();
-            Assert.Equal("No views: the controller DLL " + Filenames.MakeDeviceDLLFilename(PedalsAlias) + " was not found.", domain.GetData("said"));
+            Assert.Equal("Grid View, Bitmap View", domain.GetData("views"));
+            Assert.Equal(PedalsAlias, domain.GetData("controller"));
             AppDomain.Unload(domain);
         }
 

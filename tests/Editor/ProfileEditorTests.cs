@@ -1,11 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Pr0fileEditorForms;
 using Xunit;
 using Zalvazo.CustomArgs;
+using Zalvazo.File;
+using Zalvazo.Helpers;
+using Zalvazo.Interfaces;
 using Zalvazo.ProfileEditorControl;
 using Zalvazo.ProfileEvents;
 
@@ -190,6 +194,10 @@ namespace Zalvazo.Tests.Editor
 
         static void New()
         {
+            // The seed of the pedals' controller DLL, installed as the editor loads the DLL.
+            Guid pedals = new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d");
+            string[] parts = EditorDeviceTests.PlaceEditorParts();
+            ((IControllerDllContainsSeed)Activator.CreateInstance(ViewHelpers.GetDeviceClass(Assembly.LoadFile(Filenames.MakeDeviceDLLFilename(pedals))))).InstallSeed();
             EditorForm editor = OpenSample();
             NewProfileDataArgs raised = null;
             EventsInstance.Events.NewProfileData.Register(args => raised = args);
@@ -199,8 +207,19 @@ namespace Zalvazo.Tests.Editor
             Assert.False(ProfileDoc.Instance.Doc.Title.HasTitle);
             Assert.False(ProfileDoc.Instance.IsDirty);
             Assert.Same(ProfileDoc.Instance.Root, raised.Profile);
-            Assert.Null(ProfileDoc.Instance.Controller);
+            Assert.Equal(pedals, ProfileDoc.Instance.Controller.Guid);
+
+            // Each seeded profile has a shift Guid of its own: the reopened one is the one saved.
+            Guid shift = ((BraveRia.Schema.SD.Shift)ProfileDoc.Instance.Controller.FindChildRecursive(BraveRia.Schema.SD.Shift.StaticTag)).Guid;
+            string dir = TempDir();
+            string saved = Path.Combine(dir, "New.pr0");
+            WhenDialogShows(dialog => EnterFileName(dialog, saved, "Save"));
+            Click(editor, "Save");
+            Assert.True(ProfileDoc.Instance.Open(saved));
+            Assert.Equal(shift, ((BraveRia.Schema.SD.Shift)ProfileDoc.Instance.Controller.FindChildRecursive(BraveRia.Schema.SD.Shift.StaticTag)).Guid);
             Close(editor);
+            Directory.Delete(dir, true);
+            Array.ForEach(parts, folder => Directory.Delete(folder, true));
         }
 
         [Fact]

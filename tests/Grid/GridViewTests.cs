@@ -165,6 +165,17 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
+        public void RepaintsItsHeaderAndCellsForTheProfileItIsGiven()
+        {
+            bool header = false, cells = false;
+            m_grid.GridHeader.Paint += delegate { header = true; };
+            Body.Paint += delegate { cells = true; };
+            ((GridViewPlus)m_grid.Parent).InitData((Profile)m_file.Root, Controller.FindController(m_file.Root, Pedals));
+            DoEvents();
+            Assert.True(header && cells);
+        }
+
+        [Fact]
         public void RenamesAShiftInPlace()
         {
             Press(m_grid.GridHeader, new Point(20, 8), MouseButtons.Left);
