@@ -37,19 +37,19 @@ namespace Zalvazo.Menu
 
             // Any non-positive delta, including zero, moves down one item.
             if (e.Delta > 0) //wheel forward
-                SendKeys.SendWait("{UP}");
+                ProcessDialogKey(Keys.Up);
             else
-                SendKeys.SendWait("{DOWN}");
+                ProcessDialogKey(Keys.Down);
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
         {
             if (e.Button == System.Windows.Forms.MouseButtons.Left && e.Clicks > 0)
-                SendKeys.SendWait("{ENTER}");
+                ProcessDialogKey(Keys.Enter);
         }
 
         /// <summary>
-        /// Left empty so the base mouse-up does not act on an item as well as the Enter sent on
+        /// Left empty so the base mouse-up does not act on an item as well as the Enter given on
         /// click.
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs mea)
