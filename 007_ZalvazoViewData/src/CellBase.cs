@@ -507,40 +507,40 @@ namespace Zalvazo.ViewData
         }
 
         /// <summary>
-        /// New key presses, delete unused commands, then the profile's commands by name; the one
-        /// in effect is checked unless ignoreCheck.
+        /// New key presses, new macro, new advanced command, delete unused commands, then the
+        /// profile's and the seed's commands by name. The command in effect is checked, none
+        /// when the target is programmed with no command (ignoreCheck).
         /// </summary>
         private ColouredMenuStrip GetStandardMenu(ColouredMenuStrip menu, Guid current, MenuItemEventArgs args, bool ignoreCheck, Func<CommandAction, MenuItemAssignCommandEventArgs> assign)
         {
             if (menu == null)
                 menu = new ColouredMenuStrip();
 
-            ToolStripMenuItem newKeyPresses = new ToolStripMenuItem(Localize.CommandNewKeyPresses);
-            newKeyPresses.Tag = args;
-            newKeyPresses.Click += OnMenuItemNewKeyPressesClick;
-            ToolStripMenuItem deleteUnused = new ToolStripMenuItem(Localize.DeleteUnusedCommands);
-            deleteUnused.Click += DeleteUnusedCommandsClick;
-            menu.Items.AddRange(new ToolStripItem[] { newKeyPresses, new ToolStripSeparator(), deleteUnused, new ToolStripSeparator() });
-
-            List<ToolStripMenuItem> items = new List<ToolStripMenuItem>();
-            if (CommandList != null)
-            {
-                foreach (Base child in CommandList)
+            menu.Items.AddRange(new ToolStripItem[]
                 {
-                    CommandAction action = child as CommandAction;
-                    if (action == null)
-                        continue;
-                    ToolStripMenuItem item = new ToolStripMenuItem(action.Name);
-                    item.Tag = assign(action);
-                    item.Click += OnAssignCommandClick;
-                    if (!ignoreCheck && action.Guid == current)
-                        item.CheckState = CheckState.Checked;
-                    items.Add(item);
-                }
-            }
-            items.Sort((lhs, rhs) => string.Compare(lhs.Text, rhs.Text, StringComparison.CurrentCulture));
-            menu.Items.AddRange(items.ToArray());
+                StandardMenuItem(Localize.CommandNewKeyPresses, Localize.KeyCmd, args, OnMenuItemNewKeyPressesClick),
+                StandardMenuItem(Localize.CommandNewMacro, Localize.MacroCmd, args, (sender, e) => NewCommand(sender, EditFlags.Macro)),
+                StandardMenuItem(Localize.CommandNewAdvanced, Localize.AdvCmd, args, (sender, e) => NewCommand(sender, EditFlags.Advanced)),
+                new ToolStripSeparator(),
+                StandardMenuItem(Localize.DeleteUnusedCommands, Localize.DeleteBmp, null, DeleteUnusedCommandsClick),
+                new ToolStripSeparator(),
+                });
+
+            // The command items carry the command in Tag; it is paired with the target here.
+            int first = menu.Items.Count;
+            ContextMenuStrip strip = menu;
+            CommandListEditor.Instance.AddCommandsTo(ignoreCheck ? null : ProfileOperations.FindCommand(current), OnAssignCommandClick, ref strip);
+            for (int i = first; i < menu.Items.Count; i++)
+                menu.Items[i].Tag = assign(menu.Items[i].Tag as CommandAction);
             return menu;
+        }
+
+        private static ToolStripMenuItem StandardMenuItem(string text, Image image, MenuItemEventArgs args, EventHandler click)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(text, image, click);
+            item.ImageTransparentColor = Color.Magenta;
+            item.Tag = args;
+            return item;
         }
 
         protected void OnAssignCommandClick(object sender, EventArgs e)
@@ -550,6 +550,8 @@ namespace Zalvazo.ViewData
             if (args == null || args.CommandAction == null)
                 return;
 
+            // A seed command chosen becomes one of the profile's.
+            CommandListEditor.Instance.AddCommandToCommandList(args.CommandAction);
             object changed = AssignCommand(args, args.CommandAction);
             Notifications.CallDataChanged(changed);
             if (Parent != null)
@@ -626,18 +628,26 @@ namespace Zalvazo.ViewData
 
         protected void OnMenuItemNewKeyPressesClick(object sender, EventArgs e)
         {
+            NewCommand(sender, EditFlags.Command);
+        }
+
+        /// <summary>
+        /// A new command, edited as the flags say, for what the menu item's MenuItemEventArgs name.
+        /// </summary>
+        private void NewCommand(object sender, EditFlags flags)
+        {
             ToolStripItem item = sender as ToolStripItem;
             MenuItemEventArgs args = item == null ? null : item.Tag as MenuItemEventArgs;
             if (args == null)
                 return;
             if (args.Control != null)
-                EditCommand(null, args.WorkingRectangle, args.Control, EditFlags.Command);
+                EditCommand(null, args.WorkingRectangle, args.Control, flags);
             else if (args.DirectionalUp != null)
-                EditCommand(null, args.WorkingRectangle, args.DirectionalUp, Direction.Up, EditFlags.Command);
+                EditCommand(null, args.WorkingRectangle, args.DirectionalUp, Direction.Up, flags);
             else if (args.DirectionalDown != null)
-                EditCommand(null, args.WorkingRectangle, args.DirectionalDown, Direction.Down, EditFlags.Command);
+                EditCommand(null, args.WorkingRectangle, args.DirectionalDown, Direction.Down, flags);
             else if (args.Band != null || args.FallbackBand != null)
-                EditCommand(null, args.WorkingRectangle, args.Band ?? args.FallbackBand, EditFlags.Command);
+                EditCommand(null, args.WorkingRectangle, args.Band ?? args.FallbackBand, flags);
         }
 
         protected void DeleteUnusedCommandsClick(object sender, EventArgs e)
@@ -677,7 +687,8 @@ namespace Zalvazo.ViewData
 
         /// <summary>
         /// The name row edits the command's name; otherwise a simple command (or a new one) is
-        /// edited in place over the rectangle and any other opens the command dialog.
+        /// edited in place over the rectangle and any other, or a new advanced one, opens the
+        /// command dialog.
         /// </summary>
         private void EditCommand(CommandAction action, Rectangle rectangle, EditFlags flags, Func<InplaceEditSimpleCommand> inplaceEditor, Func<CommandAction, object> assign)
         {
@@ -699,7 +710,7 @@ namespace Zalvazo.ViewData
                 return;
             }
 
-            if (action == null || CommandOperations.IsSimpleCommand(action))
+            if (flags != EditFlags.Advanced && (action == null || CommandOperations.IsSimpleCommand(action)))
             {
                 InplaceEditSimpleCommand inplace = inplaceEditor();
                 inplace.Visible = false;
@@ -708,7 +719,7 @@ namespace Zalvazo.ViewData
                 inplace.Location = rectangle.Location;
                 inplace.Width = rectangle.Width;
                 inplace.Height = Math.Max(rectangle.Height, CellHeight);
-                inplace.Command = (action == null ? CommandAction.CreateNode(null) : action.Clone(null)) as CommandAction;
+                inplace.Command = action != null ? action.Clone(null) as CommandAction : flags == EditFlags.Macro ? NewMacro() : CommandAction.CreateNode(null);
                 inplace.ShowName = false;
                 inplace.Visible = true;
                 inplace.Select();
@@ -716,13 +727,13 @@ namespace Zalvazo.ViewData
                 return;
             }
 
-            ActionCommandDialog dialog = new ActionCommandDialog();
-            dialog.Command = action;
+            ActionCommandDialog dialog = action == null ? new ActionCommandDialog(NextNewCommandName(CommandList)) : new ActionCommandDialog();
+            dialog.Command = action ?? CommandAction.CreateNode(null);
             if (dialog.ShowDialog(Parent) == DialogResult.OK)
             {
                 CommandAction result = dialog.Command;
                 if (string.IsNullOrEmpty(result.Name))
-                    result.Name = string.IsNullOrEmpty(action.Name) ? NextNewCommandName(CommandList) : action.Name;
+                    result.Name = NextNewCommandName(CommandList);
                 if (result != action)
                 {
                     result.Parent = CommandList;
@@ -730,6 +741,18 @@ namespace Zalvazo.ViewData
                 }
                 Notifications.CallDataChanged(result);
             }
+        }
+
+        /// <summary>
+        /// A new command of one press block that plays as a macro.
+        /// </summary>
+        protected static CommandAction NewMacro()
+        {
+            CommandAction command = CommandAction.CreateNode(null);
+            ActionBlock actionBlock = ActionBlock.CreateNode(command);
+            actionBlock.BlockType = ActionBlock.EnumBlockType.BlockMake;
+            actionBlock.PlaybackType = ActionBlock.EnumPlaybackType.PlayMacro;
+            return command;
         }
         #endregion
     }

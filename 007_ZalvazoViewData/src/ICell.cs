@@ -59,6 +59,10 @@ namespace Zalvazo.ViewData
         None,
         Name,
         Command,
+        // A new command that plays as a macro, edited in place.
+        Macro,
+        // A new command, edited in the command dialog.
+        Advanced,
     }
 
     public enum Direction

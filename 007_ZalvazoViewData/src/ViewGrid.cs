@@ -113,8 +113,9 @@ namespace Zalvazo.ViewData
 
         #region Loading
         /// <summary>
-        /// Finds the controller's controls and shifts and the profile's commands, and joins every
-        /// shift's controls to the controller's.
+        /// Finds the controller's controls and shifts and the profile's commands (given to the
+        /// CommandListEditor the cells' menus use), and joins every shift's controls to the
+        /// controller's.
         /// </summary>
         protected virtual void ProfileChanged()
         {
@@ -124,6 +125,8 @@ namespace Zalvazo.ViewData
             m_controlList = Controller == null ? null : Controller.FindChildRecursive(ControlList.StaticTag) as ControlList;
             m_shiftList = Controller == null ? null : Controller.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
             m_commandList = Profile == null ? null : Profile.FindChildRecursive(CommandList.StaticTag) as CommandList;
+            new CommandListEditor(m_notifications);
+            CommandListEditor.Instance.CommandList = m_commandList;
             if (m_controlList == null || m_shiftList == null)
                 return;
             ShiftLinks.LinkTemplates(m_controlList);
