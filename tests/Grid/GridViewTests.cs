@@ -51,7 +51,7 @@ namespace Zalvazo.Tests.Grid
             string text = System.IO.File.ReadAllText(Zalvazo.Tests.DocumentModel.DocumentModelTests.Sample());
             text = text.Replace("[button=0x00090003 name='Button 3']]",
                 "[button=0x00090003 name='Button 3']\n        [hat=0x00390001 name=Hat way=9\n          [bands [band=0] [band=1] [band=2] [band=3] [band=4] [band=5] [band=6] [band=7] [band=8]]]]");
-            text = text.Replace("  [commands\n", "  [commands\n    [actioncommand=11111111-2222-3333-4444-555555555555 name=Unused]\n");
+            text = text.Replace("  [commands", "  [commands\n    [actioncommand=11111111-2222-3333-4444-555555555555 name=Unused]\n");
             System.IO.File.WriteAllText(m_path, text);
             Open();
         }
@@ -214,6 +214,80 @@ namespace Zalvazo.Tests.Grid
             var button = (ControlButton)Column("Shifted").ShiftState.FindControl(Button2);
             Assert.Equal(PersistRole.EnumRoleType.RoleBands, button.RoleType);
             Assert.Equal("Wheel brakes", ProfileOperations.FindCommand(button.Command()).Name);
+        }
+
+        // The command of button 2 in the shifted shift, after a save and a reopen.
+        Command ShiftedButton2Command()
+        {
+            SaveAndReopen();
+            var button = (ControlButton)Column("Shifted").ShiftState.FindControl(Button2);
+            return ProfileOperations.FindCommand(button.Command());
+        }
+
+        void OpenShiftedButton2Menu()
+        {
+            Press(Body, Rect(Cell(Column("Shifted"), Button2)).Location + new Size(10, 10), MouseButtons.Right);
+        }
+
+        [Fact]
+        public void TheWheelAndAClickActOnTheHighlightedMenuItem()
+        {
+            OpenShiftedButton2Menu();
+            var menu = (ToolStripDropDown)typeof(Application).GetField("keyboard_capture", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "Unused").Select();
+            // a step down the wheel, from "Unused" to "Wheel brakes", then a click
+            typeof(Control).GetMethod("OnMouseWheel", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(menu, new object[] {new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120)});
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(menu, new object[] {new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0)});
+            DoEvents();
+            Assert.Equal("Wheel brakes", ShiftedButton2Command().Name);
+        }
+
+        [Fact]
+        public void RecordsANewMacroForAButton()
+        {
+            OpenShiftedButton2Menu();
+            MenuItem(Pr0fileEditorForms.Localize.CommandNewMacro).PerformClick();
+            var editor = Body.Controls.OfType<AldeRia.ActionCommandEditor>().Single();
+            var keys = (AldeRia.Impl.ActionBlockControl)editor.Controls["m_block"];
+            Zalvazo.Tests.Editors.CommandEditorsTests.Type(keys, 0x1E);   // a
+            Zalvazo.Tests.Editors.CommandEditorsTests.Type(keys, 0x30);   // b
+            var block = Children<ActionBlock>(ShiftedButton2Command()).Single();
+            Assert.Equal(ActionBlock.EnumPlaybackType.PlayMacro, block.PlaybackType);
+            Assert.Equal(new uint[] {4, 4, 5, 5}, Children<BraveRia.Schema.SD.Action>(block).Select(a => a.Usage));
+        }
+
+        [Fact]
+        public void MakesANewCommandForAButtonThroughTheCommandDialog()
+        {
+            OpenShiftedButton2Menu();
+            OnDialog<AldeRia.ActionCommandDialog>(d =>
+            {
+                d.Controls.OfType<TextBox>().First().Text = "Lights";
+                d.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            MenuItem(Pr0fileEditorForms.Localize.CommandNewAdvanced).PerformClick();
+            Assert.Equal("Lights", ShiftedButton2Command().Name);
+        }
+
+        [Fact]
+        public void ASeedCommandChosenForAButtonJoinsTheProfile()
+        {
+            // the controller DLL, where the build places it for the editor, installs its seed as the editor has it do
+            string dll = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/Controllers/37d6eb8c_03a3_4c5d_8f6c_896f31bbe98d.dll"));
+            ((Zalvazo.Interfaces.IControllerDllContainsSeed)Activator.CreateInstance(Zalvazo.Helpers.ViewHelpers.GetDeviceClass(Assembly.LoadFile(dll)))).InstallSeed();
+            try
+            {
+                OpenShiftedButton2Menu();
+                MenuItem("Flaps").PerformClick();
+                Assert.Equal("Flaps", ShiftedButton2Command().Name);
+                Assert.Contains("Flaps", Children<Command>(m_file.Root.FindChildRecursive(CommandList.StaticTag)).Select(c => c.Name));
+            }
+            finally
+            {
+                Zalvazo.DeviceSeeds.Seeds.Instance.CurSeed = new Zalvazo.DeviceSeeds.Seed(null, null, null);
+            }
         }
 
         [Fact]
