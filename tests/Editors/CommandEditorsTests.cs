@@ -38,7 +38,7 @@ namespace Zalvazo.Tests.Editors
             Application.FilterMessage(ref m);
         }
 
-        internal static void Type(ActionBlockControl block, int scancode)
+        static void Type(ActionBlockControl block, int scancode)
         {
             block.Focus();
             Application.DoEvents();

@@ -250,9 +250,10 @@ namespace Zalvazo.Tests.Grid
             OpenShiftedButton2Menu();
             MenuItem(Pr0fileEditorForms.Localize.CommandNewMacro).PerformClick();
             var editor = Body.Controls.OfType<AldeRia.ActionCommandEditor>().Single();
-            var keys = (AldeRia.Impl.ActionBlockControl)editor.Controls["m_block"];
-            Zalvazo.Tests.Editors.CommandEditorsTests.Type(keys, 0x1E);   // a
-            Zalvazo.Tests.Editors.CommandEditorsTests.Type(keys, 0x30);   // b
+            // "a b" pasted into its keys: a and b pressed and released
+            Clipboard.SetText("ab");
+            typeof(AldeRia.Impl.ActionBlockControl).GetMethod("OnMenuPaste", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(editor.Controls["m_block"], new object[] {null, EventArgs.Empty});
             var block = Children<ActionBlock>(ShiftedButton2Command()).Single();
             Assert.Equal(ActionBlock.EnumPlaybackType.PlayMacro, block.PlaybackType);
             Assert.Equal(new uint[] {4, 4, 5, 5}, Children<BraveRia.Schema.SD.Action>(block).Select(a => a.Usage));
