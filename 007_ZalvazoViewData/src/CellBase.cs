@@ -746,7 +746,7 @@ namespace Zalvazo.ViewData
         /// <summary>
         /// A new command of one press block that plays as a macro.
         /// </summary>
-        protected static CommandAction NewMacro()
+        private static CommandAction NewMacro()
         {
             CommandAction command = CommandAction.CreateNode(null);
             ActionBlock actionBlock = ActionBlock.CreateNode(command);
