@@ -37,10 +37,11 @@ namespace Zalvazo.Profiler
             {
                 control.Close();
             }
+            Analytics.Instance.Terminate();
         }
 
         /// <summary>
-        /// Creates the profiler controls with their plugins and starts them.
+        /// Creates the profiler controls with their plugins, starts them and opens Analytics.
         /// </summary>
         public static ProfilerControlBase[] Start(string editor, string profileFolder, string linksFile)
         {
@@ -55,13 +56,22 @@ namespace Zalvazo.Profiler
             }
             toronto.AddPlugin(new DeviceProfiler(string.Empty, unprofiled, profiled, editor, profileFolder));
             toronto.AddPlugin(new ProfileLinker(linksFile));
-            toronto.AddPlugin(new DeviceGroupProfiler(string.Empty, unprofiled, profiled, editor, profileFolder));
+            // The devices with a group interface: one icon per group id they report.
+            DeviceGroupProfiler groups = new DeviceGroupProfiler(string.Empty, unprofiled, profiled, editor, profileFolder);
+            groups.AddSupportedDevice(Vid.Zalvazo, Pid.ProFlightCombatPedals);
+            toronto.AddPlugin(groups);
 
             FightProfilerControl fight = new FightProfilerControl(device => device.Vid == Vid.GalraZo && Array.IndexOf(FlightPids, device.Pid) >= 0);
             fight.AddPlugin(new FightDeviceProfiler(BlankIcon()));
 
             toronto.Start();
             fight.Start();
+
+            // The tray's events report for the device it serves (the first found), as the editor's
+            // start reports for its device's controller.
+            DeviceList served = new DeviceList(TorontoDevice.InterfaceGuid);
+            served.EnumerateExistingDevices();
+            Analytics.Instance.Open("Profiler", served.Devices.Count > 0 ? TorontoDevice.GetAlias(served.Devices[0].LinkName) : Guid.Empty);
             return new ProfilerControlBase[] { toronto, fight };
         }
 
