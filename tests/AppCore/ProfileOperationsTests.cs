@@ -67,15 +67,19 @@ namespace Zalvazo.Tests.AppCore
         }
 
         [Fact]
-        public void ACommandAddedToAProfileWithoutCommandsIsKept()
+        public void ACommandAddedToAProfileWithoutCommandsIsKeptAndSaved()
         {
-            ProfileParts.Instance.Profile = Profile.CreateNode(null);
+            Profile profile = Select(LoadSample());
+            ProfileParts.FindCommandList(profile).Parent = null;
             CommandAction command = ProfileOperations.CreateNewCommand();
 
             ProfileOperations.AddCommandToCommandList(command);
 
             Assert.Same(command, ProfileOperations.FindCommand(command.Guid));
             Assert.Equal(new[] { command.Guid }, ProfileOperations.UnusedCommandGuids());
+            MemoryStream saved = new MemoryStream();
+            new WritePr0().Write(profile, new StreamWriter(saved));
+            Assert.Contains(command.Guid.ToString(), System.Text.Encoding.UTF8.GetString(saved.ToArray()), StringComparison.OrdinalIgnoreCase);
         }
 
         [Fact]

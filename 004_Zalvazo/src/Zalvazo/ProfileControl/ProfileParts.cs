@@ -43,11 +43,17 @@ namespace Zalvazo.ProfileControl
         }
 
         /// <summary>
-        /// A profile without commands gets an empty command list, so commands can be added to it.
+        /// A profile without commands gets an empty command list, saved with the commands added to it.
         /// </summary>
         public static CommandList FindCommandList(Profile profile)
         {
-            return profile.FindChildRecursive(CommandList.StaticTag) as CommandList ?? CommandList.CreateNode(profile);
+            CommandList list = profile.FindChildRecursive(CommandList.StaticTag) as CommandList;
+            if (list == null)
+            {
+                list = CommandList.CreateNode(profile);
+                list.Save = true;
+            }
+            return list;
         }
     }
 }
