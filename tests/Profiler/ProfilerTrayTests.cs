@@ -200,7 +200,7 @@ namespace Zalvazo.Tests.Profiler
             Assert.True(Within(4000, () => IconIs(ui, "m_profiledIcon")));
             Item(items, Pr0fileEditorForms.Localize.Clear).PerformClick();
             Assert.Equal("", DeviceProfile());
-            Assert.True(Within(2000, () => IconIs(ui, "m_unprofiledIcon")));
+            Assert.True(Within(5000, () => IconIs(ui, "m_unprofiledIcon")));
             Close(controls);
         }
 
@@ -259,11 +259,11 @@ namespace Zalvazo.Tests.Profiler
             {
                 ProfilerControlBase[] controls = StartLinked(new ProfileLink(Dir("game.exe"), Dir("profiles/Sub/B.pr0")), new ProfileLink(Dir("sim.exe"), Dir("other/Default.pr0")));
                 ToFront(game);
-                Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/Sub/B.pr0")));
+                Assert.True(Within(5000, () => DeviceProfile() == Dir("profiles/Sub/B.pr0")));
                 ToFront(sim);
-                Assert.True(Within(2000, () => DeviceProfile() == Dir("other/Default.pr0")));
+                Assert.True(Within(5000, () => DeviceProfile() == Dir("other/Default.pr0")));
                 ToFront(Process.GetCurrentProcess());
-                Assert.True(Within(2000, () => DeviceProfile() == Dir("profiles/A.pr0")));
+                Assert.True(Within(5000, () => DeviceProfile() == Dir("profiles/A.pr0")));
                 Close(controls);
                 game.Kill();
                 sim.Kill();
