@@ -101,10 +101,14 @@ namespace Zalvazo.Tests.DocumentModel
         }
 
         [Fact]
-        public void ReadsBackCycleTemporalAndEnvelopeNodes()
+        public void ReadsBackCycleTemporalLaunchAndEnvelopeNodes()
         {
             var profile = Profile.CreateNode(null);
             var commands = CommandList.CreateNode(profile);
+            // the shell-execute type is the default, left out when written
+            var launch = StringAction.CreateNode(ActionBlock.CreateNode(CommandAction.CreateNode(commands)));
+            launch.Data = @"C:\Tools\chart viewer.exe";
+            launch.Type = StringAction.Types.ShellExec;
             Cycle.CreateNode(CommandCycle.CreateNode(commands)).Parameter = 2;
             Temporal.CreateNode(CommandTemporal.CreateNode(commands)).Time = 500;
             var shift = Shift.CreateNode(ShiftList.CreateNode(Controller.CreateNode(ControllerList.CreateNode(profile))));

@@ -21,7 +21,7 @@ namespace BraveRia.Schema.SD
             public static Guid GenericEvent = MagicBusEvents.GenericEvent;
         }
 
-        private Guid m_type;
+        private Guid m_type = Types.ShellExec;
         private string m_value;
 
 		public StringAction(Base parent) :
