@@ -178,13 +178,15 @@ namespace Zalvazo.Tests.DocumentModel
         }
 
         [Fact]
-        public void ShortcutWrittenWithShortcutInformationReadsBack()
+        public void DirectoryShortcutWrittenWithShortcutInformationReadsBack()
         {
-            string name = Temp("");
-            new ShortcutInformation { FullName = name, TargetPath = @"C:\Games\Sim\sim.exe", Arguments = "-windowed", WorkingDirectory = @"C:\Games\Sim" }.CreateShortcut();
+            string dir = Temp("");
+            var info = new ShortcutInformation { Arguments = "-windowed", WorkingDirectory = @"C:\Games\Sim" };
+            info.SetupDirectoryInfo(@"C:\Games\Sim".Replace('\\', Path.DirectorySeparatorChar), Directory.CreateDirectory(dir).FullName);
+            info.CreateShortcut();
 
-            ShortcutInformation read = Shortcut.GetShortcutInformation(name + ".lnk");
-            Assert.Equal(@"C:\Games\Sim\sim.exe", read.TargetPath);
+            ShortcutInformation read = Shortcut.GetShortcutInformation(Path.Combine(dir, "Sim.lnk"));
+            Assert.Equal(info.TargetPath, read.TargetPath);
             Assert.Equal("-windowed", read.Arguments);
             Assert.Equal(@"C:\Games\Sim", read.WorkingDirectory);
             Assert.Equal(1, read.WindowStyle);

@@ -77,15 +77,14 @@ namespace Zalvazo.File
         }
 
         /// <summary>
-        /// ".lnk" is appended to FullName here, so FullName must not already end in it. If it does,
-        /// the file ends up as name.lnk.lnk.
+        /// FullName is the shortcut's file, ".lnk" included, as a shortcut read back gives it.
         /// </summary>
         public void CreateShortcut()
         {
             WshShellClass wshShell = new WshShellClass();
             // Hotkey and FullName are not written to the shortcut, so the hotkey read from a
             // source is lost when a shortcut is recreated.
-            IWshShortcut shortcut = wshShell.CreateShortcut(FullName + ".lnk") as IWshShortcut;
+            IWshShortcut shortcut = wshShell.CreateShortcut(FullName) as IWshShortcut;
             shortcut.Arguments = Arguments;
             shortcut.Description = Description;
             shortcut.IconLocation = IconLocation;
@@ -105,7 +104,6 @@ namespace Zalvazo.File
             // For "C:\Games\Sim", the last part is "Sim", so FullName becomes linkDir\Sim.lnk. A
             // trailing separator in dir would give an empty last part.
             string[] parts = dir.Split(Path.DirectorySeparatorChar);
-            // FullName already ends in ".lnk" here, and CreateShortcut adds another.
             FullName = linkDir + Path.DirectorySeparatorChar + parts[parts.Length - 1] + ".lnk";
         }
     }
