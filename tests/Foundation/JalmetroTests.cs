@@ -1,6 +1,8 @@
 using System.IO;
 using Jalmetro;
 using Jalmetro.CommandLine;
+using Jalmetro.Shell;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests.Foundation
@@ -21,6 +23,25 @@ namespace Tests.Foundation
             using (XmlManager xml = new XmlManager(file))
                 Assert.Equal("de-DE", xml.GetSettingNode("Settings/Language"));
             Assert.True(File.Exists(file + ".backup"));
+        }
+
+        [Fact]
+        public void FileAssociationOfTheCurrentUserSavesItsClassVerbAndExtension()
+        {
+            FileAssociation association = new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestProfile", false);
+            association.DefaultIcon = "editor.exe,0";
+            association.AddVerb("open", "editor.exe \"%1\"", "Open");
+            association.AddExtension(".pr0test", string.Empty);
+            association.Save();
+            FileAssociation.RefreshIconCache();
+
+            Assert.Equal("editor.exe,0", new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestProfile", true).DefaultIcon);
+            using (RegistryKey classes = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Classes"))
+            {
+                Assert.Equal("editor.exe \"%1\"", classes.OpenSubKey(@"Zalvazo.TestProfile\shell\open\command").GetValue(""));
+                Assert.Equal("Zalvazo.TestProfile", classes.OpenSubKey(".pr0test").GetValue(""));
+            }
+            association.Remove();
         }
 
         static CommandLineParser Parser(params string[] args)

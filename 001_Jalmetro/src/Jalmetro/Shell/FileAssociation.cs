@@ -237,7 +237,7 @@ namespace Jalmetro.Shell {
 
                 case BaseRegistryKeys.CurrentUser:
                     try {
-                        rootKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Classes");
+                        rootKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Classes");
                     } catch (System.Security.SecurityException ex) {
                         throw new Exception("Jalmetro.Shell.FileAssociation.GetRootKey - Could not open HKCU\\SOFTWARE\\Classes", ex);
                     }
