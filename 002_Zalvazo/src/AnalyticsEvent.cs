@@ -5,8 +5,8 @@ namespace Zalvazo
     public static class AnalyticsEvent
     {
         /// <summary>
-        /// AppPrintProfile, AppSupport and AppSaveProfile have no entry in LoadKnownEvents, so
-        /// AddEvent drops them.
+        /// AppPrintProfile and AppSupport have no entry in LoadKnownEvents, so AddEvent drops
+        /// them.
         /// </summary>
         public enum NamedEvent
         {
@@ -181,9 +181,6 @@ namespace Zalvazo
             return end;
         }
 
-        /// <summary>
-        /// AppSaveProfile has no case here and would be sent as an empty string.
-        /// </summary>
         internal static string ToString(NamedEvent name)
         {
             string namedEvent = string.Empty;
@@ -213,6 +210,9 @@ namespace Zalvazo
                     break;
                 case NamedEvent.AppOpenProfile:
                     namedEvent = "Open Profile"; 
+                    break;
+                case NamedEvent.AppSaveProfile:
+                    namedEvent = "Save Profile";
                     break;
                 case NamedEvent.AppSaveProfileAs:
                     namedEvent = "Save Profile As";

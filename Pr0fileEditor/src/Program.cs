@@ -50,7 +50,7 @@ namespace Pr0fileEditorForms
                 doc.New();
             }
             Analytics.Instance.Open("Profile Editor", doc.Controller == null ? Guid.Empty : doc.Controller.Guid);
-            Analytics.Instance.AddEvent(doc.Doc.Title.HasTitle ? AnalyticsEvent.NamedEvent.AppOpenProfile : AnalyticsEvent.NamedEvent.AppNewProfile, doc.Doc.Title.Path);
+            doc.ReportOpened();
 
             EditorForm editor = new EditorForm(device, dll);
             HidDeviceReader reader = linkName.HasValue ? StartReader(linkName.Value) : null;

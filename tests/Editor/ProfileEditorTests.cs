@@ -164,7 +164,9 @@ namespace Zalvazo.Tests.Editor
         {
             string log = OptIn();
             InProgramDomain(SaveAs);
-            Assert.Contains(Logged(log, "Copy.pr0"), l => l.Contains("Copy.pr0"));
+            string[] logged = Logged(log, "\"Save Profile\"");
+            Assert.Contains(logged, l => l.Contains("\"Save Profile As\"") && l.Contains("Copy.pr0"));
+            Assert.Contains(logged, l => l.Contains("\"Save Profile\"") && l.Contains("Copy.pr0"));
         }
 
         static void SaveAs()
@@ -177,6 +179,7 @@ namespace Zalvazo.Tests.Editor
             Click(editor, "Save As...");
 
             Assert.Equal("Copy - Profile Editor", editor.Text);
+            Click(editor, "Save");
             Assert.True(ProfileDoc.Instance.Open(copy));
             Assert.Equal("Rudder pedals sample", ProfileDoc.Instance.Root.Name);
             Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), ProfileDoc.Instance.Controller.Guid);
@@ -186,11 +189,17 @@ namespace Zalvazo.Tests.Editor
         }
 
         [Fact]
-        public void NewGivesAnUntitledProfile() => InProgramDomain(New);
+        public void NewGivesAnUntitledProfileAndIsReported()
+        {
+            string log = OptIn();
+            InProgramDomain(New);
+            Assert.Contains(Logged(log, "New Profile"), l => l.Contains("\"New Profile\""));
+        }
 
         static void New()
         {
             EditorForm editor = OpenSample();
+            Analytics.Instance.Open("Profile Editor", ProfileDoc.Instance.Controller.Guid);
             NewProfileDataArgs raised = null;
             EventsInstance.Events.NewProfileData.Register(args => raised = args);
             Click(editor, "New");
@@ -201,6 +210,7 @@ namespace Zalvazo.Tests.Editor
             Assert.Same(ProfileDoc.Instance.Root, raised.Profile);
             Assert.Null(ProfileDoc.Instance.Controller);
             Close(editor);
+            Analytics.Instance.Terminate();
         }
 
         [Fact]

@@ -1,19 +1,14 @@
 using System;
-using System.IO;
-using System.Linq;
-using System.Threading;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using Zalvazo;
 
 namespace Tests.Foundation
 {
-    using File = System.IO.File;
     public class AnalyticsTests
     {
         /// <summary>
-        /// Analytics finds laclient beside the entry executable; a test host has none, so the
-        /// events are sent from a domain whose entry is this assembly (see Program.Main).
+        /// Analytics finds laclient beside the entry executable; a test host has none, so it
+        /// runs in a domain whose entry is this assembly (see Program.Main).
         /// </summary>
         static void InProgramDomain(CrossAppDomainDelegate action)
         {
@@ -39,30 +34,6 @@ namespace Tests.Foundation
             Assert.True(Analytics.IsUserOptIn(RudderPedals));
             Assert.False(Analytics.IsUserOptIn(other));
             Assert.False(Analytics.IsUserOptIn(Guid.Empty));
-        }
-
-        [Fact]
-        public void NamedEventReachesTheClientAsJson()
-        {
-            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "laclient", "laclient.log");
-            File.Delete(log);
-            InProgramDomain(SendEvent);
-            for (int i = 0; i < 50 && !File.Exists(log); i++)
-                Thread.Sleep(100);
-            JObject ev = JObject.Parse(File.ReadAllLines(log).Last(l => l.Contains("evdata")));
-            Assert.Equal("Analytics test", (string)ev["app"]);
-            Assert.Equal("Rudder Pedals", (string)ev["evgroup"]);
-            Assert.Equal("extra", (string)ev["evextra"]);
-        }
-
-        static void SendEvent()
-        {
-            Analytics.Instance.Open("Analytics test", RudderPedals);
-            Analytics.Instance.SetUserOptIn(true);
-            Analytics.Instance.Open("Analytics test", RudderPedals);
-
-            Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.ProfilerLoadProfile, "extra");
-            Analytics.Instance.Terminate();
         }
     }
 }

@@ -167,11 +167,28 @@ namespace Zalvazo.ProfileEditorControl
             }
             ProfileParts.Instance.Profile = Root;
             EventsInstance.Events.NewProfileData.Broadcast(new NewProfileDataArgs(Root, Controller));
+            // The profile put back after a failed open was not opened.
+            if (Root != m_closedRoot)
+            {
+                ReportOpened();
+            }
         }
 
+        /// <summary>
+        /// Analytics drops what comes before it is open: the start, which opens it for the
+        /// profile it opened, reports that profile then.
+        /// </summary>
+        public void ReportOpened()
+        {
+            Analytics.Instance.AddEvent(m_doc.Title.HasTitle ? AnalyticsEvent.NamedEvent.AppOpenProfile : AnalyticsEvent.NamedEvent.AppNewProfile, m_doc.Title.Path);
+        }
+
+        /// <summary>
+        /// Save writes to the document's path, Save As to the one chosen.
+        /// </summary>
         public void OnSavingDoc(string path)
         {
-            Analytics.Instance.AddEvent(AnalyticsEvent.NamedEvent.AppSaveProfile, path);
+            Analytics.Instance.AddEvent(path == m_doc.Title.Path ? AnalyticsEvent.NamedEvent.AppSaveProfile : AnalyticsEvent.NamedEvent.AppSaveProfileAs, path);
         }
 
         public void OnClosingDoc()
