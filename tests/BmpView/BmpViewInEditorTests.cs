@@ -14,7 +14,9 @@ namespace Tests.BitmapView
     public class BmpViewInEditorTests
     {
         [Fact]
-        public void InTheEditorTheChangeViewButtonSwitchesToTheGrid()
+        public void InTheEditorTheChangeViewButtonSwitchesToTheGrid() => Zalvazo.Tests.Editor.ProfileEditorTests.InProgramDomain(ChangeView);
+
+        static void ChangeView()
         {
             // the controller DLL and the views where the build places them for the editor
             string editor = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/"));

@@ -27,7 +27,7 @@ namespace Zalvazo.Tests.Editor
             return AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "false" });
         }
 
-        static void InProgramDomain(CrossAppDomainDelegate test)
+        internal static void InProgramDomain(CrossAppDomainDelegate test)
         {
             AppDomain domain = ProgramDomain();
             domain.ExecuteAssembly(new Uri(typeof(ProfileEditorTests).Assembly.CodeBase).LocalPath);
