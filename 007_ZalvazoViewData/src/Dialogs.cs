@@ -54,17 +54,18 @@ namespace Pr0fileEditorForms
     {
         public AskDeleteShift() : base(null)
         {
-            Text = "Delete shift state";
-            Message.Text = "Delete this shift state?";
-            ButtonOkay.Text = "Yes";
+            Text = Localize.ShiftstateDelete;
+            Message.Text = Localize.ShiftstateDeleteAsk;
+            ButtonOkay.Text = Localize.Yes;
             ButtonOkay.DialogResult = DialogResult.Yes;
-            ButtonCancel.Text = "No";
+            ButtonCancel.Text = Localize.No;
             ButtonCancel.DialogResult = DialogResult.No;
         }
     }
 
     /// <summary>
-    /// Names a shift state; OK writes the name to the shift.
+    /// Names a shift state; OK writes the name to the shift, an empty one as unnamed (as renaming
+    /// in place does).
     /// </summary>
     public class NameShiftDialog : GridDialog
     {
@@ -79,7 +80,7 @@ namespace Pr0fileEditorForms
         {
             m_name = name;
             Message.Text = Localize.ShiftstateClick2name;
-            ButtonOkay.Click += (sender, e) => m_shift.Name = m_name.Text;
+            ButtonOkay.Click += (sender, e) => m_shift.Name = m_name.Text.Length == 0 ? Localize.ShiftstateUnnamed : m_name.Text;
         }
 
         public Shift Shift
@@ -167,7 +168,7 @@ namespace Pr0fileEditorForms
         private void ShowClash()
         {
             Shift clash = ShiftList.ClashesWithSelectionSet(Shift);
-            Message.Text = clash == null ? string.Empty : "Clashes with " + clash.Name;
+            Message.Text = clash == null ? string.Empty : string.Format(Localize.ShiftstateClashesWith, clash.Name);
             ButtonOkay.Enabled = clash == null;
         }
     }
@@ -191,9 +192,9 @@ namespace Pr0fileEditorForms
             ListView.SetBounds(10, 10, 340, 240);
             ListView.View = View.List;
             ButtonDeleteAll.SetBounds(10, 262, 80, 26);
-            ButtonDeleteAll.Text = "Delete all";
+            ButtonDeleteAll.Text = Localize.DeleteAll;
             ButtonDeleteSelected.SetBounds(95, 262, 90, 26);
-            ButtonDeleteSelected.Text = "Delete selected";
+            ButtonDeleteSelected.Text = Localize.DeleteSelected;
             ButtonOk.SetBounds(195, 262, 75, 26);
             ButtonOk.Text = Localize.OK;
             ButtonOk.DialogResult = DialogResult.OK;

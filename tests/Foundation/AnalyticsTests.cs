@@ -2,7 +2,7 @@ using System;
 using Xunit;
 using Zalvazo;
 
-namespace Tests.Foundation
+namespace Zalvazo.Tests.Foundation
 {
     public class AnalyticsTests
     {

@@ -5,7 +5,7 @@ using Jalmetro.Shell;
 using Microsoft.Win32;
 using Xunit;
 
-namespace Tests.Foundation
+namespace Zalvazo.Tests.Foundation
 {
     using File = System.IO.File;
     public class JalmetroTests
