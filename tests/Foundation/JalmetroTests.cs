@@ -2,7 +2,6 @@ using System.IO;
 using Jalmetro;
 using Jalmetro.CommandLine;
 using Jalmetro.Shell;
-using Microsoft.Win32;
 using Xunit;
 
 namespace Zalvazo.Tests.Foundation
@@ -36,7 +35,7 @@ namespace Zalvazo.Tests.Foundation
             FileAssociation.RefreshIconCache();
 
             Assert.Equal("editor.exe,0", new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestProfile", true).DefaultIcon);
-            using (RegistryKey classes = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Classes"))
+            using (Microsoft.Win32.RegistryKey classes = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Classes"))
             {
                 Assert.Equal("editor.exe \"%1\"", classes.OpenSubKey(@"Zalvazo.TestProfile\shell\open\command").GetValue(""));
                 Assert.Equal("Zalvazo.TestProfile", classes.OpenSubKey(".pr0test").GetValue(""));
