@@ -31,7 +31,7 @@ namespace Zalvazo.Tests.Editor
             return AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "false" });
         }
 
-        static void InProgramDomain(CrossAppDomainDelegate test)
+        internal static void InProgramDomain(CrossAppDomainDelegate test)
         {
             AppDomain domain = ProgramDomain();
             domain.ExecuteAssembly(new Uri(typeof(ProfileEditorTests).Assembly.CodeBase).LocalPath);
@@ -168,7 +168,9 @@ namespace Zalvazo.Tests.Editor
         {
             string log = OptIn();
             InProgramDomain(SaveAs);
-            Assert.Contains(Logged(log, "Copy.pr0"), l => l.Contains("Copy.pr0"));
+            string[] logged = Logged(log, "\"Save Profile\"");
+            Assert.Contains(logged, l => l.Contains("\"Save Profile As\"") && l.Contains("Copy.pr0"));
+            Assert.Contains(logged, l => l.Contains("\"Save Profile\"") && l.Contains("Copy.pr0"));
         }
 
         static void SaveAs()
@@ -181,6 +183,7 @@ namespace Zalvazo.Tests.Editor
             Click(editor, "Save As...");
 
             Assert.Equal("Copy - Profile Editor", editor.Text);
+            Click(editor, "Save");
             Assert.True(ProfileDoc.Instance.Open(copy));
             Assert.Equal("Rudder pedals sample", ProfileDoc.Instance.Root.Name);
             Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), ProfileDoc.Instance.Controller.Guid);
@@ -190,7 +193,12 @@ namespace Zalvazo.Tests.Editor
         }
 
         [Fact]
-        public void NewGivesAnUntitledProfile() => InProgramDomain(New);
+        public void NewGivesAnUntitledProfileAndIsReported()
+        {
+            string log = OptIn();
+            InProgramDomain(New);
+            Assert.Contains(Logged(log, "New Profile"), l => l.Contains("\"New Profile\""));
+        }
 
         static void New()
         {
@@ -199,6 +207,7 @@ namespace Zalvazo.Tests.Editor
             string[] parts = EditorDeviceTests.PlaceEditorParts();
             ((IControllerDllContainsSeed)Activator.CreateInstance(ViewHelpers.GetDeviceClass(Assembly.LoadFile(Filenames.MakeDeviceDLLFilename(pedals))))).InstallSeed();
             EditorForm editor = OpenSample();
+            Analytics.Instance.Open("Profile Editor", ProfileDoc.Instance.Controller.Guid);
             NewProfileDataArgs raised = null;
             EventsInstance.Events.NewProfileData.Register(args => raised = args);
             Click(editor, "New");
@@ -220,6 +229,7 @@ namespace Zalvazo.Tests.Editor
             Close(editor);
             Directory.Delete(dir, true);
             Array.ForEach(parts, folder => Directory.Delete(folder, true));
+            Analytics.Instance.Terminate();
         }
 
         [Fact]

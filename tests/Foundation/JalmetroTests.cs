@@ -1,6 +1,7 @@
 using System.IO;
 using Jalmetro;
 using Jalmetro.CommandLine;
+using Jalmetro.Shell;
 using Xunit;
 
 namespace Zalvazo.Tests.Foundation
@@ -21,6 +22,25 @@ namespace Zalvazo.Tests.Foundation
             using (XmlManager xml = new XmlManager(file))
                 Assert.Equal("de-DE", xml.GetSettingNode("Settings/Language"));
             Assert.True(File.Exists(file + ".backup"));
+        }
+
+        [Fact]
+        public void FileAssociationOfTheCurrentUserSavesItsClassVerbAndExtension()
+        {
+            FileAssociation association = new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestProfile", false);
+            association.DefaultIcon = "editor.exe,0";
+            association.AddVerb("open", "editor.exe \"%1\"", "Open");
+            association.AddExtension(".pr0test", string.Empty);
+            association.Save();
+            FileAssociation.RefreshIconCache();
+
+            Assert.Equal("editor.exe,0", new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestProfile", true).DefaultIcon);
+            using (Microsoft.Win32.RegistryKey classes = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Classes"))
+            {
+                Assert.Equal("editor.exe \"%1\"", classes.OpenSubKey(@"Zalvazo.TestProfile\shell\open\command").GetValue(""));
+                Assert.Equal("Zalvazo.TestProfile", classes.OpenSubKey(".pr0test").GetValue(""));
+            }
+            association.Remove();
         }
 
         static CommandLineParser Parser(params string[] args)
