@@ -59,6 +59,9 @@ namespace AldeRia.Utils
 
 		public event EventHandler<KeyboardHookEventArgs> KeyboardHookEvent;
 
+		// The virtual keys held down.
+		readonly System.Collections.Generic.HashSet<int> m_held = new System.Collections.Generic.HashSet<int>();
+
 		public override bool PreFilterMessage(ref Message m)
 		{
 			bool down = m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN;
@@ -66,18 +69,14 @@ namespace AldeRia.Utils
 			if (!down && m.Msg != WM_KEYUP && m.Msg != WM_SYSKEYUP)
 				return false;
 
-			long lparam = m.LParam.ToInt64();
-
-			// Bit 30 is set on the auto-repeats of a held key: only the first press is reported.
-			if (down && (lparam & 0x40000000) != 0)
+			// The key is the virtual key in wParam (under Mono lParam holds the X key code, with the repeat
+			// bit always set). A key-down of a held key is an auto-repeat: only the first press and its
+			// release are reported.
+			int vk = m.WParam.ToInt32();
+			if (down ? !m_held.Add(vk) : !m_held.Remove(vk))
 				return false;
 
-			// Bits 16-23 hold the scan code and bit 24 marks the extended (0xE0 prefixed) keys.
-			int scancode = (int)((lparam >> 16) & 0xFF);
-			if ((lparam & 0x1000000) != 0)
-				scancode |= 0xE000;
-
-			uint usage = Zalvazo.Helpers.Keyboard.ScanCodeToUsage(scancode);
+			uint usage = Zalvazo.Helpers.Keyboard.ScanCodeToUsage(Zalvazo.Helpers.Keyboard.VirtualKeyToScanCode(vk));
 
 			if (usage != 0 && KeyboardHookEvent != null)
 				KeyboardHookEvent(this, new KeyboardHookEventArgs(usage, 7, down ? 1u : 0u));

@@ -94,6 +94,12 @@ namespace Zalvazo.Helpers
             return 0;
         }
 
+        static public int VirtualKeyToScanCode(int vk)
+        {
+            // MAPVK_VK_TO_VSC_EX: the scan code of an extended key comes with 0xE0 in its high byte.
+            return (int)Native.MapVirtualKeyW((uint)vk, 4);
+        }
+
         private class KeyboardKey
         {
             public KeyboardKey(uint usage, uint scancode, string chars)
@@ -259,6 +265,9 @@ namespace Zalvazo.Helpers
         {
             [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
             internal static extern int GetKeyNameTextW(uint lParam,  StringBuilder lpString, int nSize);
+
+            [DllImport("user32.dll")]
+            internal static extern uint MapVirtualKeyW(uint uCode, uint uMapType);
         }
     }
 }
