@@ -711,8 +711,8 @@ namespace AldeRia.Impl
 			}
 
 			var pastecontent =
-				Clipboard.GetDataObject().GetDataPresent(DataFormats.Text) ||
-				Clipboard.GetDataObject().GetDataPresent(ClipboardDataFormat);
+				Clipboard.ContainsData(DataFormats.Text) ||
+				Clipboard.ContainsData(ClipboardDataFormat);
 
 			m_contextmenu.Items[0].Enabled = hasselected; //Cut
 			m_contextmenu.Items[1].Enabled = hasselected; //Copy 

@@ -364,7 +364,7 @@ namespace AldeRia.Impl
 			}
 
 			bool clipboard =
-				Clipboard.GetDataObject().GetDataPresent( ClipboardDataFormat );
+				Clipboard.ContainsData( ClipboardDataFormat );
 						
 			// These indices follow the order in BuildContextMenu: 0 cut, 1 copy, 2 paste, 4
 			// delete, 5 delete all, 6 select all, 8 do nothing. 3, 7 and 9 are separators.

@@ -419,7 +419,7 @@ namespace AldeRia.Impl
 					break;
 				}
 			}
-			bool pasteavailable = Clipboard.GetDataObject().GetDataPresent(ClipboardDataFormat);
+			bool pasteavailable = Clipboard.ContainsData(ClipboardDataFormat);
 
 			// Set menu availability.
 			m_contextmenu.Items[0].Enabled = anyselected;
