@@ -1363,7 +1363,10 @@ namespace Zalvazo.ProfileControl
                     }
 
                     if (x == null)
+                    {
                         x = BraveRia.Schema.SD.Mouse.CreateNode(control);
+                        x.Save = true;
+                    }
 
                     ProfileEvents.EventsInstance.Events.ControlDataChange.Broadcast(new ControlDataChangeArgs(x));
 
@@ -1376,9 +1379,6 @@ namespace Zalvazo.ProfileControl
 
                         // set the default sensitivity to middle of range
                         xChild.Sensitivity = xChild.Sensitivity = (uint)((float)(xChild.Max - xChild.Min) / 2f) + xChild.Min;
-                        // Only the X branch sets Save on a newly created child; the Y branch does
-                        // not, so a new MouseY node may not be written out unless something else
-                        // marks it.
                         xChild.Save = true;
                     }
 
@@ -1392,6 +1392,7 @@ namespace Zalvazo.ProfileControl
 
                         // set the default sensitivity to middle of range
                         yChild.Sensitivity = yChild.Sensitivity = (uint)((float)(yChild.Max - yChild.Min) / 2f) + yChild.Min;
+                        yChild.Save = true;
                     }
 
                     ProfileEvents.EventsInstance.Events.ControlDataChange.Broadcast(new ControlDataChangeArgs(yChild));
