@@ -23,8 +23,13 @@ namespace Zalvazo.Tests.AppCore
                 dir = Path.GetDirectoryName(dir);
             }
             s_sample = s_sample ?? System.IO.File.ReadAllBytes(Path.Combine(dir, "samples", "RudderPedals.pr0"));
+            return Read(s_sample);
+        }
+
+        private static Profile Read(byte[] pr0)
+        {
             SDFile file = new SDFile();
-            Assert.True(file.Open(new MemoryStream(s_sample)));
+            Assert.True(file.Open(new MemoryStream(pr0)));
             return file.Root as Profile ?? (Profile)file.Root.FindChildRecursive(Profile.StaticTag);
         }
 
@@ -76,6 +81,24 @@ namespace Zalvazo.Tests.AppCore
 
             Assert.Same(command, ProfileOperations.FindCommand(command.Guid));
             Assert.Equal(new[] { command.Guid }, ProfileOperations.UnusedCommandGuids());
+        }
+
+        [Fact]
+        public void ControlsSetToMouseYAndMouseAreWrittenWithTheirSensitivities()
+        {
+            Profile profile = Select(LoadSample());
+            ControlProgrammable rudder = ProfileOperations.FindControl(0x00010035);
+            ControlProgrammable button = ProfileOperations.FindControl(0x00090002);
+            ProfileOperations.SetControlRole(rudder, PersistRole.EnumRoleType.RoleMouseY);
+            ProfileOperations.SetControlRole(button, PersistRole.EnumRoleType.RoleMouse);
+            ((MouseY)rudder.FindChild(MouseY.StaticTag)).Sensitivity = 20;
+            ((Mouse)button.FindChild(Mouse.StaticTag)).SetYSensivity(12);
+
+            var written = new MemoryStream();
+            new WritePr0().Write(profile, new StreamWriter(written));
+            Select(Read(written.ToArray()));
+            Assert.Equal(20u, ((MouseY)ProfileOperations.FindControl(0x00010035).FindChild(MouseY.StaticTag)).Sensitivity);
+            Assert.Equal(12u, ((Mouse)ProfileOperations.FindControl(0x00090002).FindChild(Mouse.StaticTag)).YSensitivity);
         }
 
         [Fact]
