@@ -40,6 +40,7 @@ namespace Zalvazo.ViewData
         private Rectangle m_hotRectangle;
         private int m_hotToken;
         private Column m_dragColumn;
+        private Shift m_selectedShift;
 
         public ViewGrid()
         {
@@ -113,8 +114,9 @@ namespace Zalvazo.ViewData
 
         #region Loading
         /// <summary>
-        /// Finds the controller's controls and shifts and the profile's commands, and joins every
-        /// shift's controls to the controller's.
+        /// Finds the controller's controls and shifts and the profile's commands (given to the
+        /// CommandListEditor the cells' menus use), and joins every shift's controls to the
+        /// controller's.
         /// </summary>
         protected virtual void ProfileChanged()
         {
@@ -124,6 +126,8 @@ namespace Zalvazo.ViewData
             m_controlList = Controller == null ? null : Controller.FindChildRecursive(ControlList.StaticTag) as ControlList;
             m_shiftList = Controller == null ? null : Controller.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
             m_commandList = Profile == null ? null : Profile.FindChildRecursive(CommandList.StaticTag) as CommandList;
+            new CommandListEditor(m_notifications);
+            CommandListEditor.Instance.CommandList = m_commandList;
             if (m_controlList == null || m_shiftList == null)
                 return;
             ShiftLinks.LinkTemplates(m_controlList);
@@ -355,6 +359,7 @@ namespace Zalvazo.ViewData
             InplaceEditManager.Instance.Close(false);
             if (HitTestCells(e.Location))
             {
+                SelectShiftAt(e.X);
                 SelectedCell = m_hitCell;
                 SelectedRectangle = m_hitCellRectangle;
                 m_hitCell.Clicked(e.X, e.Y, m_hitCellRectangle, m_hitRectangle, m_cells, e, m_hitToken);
@@ -363,8 +368,31 @@ namespace Zalvazo.ViewData
 
         private void Header_MouseDown(object sender, MouseEventArgs e)
         {
-            if (HitTestHeaders(e.Location) && m_hitToken != 0)
+            if (!HitTestHeaders(e.Location))
+                return;
+            SelectShiftAt(e.X);
+            if (m_hitToken != 0)
                 m_hitCell.Clicked(e.X, e.Y, m_hitCellRectangle, m_hitRectangle, m_header, e, m_hitToken);
+        }
+
+        /// <summary>
+        /// A click in a shift state's column selects that shift state: each change is broadcast
+        /// once, before the click is passed on (the listeners close an open in-place editor).
+        /// </summary>
+        private void SelectShiftAt(int x)
+        {
+            foreach (Column column in m_grid.Columns)
+            {
+                x -= column.Width + 1;
+                if (x >= 0)
+                    continue;
+                if (column.ShiftState != m_selectedShift)
+                {
+                    m_selectedShift = column.ShiftState;
+                    ProfileEvents.ShiftStateSelectionChange.Broadcast(new ShiftStateSelectionChangeArgs(m_selectedShift));
+                }
+                return;
+            }
         }
 
         private void Cells_MouseMove(object sender, MouseEventArgs e)
@@ -451,6 +479,17 @@ namespace Zalvazo.ViewData
             Cursor.Current = m_dragColumn != null ? Cursors.SizeWE : (m_hitCursor ?? Cursors.Default);
         }
         #endregion
+
+        /// <summary>
+        /// Mono's Invalidate(true) reaches the children alone, not the header and cells inside
+        /// their hosts, so they are invalidated here.
+        /// </summary>
+        protected override void OnInvalidated(InvalidateEventArgs e)
+        {
+            base.OnInvalidated(e);
+            m_header.Invalidate();
+            m_cells.Invalidate();
+        }
 
         protected override void OnSizeChanged(EventArgs e)
         {

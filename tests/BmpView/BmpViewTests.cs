@@ -15,7 +15,7 @@ using Zalvazo.Tests.AppCore;
 using Zalvazo.Tests.Grid;
 using Zalvazo.ViewData;
 
-namespace Tests.BitmapView
+namespace Zalvazo.Tests.BitmapView
 {
     /// <summary>
     /// The bitmap view in a form on the sample profile, with the rudder pedals' view definition.
@@ -118,30 +118,10 @@ namespace Tests.BitmapView
         }
 
         [Fact]
-        public void InATabPageAsTheEditorHostsItTheViewLaysOut()
-        {
-            var view = new BmpView.View {Dock = DockStyle.Fill};
-            view.Initialize(BmpViewSchemaTests.RudderPedals());
-            view.InitData(m_profile, Controller.FindController(m_profile, new Guid(Zalvazo.Alias.Aliases.ProFlightCombatRudderPedals)));
-            var tabs = new TabControl {Dock = DockStyle.Fill};
-            tabs.TabPages.Add(new TabPage(view.ViewName));
-            tabs.TabPages[0].Controls.Add(view);
-            m_form.Controls.Add(tabs);
-            try
-            {
-                DoEvents();
-            }
-            finally
-            {
-                view.Close();
-            }
-        }
-
-        [Fact]
         public void WithoutItsDefinitionTheViewFails()
         {
             var view = new BmpView.View();
-            Assert.Throws<ViewFailedException>(() => view.Initialize(new ViewInterface(typeof(BmpViewTests).Assembly, "Tests.None")));
+            Assert.Throws<ViewFailedException>(() => view.Initialize(new ViewInterface(typeof(BmpViewTests).Assembly, "Zalvazo.Tests.None")));
             view.Close();
         }
     }

@@ -9,8 +9,11 @@ using BraveRia.Schema.SD;
 using GridPlusView;
 using NorvaDor;
 using Xunit;
+using Zalvazo.CustomArgs;
 using Zalvazo.File;
+using Zalvazo.Interfaces;
 using Zalvazo.ProfileControl;
+using Zalvazo.ProfileEvents;
 using Zalvazo.ViewData;
 
 namespace Zalvazo.Tests.Grid
@@ -51,7 +54,7 @@ namespace Zalvazo.Tests.Grid
             string text = System.IO.File.ReadAllText(Zalvazo.Tests.DocumentModel.DocumentModelTests.Sample());
             text = text.Replace("[button=0x00090003 name='Button 3']]",
                 "[button=0x00090003 name='Button 3']\n        [hat=0x00390001 name=Hat way=9\n          [bands [band=0] [band=1] [band=2] [band=3] [band=4] [band=5] [band=6] [band=7] [band=8]]]]");
-            text = text.Replace("  [commands\n", "  [commands\n    [actioncommand=11111111-2222-3333-4444-555555555555 name=Unused]\n");
+            text = text.Replace("  [commands", "  [commands\n    [actioncommand=11111111-2222-3333-4444-555555555555 name=Unused]\n");
             System.IO.File.WriteAllText(m_path, text);
             Open();
         }
@@ -165,6 +168,37 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
+        public void RepaintsItsHeaderAndCellsForTheProfileItIsGiven()
+        {
+            bool header = false, cells = false;
+            m_grid.GridHeader.Paint += delegate { header = true; };
+            Body.Paint += delegate { cells = true; };
+            ((GridViewPlus)m_grid.Parent).InitData((Profile)m_file.Root, Controller.FindController(m_file.Root, Pedals));
+            DoEvents();
+            Assert.True(header && cells);
+        }
+
+        [Fact]
+        public void AClickInAShiftsColumnSelectsThatShiftOncePerChange()
+        {
+            var selected = new System.Collections.Generic.List<string>();
+            Handler<ShiftStateSelectionChangeArgs> handler = args => selected.Add(args.ShiftState.Name);
+            EventsInstance.Events.ShiftStateSelectionChange.Register(handler);
+            try
+            {
+                Press(Body, Rect(Cell(Column("Shifted"), Button2)).Location + new Size(10, 10), MouseButtons.Left);
+                Press(Body, Rect(Cell(Column("Shifted"), Button2)).Location + new Size(10, 10), MouseButtons.Left);
+                Press(m_grid.GridHeader, new Point(20, 8), MouseButtons.Left);
+            }
+            finally
+            {
+                InplaceEditManager.Instance.Close(false);
+                EventsInstance.Events.ShiftStateSelectionChange.Unregister(handler);
+            }
+            Assert.Equal(new[] {"Shifted", "Normal"}, selected);
+        }
+
+        [Fact]
         public void RenamesAShiftInPlace()
         {
             Press(m_grid.GridHeader, new Point(20, 8), MouseButtons.Left);
@@ -177,9 +211,9 @@ namespace Zalvazo.Tests.Grid
         [Fact]
         public void CreatesAShiftThroughTheNewColumnAndDeletesIt()
         {
+            // left without a name, the new shift is unnamed, as one renamed in place to nothing
             OnDialog<Pr0fileEditorForms.NameShiftDialog>(d =>
             {
-                d.Controls.OfType<TextBox>().Single().Text = "Braking";
                 d.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
                 OnDialog<Pr0fileEditorForms.ShiftButtonsDialog>(b =>
                 {
@@ -192,9 +226,9 @@ namespace Zalvazo.Tests.Grid
             // the "create shift state" button sits at the bottom right of the last column's header
             int right = m_grid.DataGrid.Columns.Sum(c => c.Width + 1) + m_grid.DataGrid.NewShiftColumn.Width;
             Press(m_grid.GridHeader, new Point(right - 10, m_grid.GridHeader.Height - 12), MouseButtons.Left);
-            Assert.Equal(new[] {"Normal", "Shifted", "Braking"}, m_grid.DataGrid.Columns.Select(c => c.ShiftState.Name));
-            Assert.Equal(7, Column("Braking").CellCount);
-            Assert.Null(Shifts.ClashesWithSelectionSet(Column("Braking").ShiftState));
+            Assert.Equal(new[] {"Normal", "Shifted", "Unnamed"}, m_grid.DataGrid.Columns.Select(c => c.ShiftState.Name));
+            Assert.Equal(7, Column("Unnamed").CellCount);
+            Assert.Null(Shifts.ClashesWithSelectionSet(Column("Unnamed").ShiftState));
 
             // the delete button sits at the header's top right
             int x = m_grid.DataGrid.Columns.Take(2).Sum(c => c.Width + 1) + Zalvazo.ViewData.Grid.InitialColumnWidth - 8;
@@ -214,6 +248,81 @@ namespace Zalvazo.Tests.Grid
             var button = (ControlButton)Column("Shifted").ShiftState.FindControl(Button2);
             Assert.Equal(PersistRole.EnumRoleType.RoleBands, button.RoleType);
             Assert.Equal("Wheel brakes", ProfileOperations.FindCommand(button.Command()).Name);
+        }
+
+        // The command of button 2 in the shifted shift, after a save and a reopen.
+        Command ShiftedButton2Command()
+        {
+            SaveAndReopen();
+            var button = (ControlButton)Column("Shifted").ShiftState.FindControl(Button2);
+            return ProfileOperations.FindCommand(button.Command());
+        }
+
+        void OpenShiftedButton2Menu()
+        {
+            Press(Body, Rect(Cell(Column("Shifted"), Button2)).Location + new Size(10, 10), MouseButtons.Right);
+        }
+
+        [Fact]
+        public void TheWheelAndAClickActOnTheHighlightedMenuItem()
+        {
+            OpenShiftedButton2Menu();
+            var menu = (ToolStripDropDown)typeof(Application).GetField("keyboard_capture", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "Unused").Select();
+            // a step down the wheel, from "Unused" to "Wheel brakes", then a click
+            typeof(Control).GetMethod("OnMouseWheel", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(menu, new object[] {new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120)});
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(menu, new object[] {new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0)});
+            DoEvents();
+            Assert.Equal("Wheel brakes", ShiftedButton2Command().Name);
+        }
+
+        [Fact]
+        public void RecordsANewMacroForAButton()
+        {
+            OpenShiftedButton2Menu();
+            MenuItem(Pr0fileEditorForms.Localize.CommandNewMacro).PerformClick();
+            var editor = Body.Controls.OfType<AldeRia.ActionCommandEditor>().Single();
+            // "a b" pasted into its keys: a and b pressed and released
+            Clipboard.SetText("ab");
+            typeof(AldeRia.Impl.ActionBlockControl).GetMethod("OnMenuPaste", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(editor.Controls["m_block"], new object[] {null, EventArgs.Empty});
+            var block = Children<ActionBlock>(ShiftedButton2Command()).Single();
+            Assert.Equal(ActionBlock.EnumPlaybackType.PlayMacro, block.PlaybackType);
+            Assert.Equal(new uint[] {4, 4, 5, 5}, Children<BraveRia.Schema.SD.Action>(block).Select(a => a.Usage));
+        }
+
+        [Fact]
+        public void MakesANewCommandForAButtonThroughTheCommandDialog()
+        {
+            OpenShiftedButton2Menu();
+            OnDialog<AldeRia.ActionCommandDialog>(d =>
+            {
+                d.Controls.OfType<TextBox>().First().Text = "Lights";
+                d.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            MenuItem(Pr0fileEditorForms.Localize.CommandNewAdvanced).PerformClick();
+            Assert.Equal("Lights", ShiftedButton2Command().Name);
+        }
+
+        [Fact]
+        public void ASeedCommandChosenForAButtonJoinsTheProfile()
+        {
+            // the controller DLL, where the build places it for the editor, installs its seed as the editor has it do
+            string dll = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/Controllers/37d6eb8c_03a3_4c5d_8f6c_896f31bbe98d.dll"));
+            ((Zalvazo.Interfaces.IControllerDllContainsSeed)Activator.CreateInstance(Zalvazo.Helpers.ViewHelpers.GetDeviceClass(Assembly.LoadFile(dll)))).InstallSeed();
+            try
+            {
+                OpenShiftedButton2Menu();
+                MenuItem("Flaps").PerformClick();
+                Assert.Equal("Flaps", ShiftedButton2Command().Name);
+                Assert.Contains("Flaps", Children<Command>(m_file.Root.FindChildRecursive(CommandList.StaticTag)).Select(c => c.Name));
+            }
+            finally
+            {
+                Zalvazo.DeviceSeeds.Seeds.Instance.CurSeed = new Zalvazo.DeviceSeeds.Seed(null, null, null);
+            }
         }
 
         [Fact]

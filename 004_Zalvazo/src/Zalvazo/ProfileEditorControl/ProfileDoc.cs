@@ -119,13 +119,13 @@ namespace Zalvazo.ProfileEditorControl
 
         public DialogResult PromptWantSaveDirtyDoc()
         {
-            string name = m_doc.Title.HasTitle ? Path.GetFileName(m_doc.Title.Path) : "Untitled";
-            return MessageBox.Show("Save the changes to " + name + "?", "Profile Editor", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            string name = m_doc.Title.HasTitle ? Path.GetFileName(m_doc.Title.Path) : Pr0fileEditorForms.Localize.Untitled;
+            return MessageBox.Show(string.Format(Pr0fileEditorForms.Localize.SaveChangesTo, name), Pr0fileEditorForms.Localize.ProfileEditor, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
         }
 
         public bool FileSaveFailed()
         {
-            MessageBox.Show("The profile could not be saved.", "Profile Editor", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(Pr0fileEditorForms.Localize.ProfileNotSaved, Pr0fileEditorForms.Localize.ProfileEditor, MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
         }
 
@@ -153,7 +153,7 @@ namespace Zalvazo.ProfileEditorControl
 
         /// <summary>
         /// A new document has no profile yet: it gets one, with the seed's controller when the
-        /// controller DLL installed one.
+        /// controller DLL installed one, which Save writes.
         /// </summary>
         public void OnNewDoc()
         {
@@ -164,6 +164,10 @@ namespace Zalvazo.ProfileEditorControl
                 {
                     Seeds.Instance.CurSeed.AddTo(m_file.Root);
                 }
+                // Only the parser marks nodes to be saved: the new profile, with a list for the
+                // commands the grid gives it, is saved whole.
+                CommandList.CreateNode(m_file.Root);
+                m_file.Root.DownSaveFlag(true);
             }
             ProfileParts.Instance.Profile = Root;
             EventsInstance.Events.NewProfileData.Broadcast(new NewProfileDataArgs(Root, Controller));
@@ -202,12 +206,12 @@ namespace Zalvazo.ProfileEditorControl
 
         private static string FileFilter
         {
-            get { return "Profiles (*." + Folders.Pr0fileExtension + ")|*." + Folders.Pr0fileExtension + "|All files (*.*)|*.*"; }
+            get { return string.Format(Pr0fileEditorForms.Localize.ProfileFileFilter, Folders.Pr0fileExtension); }
         }
 
         private static void NotAProfile(string path)
         {
-            MessageBox.Show(Path.GetFileName(path) + " is not a profile.", "Not a profile", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(string.Format(Pr0fileEditorForms.Localize.NotAProfile, Path.GetFileName(path)), Pr0fileEditorForms.Localize.NotAProfileCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 }
