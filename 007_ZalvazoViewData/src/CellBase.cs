@@ -727,13 +727,15 @@ namespace Zalvazo.ViewData
                 return;
             }
 
+            // A name cleared in the dialog falls back to the command's own, and only a new command's to the next generated one.
+            string oriName = action != null ? action.Name : null;
             ActionCommandDialog dialog = action == null ? new ActionCommandDialog(NextNewCommandName(CommandList)) : new ActionCommandDialog();
             dialog.Command = action ?? CommandAction.CreateNode(null);
             if (dialog.ShowDialog(Parent) == DialogResult.OK)
             {
                 CommandAction result = dialog.Command;
                 if (string.IsNullOrEmpty(result.Name))
-                    result.Name = NextNewCommandName(CommandList);
+                    result.Name = string.IsNullOrEmpty(oriName) ? NextNewCommandName(CommandList) : oriName;
                 if (result != action)
                 {
                     result.Parent = CommandList;

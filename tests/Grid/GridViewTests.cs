@@ -284,6 +284,7 @@ namespace Zalvazo.Tests.Grid
             OpenShiftedButton2Menu();
             MenuItem(Pr0fileEditorForms.Localize.CommandNewMacro).PerformClick();
             var editor = Body.Controls.OfType<AldeRia.ActionCommandEditor>().Single();
+            Assert.False(editor.Dirty);   // nothing typed yet: its OK would leave the button's command as it was
             // "a b" pasted into its keys: a and b pressed and released
             Clipboard.SetText("ab");
             typeof(AldeRia.Impl.ActionBlockControl).GetMethod("OnMenuPaste", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -304,6 +305,21 @@ namespace Zalvazo.Tests.Grid
             });
             MenuItem(Pr0fileEditorForms.Localize.CommandNewAdvanced).PerformClick();
             Assert.Equal("Lights", ShiftedButton2Command().Name);
+        }
+
+        [Fact]
+        public void ANameClearedInTheCommandDialogIsTheCommandsOwnAgain()
+        {
+            OnDialog<AldeRia.ActionCommandDialog>(d =>
+            {
+                d.Controls.OfType<TextBox>().First().Text = "";
+                d.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            });
+            // a left click on the command of a button that has one opens it in the dialog
+            Press(Body, Rect(Cell(Column("Normal"), Button2)).Location + new Size(10, CellBase.EditHeight + 8), MouseButtons.Left);
+            SaveAndReopen();
+            var button = (ControlButton)Column("Normal").ShiftState.FindControl(Button2);
+            Assert.Equal("Gear and flaps", ProfileOperations.FindCommand(button.Command()).Name);
         }
 
         [Fact]
