@@ -17,7 +17,8 @@
  *   0x01 of 64 bytes. WinUsb_WritePipe appends "<pipe> <hex>" to winusb.log; WinUsb_ReadPipe
  *   takes the next bytes of pipe_XX.bin (zeros where it ends).
  * Files in ZALVAZO_STUB_DIR: written: winusb.log, boot_mode.bin (and feature.log, as for the
- * pedals); read: memory.bin, pipe_XX.bin, boot_status.bin (zeros where absent).
+ * pedals); read: memory.bin and pipe_XX.bin (zeros where absent), boot_status.bin (COMPLETE
+ * where absent).
  */
 
 #define BOOT_IDS "VID_04D9&PID_8022"

@@ -1,12 +1,14 @@
 /*
  * Stand-in for Windows itself (setupapi.dll, hid.dll, kernel32.dll device I/O, user32.dll,
  * gdi32.dll, shell32.dll, winusb.dll, cfgmgr32.dll) for the project's P/Invoke declarations under
- * Mono; Zalvazo.Devices.dll.config maps those DLL names to this library.
+ * Mono; Zalvazo.Devices.dll.config, Zalvazo.dll.config (user32, gdi32) and Jalmetro.dll.config
+ * (shell32) map those DLL names to this library.
  *
- * It simulates one device, the ProFlight Combat rudder pedals: a HID interface (VID 06A3,
- * PID 0764, three 16-bit axes X, Y and Rz in a 7-byte input report) that also offers the
- * profile driver interface of TorontoDevice, the vendor interface of ZalvazoDevice and the
- * group interface of GroupedDevice (all with one serial number).
+ * It simulates one device, the ProFlight Combat rudder pedals or the device that device.txt
+ * names: a HID interface (the pedals: VID 06A3, PID 0764, three 16-bit axes X, Y and Rz in a
+ * 7-byte input report) that also offers the profile driver interface of TorontoDevice, the
+ * vendor interface of ZalvazoDevice and the group interface of GroupedDevice (all with one
+ * serial number); updaters.c adds a HID bootloader after it.
  *
  * All state lives in the folder named by ZALVAZO_STUB_DIR (the current folder when unset):
  *   written by the stand-in: write.log (WriteFile), output.log (HidD_SetOutputReport),

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace AldeRia.Utils
@@ -60,7 +61,7 @@ namespace AldeRia.Utils
 		public event EventHandler<KeyboardHookEventArgs> KeyboardHookEvent;
 
 		// The virtual keys held down.
-		readonly System.Collections.Generic.HashSet<int> m_held = new System.Collections.Generic.HashSet<int>();
+		readonly HashSet<int> m_held = new HashSet<int>();
 
 		public override bool PreFilterMessage(ref Message m)
 		{

@@ -164,8 +164,8 @@ namespace Zalvazo.ProfileEditorControl
                 {
                     Seeds.Instance.CurSeed.AddTo(m_file.Root);
                 }
-                // Only the parser marks nodes to be saved: the new profile, with a list for the
-                // commands the grid gives it, is saved whole.
+                // The new profile, with a list for the commands the grid gives it, is marked so
+                // that it is saved whole.
                 CommandList.CreateNode(m_file.Root);
                 m_file.Root.DownSaveFlag(true);
             }

@@ -169,7 +169,8 @@ namespace Zalvazo.Devices.FirmwareUpdate.I3000
                 byte[] buffer;
                 byte[] xdata;
                 byte[] uvector;
-                // buffer's length later bounds the verify range, so this load must succeed first.
+                // buffer's length (the image's where Mono hands back no buffer) later bounds the
+                // verify range, so this load must succeed first.
                 rc = NativeMethods.LoadProgdata(m_firmware, out buffer, out xdata, out uvector);
                 StopStep(rc == 0);
 
