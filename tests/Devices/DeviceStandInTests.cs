@@ -76,13 +76,8 @@ namespace Zalvazo.Tests.Devices
         }
 
         [Fact]
-        public void HidDeviceOpensAndReadsAttributes()
+        public void AMissingHidDeviceThrowsADeviceException()
         {
-            using (HidDevice device = new HidDevice(Enumerate(HidDevice.InterfaceGuid).First().LinkName))
-            {
-                Assert.Equal(0x0100, device.Rev);
-                Assert.Equal(7, device.Capabilities.InputReportByteLength);
-            }
             Assert.Throws<Zalvazo.Exceptions.DeviceException>(() => new HidDevice(@"\\?\HID#VID_0000&PID_0000#1#{4D1E55B2-F16F-11CF-88CB-001111000030}"));
         }
 

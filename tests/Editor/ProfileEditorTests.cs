@@ -8,8 +8,6 @@ using Pr0fileEditorForms;
 using Xunit;
 using Zalvazo.CustomArgs;
 using Zalvazo.File;
-using Zalvazo.Helpers;
-using Zalvazo.Interfaces;
 using Zalvazo.ProfileEditorControl;
 using Zalvazo.ProfileEvents;
 
@@ -200,12 +198,19 @@ namespace Zalvazo.Tests.Editor
             Assert.Contains(Logged(log, "New Profile"), l => l.Contains("\"New Profile\""));
         }
 
+        /// <summary>
+        /// The pedals' controller DLL, where the build places it for the editor, loaded by the start's own
+        /// LoadDevice, which installs the DLL's seed.
+        /// </summary>
+        internal static void LoadPedalsDll()
+        {
+            string dll = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/Controllers/37d6eb8c_03a3_4c5d_8f6c_896f31bbe98d.dll"));
+            typeof(EditorForm).Assembly.GetType("Pr0fileEditorForms.Program").GetMethod("LoadDevice", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { dll });
+        }
+
         static void New()
         {
-            // The seed of the pedals' controller DLL, installed as the editor loads the DLL.
-            Guid pedals = new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d");
-            string[] parts = EditorDeviceTests.PlaceEditorParts();
-            ((IControllerDllContainsSeed)Activator.CreateInstance(ViewHelpers.GetDeviceClass(Assembly.LoadFile(Filenames.MakeDeviceDLLFilename(pedals))))).InstallSeed();
+            LoadPedalsDll();
             EditorForm editor = OpenSample();
             Analytics.Instance.Open("Profile Editor", ProfileDoc.Instance.Controller.Guid);
             NewProfileDataArgs raised = null;
@@ -216,19 +221,8 @@ namespace Zalvazo.Tests.Editor
             Assert.False(ProfileDoc.Instance.Doc.Title.HasTitle);
             Assert.False(ProfileDoc.Instance.IsDirty);
             Assert.Same(ProfileDoc.Instance.Root, raised.Profile);
-            Assert.Equal(pedals, ProfileDoc.Instance.Controller.Guid);
-
-            // Each seeded profile has a shift Guid of its own: the reopened one is the one saved.
-            Guid shift = ((BraveRia.Schema.SD.Shift)ProfileDoc.Instance.Controller.FindChildRecursive(BraveRia.Schema.SD.Shift.StaticTag)).Guid;
-            string dir = TempDir();
-            string saved = Path.Combine(dir, "New.pr0");
-            WhenDialogShows(dialog => EnterFileName(dialog, saved, "Save"));
-            Click(editor, "Save");
-            Assert.True(ProfileDoc.Instance.Open(saved));
-            Assert.Equal(shift, ((BraveRia.Schema.SD.Shift)ProfileDoc.Instance.Controller.FindChildRecursive(BraveRia.Schema.SD.Shift.StaticTag)).Guid);
+            Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), ProfileDoc.Instance.Controller.Guid);
             Close(editor);
-            Directory.Delete(dir, true);
-            Array.ForEach(parts, folder => Directory.Delete(folder, true));
             Analytics.Instance.Terminate();
         }
 

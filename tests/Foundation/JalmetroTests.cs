@@ -32,7 +32,6 @@ namespace Zalvazo.Tests.Foundation
             association.AddVerb("open", "editor.exe \"%1\"", "Open");
             association.AddExtension(".pr0test", string.Empty);
             association.Save();
-            FileAssociation.RefreshIconCache();
 
             Assert.Equal("editor.exe,0", new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestProfile", true).DefaultIcon);
             using (Microsoft.Win32.RegistryKey classes = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Classes"))

@@ -325,9 +325,7 @@ namespace Zalvazo.Tests.Grid
         [Fact]
         public void ASeedCommandChosenForAButtonJoinsTheProfile()
         {
-            // the controller DLL, where the build places it for the editor, installs its seed as the editor has it do
-            string dll = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Pr0fileEditor/bin/Debug/net48/Controllers/37d6eb8c_03a3_4c5d_8f6c_896f31bbe98d.dll"));
-            ((Zalvazo.Interfaces.IControllerDllContainsSeed)Activator.CreateInstance(Zalvazo.Helpers.ViewHelpers.GetDeviceClass(Assembly.LoadFile(dll)))).InstallSeed();
+            Zalvazo.Tests.Editor.ProfileEditorTests.LoadPedalsDll();
             try
             {
                 OpenShiftedButton2Menu();

@@ -189,7 +189,13 @@ namespace Zalvazo.Tests.Profiler
         }
 
         [Fact]
-        public void AChosenProfileReachesTheDeviceWithTheProfiledIconAndClearClearsIt() => Run(nameof(Clear));
+        public void AChosenProfileReachesTheDeviceWithTheProfiledIconAndClearClearsIt()
+        {
+            string log = ProfileEditorTests.OptIn();
+            Run(nameof(Clear));
+            // With the user's opt-in, the choice is reported to Analytics.
+            Assert.Contains(ProfileEditorTests.Logged(log, "Profiler Load Profile"), l => l.Contains("\"Profiler\"") && l.Contains("\"Profiler Load Profile\""));
+        }
 
         static void Clear()
         {
@@ -298,21 +304,6 @@ namespace Zalvazo.Tests.Profiler
             Assert.True(((NotifyIcon)Get(ui, "m_notifyIcon")).Visible);
             Item(OpenMenu(ui), "A").PerformClick();
             Assert.Equal(Dir("profiles/A.pr0"), DeviceProfile());
-            Close(controls);
-        }
-
-        [Fact]
-        public void AChosenProfileIsReportedToAnalyticsWithTheUsersOptIn()
-        {
-            string log = ProfileEditorTests.OptIn();
-            Run(nameof(Reported));
-            Assert.Contains(ProfileEditorTests.Logged(log, "Profiler Load Profile"), l => l.Contains("\"Profiler\"") && l.Contains("\"Profiler Load Profile\""));
-        }
-
-        static void Reported()
-        {
-            object ui = StartTray(out ProfilerControlBase[] controls);
-            Item(OpenMenu(ui), "A").PerformClick();
             Close(controls);
         }
     }
