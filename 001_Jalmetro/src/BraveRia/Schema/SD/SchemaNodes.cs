@@ -591,12 +591,20 @@ public class ControlMousePointer : NodeControl, IMousePointer
 			 ControlProgrammable valueToReturn = AllowNull ? null : this;
 
 			if ( Template != null )
-				valueToReturn = FallingBack( this ) ? m_RoleFallbackEndPoint : valueToReturn;
+				valueToReturn = FallingBack( this ) ? FallbackEndPointFor( FallingBack ) : valueToReturn;
 
 			if ( valueToReturn == null && !AllowNull)
 				return this;
 
 			return valueToReturn;
+		}
+		ControlProgrammable FallbackEndPointFor( IsFallingBackDelegate FallingBack )
+		{
+			if ( FallingBack == (IsFallingBackDelegate) EnvelopeFallback )
+				return m_EnvelopeFallbackEndPoint;
+			if ( FallingBack == (IsFallingBackDelegate) MappingFallback )
+				return m_MappingFallbackEndPoint;
+			return m_RoleFallbackEndPoint;
 		}
 		#region RoleFallbackEndPoint
 		/// <summary>
