@@ -169,7 +169,7 @@ namespace Jalmetro.Drawing
                         path.AddArc(arc, 270, 90);
                         if (ForFilling)
 
-                            path.AddRectangle(new System.Drawing.RectangleF(Rect.X, Radius + 1, Rect.Width, ((Rect.Height / 2) - (Radius)) + 1));
+                            path.AddRectangle(new System.Drawing.RectangleF(Rect.X, Rect.Y + Radius + 1, Rect.Width, ((Rect.Height / 2) - (Radius)) + 1));
 
                         break;
                     case Graphics.RoundedRectHalf.Bottom:
@@ -182,7 +182,7 @@ namespace Jalmetro.Drawing
 
                 if (ForFilling)
 
-                    path.AddLine(new System.Drawing.Point((int)Math.Round((double)Rect.X), (int)Math.Round((double)(Rect.Height / 2))), new System.Drawing.Point((int)Math.Round((double)Rect.Width), (int)Math.Round((double)(Rect.Height / 2))));
+                    path.AddLine(new System.Drawing.Point((int)Math.Round((double)Rect.X), (int)Math.Round((double)(Rect.Y + Rect.Height / 2))), new System.Drawing.Point((int)Math.Round((double)Rect.Right), (int)Math.Round((double)(Rect.Y + Rect.Height / 2))));
 
                 // CloseAllFigures closes both the arc outline and any rectangle added for filling.
                 path.CloseAllFigures();
@@ -304,7 +304,8 @@ namespace Jalmetro.Drawing
                     //Open the image
                     using (System.IO.FileStream fs = new System.IO.FileStream(Filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
-                        FullsizeImage = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(fs);
+                        using (System.Drawing.Image LoadedImage = System.Drawing.Image.FromStream(fs))
+                            FullsizeImage = new System.Drawing.Bitmap(LoadedImage);
                         fs.Close();
                     }
                     ImageFormat ImageFormat = null;
@@ -469,6 +470,7 @@ namespace Jalmetro.Drawing
             TempGraphics.DrawPath(pen, outlinePath);
             TempGraphics.FillPath(FontBrush, outlinePath);
             TempGraphics.Dispose(); TempGraphics = null;
+            scale.Dispose(); scale = null;
             pen.Dispose(); pen = null;
             FontBrush.Dispose(); FontBrush = null;
             outlinePath.Dispose(); outlinePath = null;
@@ -482,6 +484,7 @@ namespace Jalmetro.Drawing
             g.DrawImage(TempBitmap, Rect, new System.Drawing.RectangleF(0f, 0f, (float)TempBitmap.Width, (float)TempBitmap.Height), System.Drawing.GraphicsUnit.Pixel);
             g.SmoothingMode = OriginalSmoothingMode;
             g.InterpolationMode = OriginalInterpolationMode;
+            TempBitmap.Dispose(); TempBitmap = null;
         }
     }
 }
