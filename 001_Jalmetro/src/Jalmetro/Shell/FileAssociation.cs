@@ -172,7 +172,7 @@ namespace Jalmetro.Shell {
 
         public void Save() {
             RegistryKey key;
-            var rootKey = GetRootKey(_BaseKey);
+            var rootKey = GetWritableRootKey(_BaseKey);
 
             // The class key must be written first. SaveVerbs opens it and does not create it.
             key = rootKey.CreateSubKey(_ClassName);
@@ -195,7 +195,7 @@ namespace Jalmetro.Shell {
         }
 
         public void Remove() {
-            using (var rootKey = GetRootKey(_BaseKey)) {
+            using (var rootKey = GetWritableRootKey(_BaseKey)) {
                 using (var key = rootKey.OpenSubKey(_ClassName)) {
                     if (key != null)
                         rootKey.DeleteSubKeyTree(_ClassName);
@@ -244,6 +244,15 @@ namespace Jalmetro.Shell {
                     break;
             }
             return rootKey;
+        }
+
+        private RegistryKey GetWritableRootKey(BaseRegistryKeys BaseKey) {
+            switch (BaseKey) {
+                case BaseRegistryKeys.LocalMachine:
+                    return Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes", true);
+                default:
+                    return GetRootKey(BaseKey);
+            }
         }
 
         // Verb methods
@@ -302,7 +311,7 @@ namespace Jalmetro.Shell {
         }
 
         private void SaveVerbs() {
-            using (var rootKey = GetRootKey(_BaseKey)) {
+            using (var rootKey = GetWritableRootKey(_BaseKey)) {
                 using (var classKey = rootKey.OpenSubKey(_ClassName, true)) {
                     var shellOpenKey = classKey.OpenSubKey("shell", true);
 
@@ -325,7 +334,7 @@ namespace Jalmetro.Shell {
                     // lost.
                     while (_RemoveVerbList.Count > 0) {
                         var verbToRemove = _RemoveVerbList.Pop();
-                        shellOpenKey.DeleteSubKeyTree(verbToRemove.Name);
+                        shellOpenKey.DeleteSubKeyTree(verbToRemove.Name, false);
                     }
 
                     for (int i = 0; i <= _Verbs.Count - 1; i++) {
@@ -464,14 +473,14 @@ namespace Jalmetro.Shell {
         }
 
         private void SaveExtensions() {
-            using (RegistryKey rootKey = GetRootKey(_BaseKey)) {
+            using (RegistryKey rootKey = GetWritableRootKey(_BaseKey)) {
                 while (_RemoveExtensionList.Count > 0) {
                     var extension = _RemoveExtensionList.Pop();
                     // Only names that are non-blank and start with "." are deleted. An empty or
                     // dotless name could otherwise delete the root itself or some class key beside
                     // this one.
                     if (extension.Name.Trim().Length > 0 && extension.Name.StartsWith(".")) {
-                        rootKey.DeleteSubKeyTree(extension.Name);
+                        rootKey.DeleteSubKeyTree(extension.Name, false);
                     }
                 }
 
