@@ -388,7 +388,7 @@ namespace BraveRia
             // before this call.
             const uint selectChildBailOut = (uint)(EnumChildSelectorResults.QuitEarly | EnumChildSelectorResults.BailOut);
             const uint selectChildBail = (uint)EnumChildSelectorResults.BailOut;
-            uint selectChildResults = selectChildBail;
+            uint selectChildResults = (uint)EnumChildSelectorResults.None;
 
             foreach (Base node in _children)
             {
@@ -500,8 +500,8 @@ namespace BraveRia
         public void SelectChildren(Collection<string> elements, Base root,
             ChildSelector selectChild, Collection<Base> collection)
         {
-            // elements is the caller's collection and is consumed from the front as the walk
-            // descends.
+            // elements is the caller's collection. Its first entry is removed, and each matching
+            // branch descends with its own copy of the rest.
             if (elements.Count == 0)
             {
                 // No more levels in the path so add all child nodes
@@ -519,7 +519,7 @@ namespace BraveRia
                     if ("*" == child ||
                         node.Tag == child)
                     {
-                        SelectChildren(elements, node, selectChild, collection);
+                        SelectChildren(new Collection<string>(new List<string>(elements)), node, selectChild, collection);
                     }
                 }
             }
@@ -597,7 +597,8 @@ namespace BraveRia
         }
 
         /// <summary>
-        /// path is consumed as the walk goes down. Unlike SelectChildren, an empty path processes
+        /// The first entry of path is removed, and each branch walks down with its own copy of the
+        /// rest. Unlike SelectChildren, an empty path processes
         /// root itself rather than its children. "A/B" processes every B under every A.
         /// </summary>
         public static void ProcessPathImmediate(Collection<string> path, Base root, ProcessChild processor)
@@ -616,7 +617,7 @@ namespace BraveRia
                 {
                     if ("*" == child || node.Tag == child)
                     {
-                        ProcessPathImmediate(path, node, processor);
+                        ProcessPathImmediate(new Collection<string>(new List<string>(path)), node, processor);
                     }
                 }
             }
