@@ -251,7 +251,7 @@ namespace BraveRia
                     else if ((1 < uintStr.Length) && ('-' == uintStr[0]))
                     {
                         int signedValue = Convert.ToInt32(uintStr, 10);
-                        value = (uint)-signedValue;
+                        value = unchecked((uint)signedValue);
                     }
                     // if it is of form 0xYYYY then read value as hex
                     else if ((2 < uintStr.Length) && ('0' == uintStr[0])
