@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 using RalroRo;
 using BraveRia.Schema;
@@ -250,12 +251,25 @@ namespace BraveRia
             // ] 
             Match(EnumTokens.LT);   // '<'
             // Decimal counted field - a length to speed things along
-            int len = Convert.ToInt32(this.tokenText, 10);
+            int len;
+            if ((EnumTokens.NAME != token) || !int.TryParse(this.tokenText, NumberStyles.Integer, CultureInfo.InvariantCulture, out len))
+            {
+                value = "";
+                Error("Invalid syntax - Expected a count after '<'");
+                return;
+            }
             if (0 < len)
             {
-                // Whitespace is skipped, so the counted characters start at the first non-space
-                // character after the count.
-                EatWhitespace();    // need to eat carriage return after '<n>'
+                // One line break or whitespace character after the count is skipped, so the
+                // counted characters start right after it.
+                if ('\r' == ch)
+                {
+                    NextChar();    // need to eat carriage return after '<n>'
+                    if ('\n' == ch)
+                        NextChar();
+                }
+                else if (IsSpace())
+                    NextChar();
                 StringBuilder sb = new StringBuilder();
                 // The current character is the first counted character. The remaining len-1 are
                 // read straight from the stream, bypassing NextChar. The count is in characters as
