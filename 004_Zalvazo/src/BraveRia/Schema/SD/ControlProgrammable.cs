@@ -32,7 +32,7 @@ namespace BraveRia.Schema.SD {
 		}
 		
 		/// <summary>
-		/// Returns the role end point when FallingBack says so and a Template exists, otherwise
+		/// Returns the matching end point when FallingBack says so and a Template exists, otherwise
 		/// this control, or null when AllowNull is set.
 		/// </summary>
 		ControlProgrammable Fallback(IsFallingBackDelegate FallingBack, bool AllowNull) {
@@ -45,9 +45,14 @@ namespace BraveRia.Schema.SD {
 				return ret;
 			}
 			
-			// This always reads m_RoleFallbackEndPoint, so the envelope and mapping end points set
-			// below are never returned here.
-			ret = FallingBack(this) ? m_RoleFallbackEndPoint : ret;
+			// Each kind of fallback reads its own end point.
+			ControlProgrammable endPoint = m_RoleFallbackEndPoint;
+			if (FallingBack == (IsFallingBackDelegate)EnvelopeFallback) {
+				endPoint = m_EnvelopeFallbackEndPoint;
+			} else if (FallingBack == (IsFallingBackDelegate)MappingFallback) {
+				endPoint = m_MappingFallbackEndPoint;
+			}
+			ret = FallingBack(this) ? endPoint : ret;
 			
 			if (ret == null) {
 				if (AllowNull) {
