@@ -367,9 +367,20 @@ namespace BraveRia.Schema.VD
                         pp.XmlAttributes.ContainsKey(m_guid))
                     {
                         // new Guid throws FormatException on text that is not a valid Guid. That
-                        // exception is not turned into a message.
-                        Guid guidValue = new Guid(pp.XmlAttributes[m_guid].String);
-                        parent.RecordKeyValue(pp.Node, m_guid, guidValue);
+                        // exception is turned into an error message on the node.
+                        try
+                        {
+                            Guid guidValue = new Guid(pp.XmlAttributes[m_guid].String);
+                            parent.RecordKeyValue(pp.Node, m_guid, guidValue);
+                        }
+                        catch (FormatException)
+                        {
+                            if (pp.MsgList != null)
+                            {
+                                pp.MsgList.AppendError(pp.Node, "Invalid guid attribute: " + m_guid);
+                            }
+                            result = false;
+                        }
                     }
                     else
                     {
