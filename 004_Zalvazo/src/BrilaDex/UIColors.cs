@@ -100,13 +100,13 @@ namespace BrilaDex
 			Color cellLight = colorCellHighlight;
 
 			// Header tint moves each channel 30 away from the edge it is near, picking the
-			// direction from SystemColors.Control while applying it to colorCellTint.
+			// direction from colorCellTint itself while applying it to colorCellTint.
 			// BlanchedAlmond (255,235,205) becomes (225,205,175) on a typical light control
 			// colour.
 			Color cellHeaderColor= Color.FromArgb(
-				(SystemColors.Control.R > 30) ? colorCellTint.R - 30 : colorCellTint.R + 30,
-				(SystemColors.Control.G > 30) ? colorCellTint.G - 30 : colorCellTint.G + 30,
-				(SystemColors.Control.B > 30) ? colorCellTint.B - 30 : colorCellTint.B + 30);
+				(colorCellTint.R > 30) ? colorCellTint.R - 30 : colorCellTint.R + 30,
+				(colorCellTint.G > 30) ? colorCellTint.G - 30 : colorCellTint.G + 30,
+				(colorCellTint.B > 30) ? colorCellTint.B - 30 : colorCellTint.B + 30);
 
 			// Group colour is a further 20 step from the header, so (225,205,175) gives
 			// (205,185,155); a channel of 20 or less steps up instead, keeping every value within
