@@ -182,6 +182,7 @@ namespace Jalmetro.Central.Common
 		public static ApplicationInfoEx CreateManualShortcut(string Name, object DockShortcutData)
 		{
 			var x = new ApplicationInfoEx();
+			x.Application = new ApplicationInfo();
 			x.Application.Name = Name;
 			x.Application.DockShortcutData = DockShortcutData;
 			return x;
@@ -1075,7 +1076,10 @@ namespace Jalmetro.Central.Common
 
 						using (System.IO.FileStream fs = new System.IO.FileStream(IconPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, 4096, System.IO.FileOptions.SequentialScan))
 						{
-							bmpLarge = (Bitmap)System.Drawing.Image.FromStream(fs);
+							using (System.Drawing.Image imgLoaded = System.Drawing.Image.FromStream(fs))
+							{
+								bmpLarge = new Bitmap(imgLoaded);
+							}
 						}
 					}
 					
