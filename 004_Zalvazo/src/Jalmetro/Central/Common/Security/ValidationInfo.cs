@@ -207,7 +207,8 @@ namespace Jalmetro.Central.Common.Security
             RegistryKey browserRegKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer");
             try
             {
-                _OSInfo.BrowserVersion = (string)browserRegKey.GetValue("Version");
+                if (browserRegKey != null)
+                    _OSInfo.BrowserVersion = (string)browserRegKey.GetValue("Version");
             }
             finally
             {
