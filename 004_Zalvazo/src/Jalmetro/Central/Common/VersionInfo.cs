@@ -141,8 +141,8 @@ namespace Jalmetro.Central.Common
         }
 
         /// <summary>
-        /// Null sorts below any version. Major and revision are compared as numbers, minor as text
-        /// with "[rc]", "[a]" and "[b]" removed, so minor "10" sorts before "9".
+        /// Null sorts below any version. Major, minor and revision are compared as numbers; equal
+        /// minor numbers are then compared as text with "[rc]", "[a]" and "[b]" removed.
         /// </summary>
         public static int Comparison(VersionInfo ver1, VersionInfo ver2)
         {
@@ -154,6 +154,8 @@ namespace Jalmetro.Central.Common
 
             if (ver1.MajorNumber > ver2.MajorNumber) { return 1; }
             if (ver1.MajorNumber < ver2.MajorNumber) { return -1; }
+            if (ver1.MinorNumber > ver2.MinorNumber) { return 1; }
+            if (ver1.MinorNumber < ver2.MinorNumber) { return -1; }
             if (CleanVersion(ver1.Minor).CompareTo(CleanVersion(ver2.Minor)) == 1) { return 1; }
             if (CleanVersion(ver1.Minor).CompareTo(CleanVersion(ver2.Minor)) == -1) { return -1; }
             if (ver1.RevisionNumber > ver2.RevisionNumber) { return 1; }
