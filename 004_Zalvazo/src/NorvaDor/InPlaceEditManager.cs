@@ -26,12 +26,13 @@ namespace NorvaDor
 			// Closing could potentially cause a lost focus event which could 
 			// call back and close the editor creating infinite recursion.
 			//
-			foreach (IInplaceEdit edit in m_list.ToArray())
+			IInplaceEdit[] edits = m_list.ToArray();
+			// Clearing first makes Active false, so a recursive Close finds no editors left.
+			m_list.Clear();
+			foreach (IInplaceEdit edit in edits)
 			{
 				edit.CloseInplaceEditor(cancelled);
 			}
-			// Clearing afterwards makes Active false, so a recursive Close finds no editors left.
-			m_list.Clear();
 		}
 
 		public bool Active
