@@ -45,7 +45,7 @@ namespace PInvoke.ScrollApi
         private bool Compare(SCROLLBARINFO rhs)
         {
             return dxyLineButton == rhs.dxyLineButton
-                && ( object )rcScrollBar == ( object )rhs.rcScrollBar
+                && rcScrollBar.Equals( rhs.rcScrollBar )
                 && xyThumbBottom == rhs.xyThumbBottom
                 && xyThumbTop == rhs.xyThumbTop;
         }
@@ -53,7 +53,7 @@ namespace PInvoke.ScrollApi
         private static bool Compare(SCROLLBARINFO lhs, SCROLLBARINFO rhs)
         {
             return lhs.dxyLineButton == rhs.dxyLineButton
-                && ( object )lhs.rcScrollBar == ( object )rhs.rcScrollBar
+                && lhs.rcScrollBar.Equals( rhs.rcScrollBar )
                 && lhs.xyThumbBottom == rhs.xyThumbBottom
                 && lhs.xyThumbTop == rhs.xyThumbTop;
         }
