@@ -298,7 +298,12 @@ namespace Zalvazo.ActionBlockEditor.ActionArtists
           w_actionStack.Children.Add(m_content as UIElement);
         }
 
-        m_displayContent.Children.Add(GetContent(action));
+        UIElement content = GetContent(action);
+
+        if (content != null)
+        {
+          m_displayContent.Children.Add(content);
+        }
       }
 
       return true;
