@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using BraveRia;
 using BraveRia.Schema.SD;
@@ -111,28 +112,39 @@ namespace Zalvazo.DeviceSeeds
                     // Seed all shift guids, because we will likely have two controllers with the same shift guids if we don't
                     Guid newGuid = Guid.NewGuid();
                     Guid oldGuid = Guid.Empty;
+                    Dictionary<Guid, Guid> guidMap = new Dictionary<Guid, Guid>();
 
-                    // Make sure all fallback references to shifts are turned into the newGuid
                     foreach (Base destShift in destShiftList)
                     {
                         if (destShift is Shift)
                         {
                             shift = destShift as Shift;
 
-                            // Only the first shift in the list gets the new Guid. Its old Guid is
+                            // Every shift in the list gets a new Guid. Its old Guid is
                             // kept, so every shift that falls back to it can be pointed at the new
                             // one. This way two copies of one definition never share a shift Guid.
-                            if (oldGuid == Guid.Empty)
-                            {
-                                oldGuid = shift.Guid;
-                                shift.Guid = newGuid;
-                            }
+                            oldGuid = shift.Guid;
+                            newGuid = Guid.NewGuid();
+                            guidMap[oldGuid] = newGuid;
+                            shift.Guid = newGuid;
+                        }
+                    }
 
-                            // Because oldGuid is set before this check, the first shift is also
-                            // retargeted when its fallback is its own old Guid.
-                            if (shift.Fallback == oldGuid)
+                    // Make sure all fallback references to shifts are turned into the new Guids
+                    foreach (Base destShift in destShiftList)
+                    {
+                        shift = destShift as Shift;
+                        if (shift == null)
+                        {
+                            continue;
+                        }
+
+                        foreach (KeyValuePair<Guid, Guid> pair in guidMap)
+                        {
+                            if (shift.Fallback == pair.Key)
                             {
-                                shift.Fallback = newGuid;
+                                shift.Fallback = pair.Value;
+                                break;
                             }
                         }
                     }
