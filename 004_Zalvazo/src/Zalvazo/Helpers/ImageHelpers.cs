@@ -31,8 +31,9 @@ namespace Zalvazo.Helpers
         {
             Bitmap bmp;
             using(MemoryStream ms = new MemoryStream(Convert.FromBase64String(data)))
+            using(Bitmap streamed = new Bitmap(ms))
             {
-                bmp = new Bitmap(ms);
+                bmp = new Bitmap(streamed);
             }
             return bmp;
         }
@@ -94,6 +95,7 @@ namespace Zalvazo.Helpers
         static public unsafe Bitmap ConvertToBitmap(System.Windows.Media.ImageSource source)
         {
             BitmapSource bSource = source as BitmapSource;
+            bSource = new FormatConvertedBitmap(bSource, PixelFormats.Pbgra32, null, 0);
             // Copy the pixel buffer to a pinned byte[].
             int width = bSource.PixelWidth;
             int height = bSource.PixelHeight;
@@ -107,7 +109,10 @@ namespace Zalvazo.Helpers
             {
                 IntPtr intPtr = new IntPtr(ptr);
 
-                bitmap = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, intPtr);
+                using (Bitmap view = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, intPtr))
+                {
+                    bitmap = new Bitmap(view);
+                }
             }
             return bitmap;
         }
