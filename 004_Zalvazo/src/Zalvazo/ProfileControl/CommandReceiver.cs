@@ -373,7 +373,12 @@ namespace Zalvazo.ProfileControl
         protected override void OnDrop(DragEventArgs e)
         {
             base.OnDrop(e);
-            CommandData data = (CommandData)e.Data.GetData(typeof(CommandData));
+            CommandData data = e.Data.GetData(typeof(CommandData)) as CommandData;
+            if (data == null)
+            {
+                return;
+            }
+
             this.AssignCommandData(data);
         }
 
