@@ -355,11 +355,12 @@ namespace Zalvazo.Profiler
 			List<string> names = new List<string>(System.IO.Directory.GetDirectories(path));
 
 			// Shortcuts are followed only when they point to an existing folder, and are then
-			// treated like subfolders. A link loop would recurse without limit.
+			// treated like subfolders. Links to this folder or one of its parents are skipped.
 			foreach (var file in new List<string>( System.IO.Directory.GetFiles(path, "*.lnk")))
 			{
 				var sinfo = Zalvazo.File.Shortcut.GetShortcutInformation(file);
-				if (sinfo != null && System.IO.Directory.Exists(sinfo.TargetPath))
+				if (sinfo != null && System.IO.Directory.Exists(sinfo.TargetPath)
+					&& !IsSameOrParentFolder(sinfo.TargetPath, path))
 					names.Add(sinfo.TargetPath);
 			}
 
@@ -413,6 +414,14 @@ namespace Zalvazo.Profiler
 				}
 			}
 			return explorerContextMenu;
+		}
+
+		private static bool IsSameOrParentFolder(string folder, string path)
+		{
+			char sep = System.IO.Path.DirectorySeparatorChar;
+			string f = System.IO.Path.GetFullPath(folder).TrimEnd(sep, System.IO.Path.AltDirectorySeparatorChar) + sep;
+			string p = System.IO.Path.GetFullPath(path).TrimEnd(sep, System.IO.Path.AltDirectorySeparatorChar) + sep;
+			return p.StartsWith(f, StringComparison.OrdinalIgnoreCase);
 		}
 
 		void SetupNotifyIcon()
