@@ -262,9 +262,10 @@ namespace Zalvazo.StoredProfiler
             foreach (String lnk in lnkFiles)
             {
                 ShortcutInformation info = Zalvazo.File.Shortcut.GetShortcutInformation(lnk);
-                // A shortcut that points to an ancestor folder would make this recurse without
-                // end.
-                if (info != null && Directory.Exists(info.TargetPath))
+                // A shortcut that points to this folder or an ancestor folder would make this
+                // recurse without end, so it is skipped.
+                if (info != null && Directory.Exists(info.TargetPath)
+                    && !IsSameOrAncestor(info.TargetPath, path))
                 {
                     subDirectories.Add(info.TargetPath);
                 }
@@ -388,6 +389,15 @@ namespace Zalvazo.StoredProfiler
                 this.m_profileDirectory);
         }
 
+
+        private static bool IsSameOrAncestor(string directory, string path)
+        {
+            string dir = Path.GetFullPath(directory).TrimEnd(Path.DirectorySeparatorChar)
+                + Path.DirectorySeparatorChar;
+            string current = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar)
+                + Path.DirectorySeparatorChar;
+            return current.StartsWith(dir, StringComparison.OrdinalIgnoreCase);
+        }
 
         private void ApplyLocalizationStrings()
         {
