@@ -575,6 +575,11 @@ namespace Zalvazo.Devices
                             Kernel32.ReadFile(DeviceHandleAsync, numPtr, data.Length, out iResult, &ovlReadObj);
                             WaitHandle[] waitHandles = { hReadEvent, m_abortRead };
                             waitReturnIndex = WaitHandle.WaitAny(waitHandles, ReadTimeout);
+                            if (waitReturnIndex != 0)
+                            {
+                                Kernel32.CancelIo(DeviceHandleAsync);
+                                Kernel32.GetOverlappedResult(DeviceHandleAsync, ref ovlReadObj, out intBytesRead, true);
+                            }
                         }
                     }
                     switch (waitReturnIndex)
@@ -673,6 +678,11 @@ namespace Zalvazo.Devices
                             bool success = Kernel32.WriteFile(DeviceHandleAsync, numPtr, length, out iResult, &ovlWriteObj);
                             WaitHandle[] waitHandles = { hWriteEvent, m_abortWrite };
                             waitReturnIndex = WaitHandle.WaitAny(waitHandles, WriteTimeout);
+                            if (waitReturnIndex != 0)
+                            {
+                                Kernel32.CancelIo(DeviceHandleAsync);
+                                Kernel32.GetOverlappedResult(DeviceHandleAsync, ref ovlWriteObj, out intBytesWritten, true);
+                            }
                         }
                     }
                     switch (waitReturnIndex)
