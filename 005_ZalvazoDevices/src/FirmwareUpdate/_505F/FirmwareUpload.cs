@@ -99,6 +99,12 @@ namespace Zalvazo.Devices.FirmwareUpdate._505F
 
 		public void StartFirmwareUpload(ZalvazoDevice device, StreamReader firmware)
 		{
+			// A stream that cannot seek is read into memory first, so the VID/PID checks do not use up its lines.
+			if (!firmware.BaseStream.CanSeek)
+			{
+				m_fromByteArray = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(firmware.ReadToEnd()));
+				firmware = new StreamReader(m_fromByteArray);
+			}
 			// prepare to be burned..
 			m_device = device;
 			m_firmwareStream = firmware;
