@@ -83,11 +83,12 @@ namespace Zalvazo.Devices.FirmwareUpdate._506F
         public void Read(BinaryReader inputStream)
         {
             Header.Deserialize(inputStream);
-            // FileSize is trusted here. The return value of Read is not checked, so a short stream
-            // leaves the end of Data zeroed.
+            // FileSize is trusted here. A stream shorter than FileSize is rejected.
             int sizeLeft = (int)Header.FileSize - Header.Size;
-            Data = new byte[sizeLeft];
-            inputStream.Read( Data,0, sizeLeft );
+            byte[] data = inputStream.ReadBytes( sizeLeft );
+            if (data.Length != sizeLeft)
+                throw new InvalidDataException("The header file size does not match the actual data size");
+            Data = data;
         }
     }
 
