@@ -188,7 +188,7 @@ namespace Zalvazo.Devices.NativeMethods
         internal static extern bool SetupDiGetDriverInfoDetail(IntPtr DeviceInfoSet, SP_DEVINFO_DATA DeviceInfoData, SP_DRVINFO_DATA DriverInfoData, IntPtr DriverInfoDetailData, UInt32 DriverInfoDetailDataSize, out UInt32 RequiredSize);
 
         [DllImport(@"setupapi.dll", EntryPoint = "SetupDiGetDriverInfoDetail", CharSet = CharSet.Unicode, SetLastError = true)]
-        internal static extern bool SetupDiGetDriverInfoDetail(IntPtr DeviceInfoSet, IntPtr DeviceInfoData, SP_DRVINFO_DATA DriverInfoData, IntPtr DriverInfoDetailData, UInt32 DriverInfoDetailDataSize, out UInt32 RequiredSize);
+        internal static extern bool SetupDiGetDriverInfoDetail(IntPtr DeviceInfoSet, IntPtr DeviceInfoData, ref SP_DRVINFO_DATA DriverInfoData, IntPtr DriverInfoDetailData, UInt32 DriverInfoDetailDataSize, out UInt32 RequiredSize);
 
         /// <summary>
         /// Fills DriverInfoDetailData in managed form. The native record ends in a variable-length
@@ -201,7 +201,7 @@ namespace Zalvazo.Devices.NativeMethods
             UInt32 requiredSize;
 
             // Calculating space is needed to store DriverInfoDetailData.
-            ret = SetupDiGetDriverInfoDetail(DeviceInfoSet, DeviceInfoData, DriverInfoData, IntPtr.Zero, 0, out requiredSize);
+            ret = SetupDiGetDriverInfoDetail(DeviceInfoSet, DeviceInfoData, ref DriverInfoData, IntPtr.Zero, 0, out requiredSize);
             // Unless the sizing call fails with ERROR_INSUFFICIENT_BUFFER, its result is returned
             // as it is and DriverInfoDetailData is left untouched.
             if (ret || !(Marshal.GetLastWin32Error() == ERROR_INSUFFICIENT_BUFFER))
@@ -217,7 +217,7 @@ namespace Zalvazo.Devices.NativeMethods
             Marshal.StructureToPtr(di, pDI, false);
 
             // Retrieve driver information detail for a device information set and a particular device information element or * for a selected driver.
-            ret = SetupDiGetDriverInfoDetail(DeviceInfoSet, DeviceInfoData, DriverInfoData, pDI, requiredSize, out requiredSize);
+            ret = SetupDiGetDriverInfoDetail(DeviceInfoSet, DeviceInfoData, ref DriverInfoData, pDI, requiredSize, out requiredSize);
 
             // Nothing is read from the buffer on this path, so it is freed here.
             if (!ret)
