@@ -56,12 +56,19 @@ namespace Zalvazo.Devices.Sensors.PLN2037
             if ((data.Length - index) < SIZE)
                 throw new System.IndexOutOfRangeException("data too small.");
 
-            // Only the first two of the five bytes are read and cast to a level, which is not the
-            // inverse of the layout Serialize writes.
-            ushort value = (ushort)(data[index + 0] << 8);
-            value += (ushort)data[index + 1];
+            // The flag, threshold and counter written by Serialize are matched back to a level;
+            // any other combination reads as Off.
+            bool setNoDamping = data[index + 0] != 0;
+            ushort xThreshold = (ushort)((data[index + 1] << 8) | data[index + 2]);
+            ushort xCounter = (ushort)((data[index + 3] << 8) | data[index + 4]);
 
-            return (DampingLevel)value;
+            if (setNoDamping && xThreshold == 0x3A3 && xCounter == 0x04)
+                return DampingLevel.Low;
+            if (setNoDamping && xThreshold == 0x3A3 && xCounter == 0x20)
+                return DampingLevel.Medium;
+            if (setNoDamping && xThreshold == 0x300 && xCounter == 0x40)
+                return DampingLevel.High;
+            return DampingLevel.Off;
         }
 
         public void Serialize(ref byte[] data, int index)
