@@ -218,6 +218,13 @@ namespace Zalvazo.Devices.WinUSB
 
                     // Wait for the watch handle to be signaled or the read timeout to elapse.
                     waitIndex = ManualResetEvent.WaitAny(new WaitHandle[] { memBlockOverlapped, m_abortRead }, this.ReadTimeout);
+
+                    // On abort or timeout, cancel and wait for the transfer to finish while the buffer is still pinned.
+                    if (waitIndex != 0 && DeviceHandleAsync != null && !DeviceHandleAsync.IsClosed)
+                    {
+                        NativeMethods.Kernel32.CancelIo(this.DeviceHandleAsync);
+                        NativeMethods.WinUSB.WinUsb_GetOverlappedResult(this.m_handle, ref overlapped, out slNumberOfBytesTransferred, true);
+                    }
                 }
 
                 // Check state from the wait operation.
@@ -337,6 +344,13 @@ namespace Zalvazo.Devices.WinUSB
 
                     // Wait for the watch handle to be signaled or the write timeout to elapse.
                     waitIndex = ManualResetEvent.WaitAny(new WaitHandle[] { memBlockOverlapped, m_abortWrite }, this.WriteTimeout);
+
+                    // On abort or timeout, cancel and wait for the transfer to finish while the buffer is still pinned.
+                    if (waitIndex != 0)
+                    {
+                        NativeMethods.Kernel32.CancelIo(DeviceHandleAsync);
+                        NativeMethods.Kernel32.GetOverlappedResult(DeviceHandleAsync, ref overlapped, out bSent, true);
+                    }
                 }
 
                 // Check state from the wait operation.
