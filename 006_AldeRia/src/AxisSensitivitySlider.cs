@@ -81,7 +81,9 @@ namespace AldeRia
             graphics.FillRectangle(Background, rectangle); //Background
             rectangle.Width = (int)(range * scaleFactor) - 1;
             PaintLine(graphics, rectangle, hot);
-            PaintHandle(graphics, HandleRectangle(rectangle, x, scaleFactor), hot);
+            // The last offset, range, would start at the right edge, so its handle is drawn in the
+            // last unit instead.
+            PaintHandle(graphics, HandleRectangle(rectangle, Math.Min(x, range - 1), scaleFactor), hot);
         }
 
         static Rectangle HandleRectangle(Rectangle rectangle, int x, double scalefactor) {
@@ -197,7 +199,7 @@ namespace AldeRia
         }
 
         static bool HitTestHandle(Rectangle rectangle, double scaleFactor, int handleWidth, int range, int x, int xPos, int yPos) {
-            return HandleRectangle(rectangle, x, scaleFactor).Contains(xPos, yPos);
+            return HandleRectangle(rectangle, Math.Min(x, range - 1), scaleFactor).Contains(xPos, yPos);
         }
 
         void TrackMouse(int mouseX) {
@@ -205,20 +207,19 @@ namespace AldeRia
             int range = m_maxVal - m_minVal;
             double scaleFactor = (double)ClientRectangle.Width / (double)range;
             int handleWidth = (int)(scaleFactor);
-            // The position is clamped so the handle stays wholly inside the client area.
+            // The position is clamped to the offsets 0 to range, so dragging to the right end
+            // gives range, the maximum.
             if (mouseX < 0)
                 mouseX = 0;
-            else if (mouseX > ClientRectangle.Width - handleWidth)
-                mouseX = ClientRectangle.Width - handleWidth;
-            int x = (int)(mouseX / scaleFactor);
+            int x = Math.Min((int)(mouseX / scaleFactor), range);
             // Only the old and new handle areas are repainted, each widened by one pixel to cover
             // rounding.
             if (x != m_x) {
-                Rectangle oldRectangle = new Rectangle((int)(m_x * scaleFactor), 0, handleWidth, ClientRectangle.Height);
+                Rectangle oldRectangle = new Rectangle((int)(Math.Min(m_x, range - 1) * scaleFactor), 0, handleWidth, ClientRectangle.Height);
                 oldRectangle.Inflate(1, 0);
                 Invalidate(oldRectangle);
                 m_x = x;
-                oldRectangle.X = (int)(m_x * scaleFactor);
+                oldRectangle.X = (int)(Math.Min(m_x, range - 1) * scaleFactor);
                 oldRectangle.Inflate(1, 0);
                 Invalidate(oldRectangle);
                 Update();
