@@ -338,7 +338,8 @@ namespace AldeRia
 
                 if (m_bands.NChildren == 0)
                 {
-                    SplitAtValue(100);
+                    Band band = Band.CreateNode(m_bands);
+                    band.Value = 100;
                 }
                 else
                 {
@@ -685,6 +686,10 @@ namespace AldeRia
                 if (m_dragband != null)
                 {
                     uint percentage = GetPercentage(e.Y);
+                    if (Orientation == ControlAxis.EnumAxisOrientation.InVertical)
+                    {
+                        percentage = 100 - percentage;
+                    }
 
                     // The clamp from StartDragging keeps the dragged value strictly between its
                     // neighbours, so the order holds and no re-sort is needed here.
@@ -716,6 +721,12 @@ namespace AldeRia
                 {
                     Rectangle low_rc = new Rectangle(rc.Left, rc.Top, rc.Width, m_hottrack);
                     Rectangle high_rc = new Rectangle(rc.Left, rc.Bottom - m_hottrack, rc.Width, m_hottrack);
+                    if (Orientation == ControlAxis.EnumAxisOrientation.InVertical)
+                    {
+                        Rectangle swap_rc = low_rc;
+                        low_rc = high_rc;
+                        high_rc = swap_rc;
+                    }
 
                     if (low_rc.Contains(e.Location))
                     {
@@ -759,6 +770,12 @@ namespace AldeRia
                     {
                         Rectangle low_rc = new Rectangle(rc.Left, rc.Top, rc.Width, m_hottrack);
                         Rectangle high_rc = new Rectangle(rc.Left, rc.Bottom - m_hottrack, rc.Width, m_hottrack);
+                        if (Orientation == ControlAxis.EnumAxisOrientation.InVertical)
+                        {
+                            Rectangle swap_rc = low_rc;
+                            low_rc = high_rc;
+                            high_rc = swap_rc;
+                        }
 
                         if (low_rc.Contains(e.Location))
                         {
@@ -783,6 +800,10 @@ namespace AldeRia
                         }
 
                         uint percent = GetPercentage(e.Y);
+                        if (Orientation == ControlAxis.EnumAxisOrientation.InVertical)
+                        {
+                            percent = 100 - percent;
+                        }
                         SplitAtValue(percent);
                         break;
                     }
@@ -807,13 +828,18 @@ namespace AldeRia
         /// <summary>
         /// Bands are kept sorted by upper bound, so the first band above percent is the one that
         /// contains it. Its bound drops to percent and a new band takes the old bound. Example: a
-        /// single band 100 split at 40 gives 40 and 100. A split at 100 or above finds no band and
-        /// changes nothing.
+        /// single band 100 split at 40 gives 40 and 100. A split at 0, at an existing bound or above
+        /// 100 changes nothing.
         /// </summary>
         private void SplitAtValue(uint percent)
         {
             foreach (Band band in m_bands)
             {
+                if (band.Value == percent || percent == 0)
+                {
+                    break;
+                }
+
                 if (band.Value > percent)
                 {
                     uint val = band.Value;
