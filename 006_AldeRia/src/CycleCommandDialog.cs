@@ -22,8 +22,8 @@ namespace AldeRia
         {
             ButtonOk.Click += new System.EventHandler(this.OnDone);
             ButtonCancel.Click += new System.EventHandler(this.OnDone);
-            // Any name edit sets the dirty flag, including the one LoadCommand makes when a
-            // command is assigned, and nothing here resets it.
+            // Any name edit sets the dirty flag; LoadCommand clears it after assigning a
+            // command.
             EditName.TextChanged += new EventHandler(OnNameChanged);
             // The handlers are attached before InitializeComponent runs, so they rely on the base
             // class having already created the OK, Cancel and name controls.
@@ -121,6 +121,7 @@ namespace AldeRia
         {
             EditName.Text = m_cmd.Name;
             m_cycles.Command = m_cmd;
+            m_dirty = false;
         }
 
         private void SaveCommand()
