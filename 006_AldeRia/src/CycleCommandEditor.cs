@@ -268,7 +268,9 @@ namespace AldeRia
 
 		private void LoadCommand()
 		{
+			bool dirty = m_dirty;
 			m_name.Text = m_cmd.Name;
+			m_dirty = dirty;
 			m_cycles.LoadData(m_cmd);
 		}
 
