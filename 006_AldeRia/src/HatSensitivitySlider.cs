@@ -41,9 +41,9 @@ namespace AldeRia
             // gives (11-1)*60/30 = 20.
             int handlePos_X = (m_x_sensitivity - 1) * rangeWidth / MaxSensitivity;
 
-            // Stores where the handle sits relative to the grab point, so dragging keeps the
+            // Stores where the grab point sits relative to the handle, so dragging keeps the
             // handle under the cursor instead of snapping its left edge to it.
-            m_offset = handlePos_X - x;
+            m_offset = x - handlePos_X;
 
             // Only a press on the handle starts a drag. A press anywhere else sets the value once
             // and commits without the control ever being added to parent.
