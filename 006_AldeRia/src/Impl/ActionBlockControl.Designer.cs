@@ -768,12 +768,15 @@ namespace AldeRia.Impl
 				}
 			}
 
+			var data = new DataObject();
+
 			if (!string.IsNullOrEmpty(text))
 			{
-				Clipboard.SetText(text, TextDataFormat.UnicodeText);
+				data.SetText(text, TextDataFormat.UnicodeText);
 			}
 
-			Clipboard.SetData(ClipboardDataFormat, list);
+			data.SetData(ClipboardDataFormat, list);
+			Clipboard.SetDataObject(data, true);
 		}
 
 		//---
@@ -1309,13 +1312,23 @@ namespace AldeRia.Impl
 			{
 				if (m_inputfocus)
 				{
-					//This is how we create a blinking effect...
-					m_caretVisible = !m_caretVisible;
+					try
+					{
+						BeginInvoke((MethodInvoker)delegate
+						{
+							//This is how we create a blinking effect...
+							m_caretVisible = !m_caretVisible;
 
-					var xscroll = GetScrollValue();
-					var x = GetCaretX() - xscroll;
-					//Match this with Draw, OnMouseDown, OnMouseMove, and OnMouseLeave
-					Invalidate(new Rectangle(x - m_caretwidth / 2, 0, m_caretwidth, ClientRectangle.Height));
+							var xscroll = GetScrollValue();
+							var x = GetCaretX() - xscroll;
+							//Match this with Draw, OnMouseDown, OnMouseMove, and OnMouseLeave
+							Invalidate(new Rectangle(x - m_caretwidth / 2, 0, m_caretwidth, ClientRectangle.Height));
+						});
+					}
+					catch (InvalidOperationException)
+					{
+						break;
+					}
 				}
 
 				Thread.Sleep(350);
