@@ -659,15 +659,25 @@ namespace AldeRia.Impl
 			{
 				if( m_inputfocus )
 				{
-					m_caretVisible = !m_caretVisible;
+					try
+					{
+						BeginInvoke( (MethodInvoker) delegate
+						{
+							m_caretVisible = !m_caretVisible;
 
-					int scroll = GetScrollValue();
-					int pos = GetCaretX() - scroll;
+							int scroll = GetScrollValue();
+							int pos = GetCaretX() - scroll;
 
-					Rectangle invalid = new Rectangle( pos - m_caretwidth / 2, 0, 
-						m_caretwidth, ClientRectangle.Height );
+							Rectangle invalid = new Rectangle( pos - m_caretwidth / 2, 0, 
+								m_caretwidth, ClientRectangle.Height );
 
-					Invalidate( invalid );
+							Invalidate( invalid );
+						} );
+					}
+					catch( InvalidOperationException )
+					{
+						break;
+					}
 				}
 
 				Thread.Sleep( 350 );
