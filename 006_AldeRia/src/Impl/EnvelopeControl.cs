@@ -206,6 +206,7 @@ namespace AldeRia.Impl
             // which keeps LRan <= CRan <= HRan and LSat <= LDead <= HDead <= HSat.
             if (m_vertdrag != 0 || m_horzdrag != 0)
             {
+                m_dirty = true;
                 if (m_vertdrag != 0)
                 {
                     int val;
