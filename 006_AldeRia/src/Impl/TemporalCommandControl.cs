@@ -187,6 +187,16 @@ namespace AldeRia.Impl
 			base.OnCreateControl();
 		}
 
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			// The blink loop ends while hidden, so it is started again when shown.
+			if (Visible && Created && (m_caretthread == null || !m_caretthread.IsAlive))
+			{
+				CreateCaretThread();
+			}
+		}
+
 		protected override void OnGotFocus(EventArgs e)
 		{
 			Invalidate();
@@ -573,8 +583,10 @@ namespace AldeRia.Impl
 					if (item.Selected)
 					{
 						item.Temporal.Time = dlg.Value;
+						m_dirty = true;
 					}
 				}
+				CalculateItemRects();
 				Invalidate();
 			}
 		}
@@ -744,11 +756,21 @@ namespace AldeRia.Impl
 			{
 				if (m_inputfocus)
 				{
-					m_caretVisible = !m_caretVisible;
-					int scroll = GetScrollValue();
-					int caretx = GetCaretX() - scroll;
-					Rectangle rc = new Rectangle(caretx - m_caretwidth / 2, 0, m_caretwidth, ClientRectangle.Height);
-					Invalidate(rc);
+					try
+					{
+						BeginInvoke((MethodInvoker)delegate
+						{
+							m_caretVisible = !m_caretVisible;
+							int scroll = GetScrollValue();
+							int caretx = GetCaretX() - scroll;
+							Rectangle rc = new Rectangle(caretx - m_caretwidth / 2, 0, m_caretwidth, ClientRectangle.Height);
+							Invalidate(rc);
+						});
+					}
+					catch (InvalidOperationException)
+					{
+						break;
+					}
 				}
 				Thread.Sleep(350);
 			}
