@@ -74,14 +74,16 @@ namespace AldeRia
 
 		private void OnNameChanged(object sender, EventArgs e)
 		{
-			// Dirty is set only by editing the name; loading a command also sets the name text and
-			// so marks the dialog dirty.
+			// Dirty is set only by editing the name; loading a command sets the name text without
+			// marking the dialog dirty.
 			m_dirty = true;
 		}
 
 		void LoadCommand()
 		{
+			base.EditName.TextChanged -= OnNameChanged;
 			base.EditName.Text				= m_cmd.Name;
+			base.EditName.TextChanged += OnNameChanged;
 			m_temporal.Command				= m_cmd;
 		}
 
