@@ -108,9 +108,9 @@ namespace Zalvazo.ViewData
             set
             {
                 base.ControlRectangle = value;
-                // Unlike the other members, this reads HeaderCell without a null check, so a group
-                // whose header is null cannot be given a rectangle.
-                int y = HeaderCell.Height;
+                // Like the other members, a null header adds nothing, so the rows start at the
+                // group's top.
+                int y = HeaderCell != null ? HeaderCell.Height : 0;
                 foreach (CellBase cell in ChildCells)
                 {
                     cell.ControlRectangle = new Rectangle(value.X, value.Y + y, value.Width, cell.Height);
