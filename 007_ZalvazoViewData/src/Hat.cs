@@ -81,7 +81,7 @@ namespace Zalvazo.ViewData
 
             private void PaintHatAssignment(Graphics graphics, Rectangle rectangle, ControlProgrammable assignmentControl)
             {
-                var dataRectangle = AssignmentDescriptionRectangle(rectangle);
+                var dataRectangle = rectangle;
                 FillRectangle(graphics, dataRectangle);
                 string role = TemplateName;
                 if (assignmentControl != null)
