@@ -91,8 +91,16 @@ namespace Zalvazo.ViewData
             {
                 // get the fallback band and assigned command
                 band = GetFallbackBand();
-                // GetFallbackBand returns null when the band is not found, and band.Value is read
-                // here without a check.
+                // GetFallbackBand returns null when the band is not found; then only the menu
+                // button responds.
+                if (band == null)
+                {
+                    if (region == CellRegion.MenuButton)
+                    {
+                        DisplayCommandMenu(parent, positionX, positionY, cellRectangle);
+                    }
+                    return;
+                }
                 var guid = AssignedGuid(band.Value);
                 if (guid != Guid.Empty)
                 {
