@@ -194,9 +194,9 @@ namespace Zalvazo.ViewData
 		{
 			if (base.HitTest(rectangle, hitTestCells))
 			{
-				// The create button is registered only after the base regions match, so it shares
-				// the cell's hit area.
-				hitTestCells.HitTestRectangle(CreateShiftstateButtonRectangle(rectangle), this, rectangle, (int) CellRegion.CreateShift, Cursors.Arrow);
+				// The create button is registered only after the base regions match, and its hit
+				// area lies in the selection-set area where it is drawn.
+				hitTestCells.HitTestRectangle(CreateShiftstateButtonRectangle(SelectionSetRectangle(rectangle)), this, rectangle, (int) CellRegion.CreateShift, Cursors.Arrow);
 
 				return true;
 			}
