@@ -58,6 +58,20 @@ namespace Zalvazo.WPF_ControlLib
       DefaultStyleKeyProperty.OverrideMetadata(typeof(AxisBar), new FrameworkPropertyMetadata(typeof(AxisBar)));
     }
 
+    public AxisBar()
+    {
+      // The width hook is dropped while unloaded and restored when loaded again.
+      this.Loaded += (s, e) => HookWidthChanged(true);
+      this.Unloaded += (s, e) => HookWidthChanged(false);
+    }
+
+    private void HookWidthChanged(bool hook)
+    {
+      PropertyDescriptor property = TypeDescriptor.GetProperties(typeof(AxisBar))["ActualWidth"];
+      property.RemoveValueChanged(this, this.Event_Width_Changed);
+      if (hook) property.AddValueChanged(this, this.Event_Width_Changed);
+    }
+
     [Category("Common Properties")]
     [Description("Shows a small deadband marker on the axis. This value is a percentage.")]
     public double DeadbandMarker
@@ -192,6 +206,7 @@ namespace Zalvazo.WPF_ControlLib
       // Hook into events
       PropertyDescriptor property = TypeDescriptor.GetProperties(typeof(AxisBar))["ActualWidth"];
       // Pixel positions depend on ActualWidth, so every resize recomputes the scale and redraws.
+      property.RemoveValueChanged(this, this.Event_Width_Changed);
       property.AddValueChanged(this, this.Event_Width_Changed);
 
       // Initialize the values
@@ -206,8 +221,8 @@ namespace Zalvazo.WPF_ControlLib
     /// </summary>
     public void ResetRangeMarker()
     {
-      m_rangeMaximum = m_mid;
-      m_rangeMinimum = m_mid;
+      m_rangeMaximum = this.Minimum + m_mid;
+      m_rangeMinimum = this.Minimum + m_mid;
       UpdateRangeMarker();
     }
 
@@ -325,7 +340,7 @@ namespace Zalvazo.WPF_ControlLib
         }
         else
         {
-          m_mid = this.Minimum;
+          m_mid = (this.Minimum < 0) ? this.Minimum : 0;
         }
         // m_mid is kept non-negative.
         m_mid = (m_mid < 0) ? m_mid * -1 : m_mid;
@@ -379,8 +394,8 @@ namespace Zalvazo.WPF_ControlLib
 
       // Example: width 200, step 2, recorded range 20 to 70. The left margin is 40 and the right
       // margin is 200 - 140 = 60.
-      double minMargin = m_rangeMinimum * m_step;
-      double maxMargin = this.ActualWidth - (m_rangeMaximum * m_step);
+      double minMargin = (m_rangeMinimum - this.Minimum) * m_step;
+      double maxMargin = this.ActualWidth - ((m_rangeMaximum - this.Minimum) * m_step);
       m_rangeMarker.Margin = new Thickness(minMargin, m_rangeMarker.Margin.Top, maxMargin, m_rangeMarker.Margin.Bottom);
       m_rangeMarker.InvalidateProperty(FrameworkElement.MarginProperty);
     }
