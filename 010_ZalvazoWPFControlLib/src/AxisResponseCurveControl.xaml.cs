@@ -291,8 +291,9 @@ namespace Zalvazo.WPF_ControlLib
         /// <param name="e"></param>
         void Event_AxisResponseCurveControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // Every resize replaces the bitmap with a new blank one.
+            // Every resize replaces the bitmap with a new one and redraws the curve into it.
             InitBitmap();
+            DrawCurve();
         }
 
         /// <summary>
