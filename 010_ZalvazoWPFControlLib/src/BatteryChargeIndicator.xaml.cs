@@ -54,6 +54,11 @@ namespace Zalvazo.WPF_ControlLib
                 // UpdateProgressBar may shift or ignore the value, so the label shows Charge.Value
                 // and not the raw input. For example, 150 shows as 50%. The zero test uses the raw
                 // value.
+                if (!this.Dispatcher.CheckAccess())
+                {
+                    this.Dispatcher.Invoke(new Action(() => this.Value = value));
+                    return;
+                }
                 UpdateProgressBar(value);
                 if (value == 0)
                 {
