@@ -73,10 +73,11 @@ namespace Zalvazo.WPF_ControlLib.MVVM
         /// <returns>true if can be executed </returns>
         public bool CanExecute(Object parameter = null)
         {
-            // A null parameter becomes default(T), for example 0 for int. Anything else goes
+            // A null parameter becomes default(T), for example 0 for int. A value that already
+            // is a T is used as is. Anything else goes
             // through Convert.ChangeType, so "5" becomes 5 for int. A value that is neither
             // IConvertible nor already a T throws InvalidCastException.
-            return (m_canExecute == null || m_canExecute((parameter == null ? default(T) : (T)Convert.ChangeType(parameter, typeof(T)))));
+            return (m_canExecute == null || m_canExecute((parameter == null ? default(T) : parameter is T ? (T)parameter : (T)Convert.ChangeType(parameter, typeof(T)))));
         }
 
         /// <summary>
@@ -91,7 +92,7 @@ namespace Zalvazo.WPF_ControlLib.MVVM
             // parameter is converted once for the check and again for the action.
             if (CanExecute(parameter))
             {
-                m_execute(parameter == null ? default(T) : (T)Convert.ChangeType(parameter, typeof(T)));
+                m_execute(parameter == null ? default(T) : parameter is T ? (T)parameter : (T)Convert.ChangeType(parameter, typeof(T)));
             }
         }
 
