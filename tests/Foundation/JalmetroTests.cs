@@ -42,6 +42,20 @@ namespace Zalvazo.Tests.Foundation
             association.Remove();
         }
 
+        [Fact]
+        public void FileAssociationSavesAfterAVerbAndAnExtensionAreAddedAndRemovedAgain()
+        {
+            FileAssociation association = new FileAssociation(BaseRegistryKeys.CurrentUser, "Zalvazo.TestRemoved", false);
+            association.AddVerb("open", "editor.exe \"%1\"", "Open");
+            association.Save();
+            association.AddVerb("print", "editor.exe /p \"%1\"", "Print");
+            association.RemoveVerb("print");
+            association.AddExtension(".pr0removed", string.Empty);
+            association.RemoveExtension(".pr0removed");
+            association.Save();
+            association.Remove();
+        }
+
         static CommandLineParser Parser(params string[] args)
         {
             CommandLineParser parser = new CommandLineParser(args);
