@@ -123,6 +123,24 @@ namespace Zalvazo.Tests.DocumentModel
             Assert.Equal(text, ToPr0(file.Root));
         }
 
+        [Fact]
+        public void BlastDataAndNegativeDecimalsReadAsStored()
+        {
+            var profile = Profile.CreateNode(null);
+            var shift = Shift.CreateNode(ShiftList.CreateNode(Controller.CreateNode(ControllerList.CreateNode(profile))));
+            EnvelopeSensitivity.CreateNode(ControlAxis.CreateNode(AssignmentList.CreateNode(shift))).Sensitivity = 7;
+            Blast.CreateNode(BlastList.CreateNode(profile)).Data = "\tindented\r\n";
+            profile.DownSaveFlag(true);
+            string text = ToPr0(profile).Replace("sensitivity=7", "sensitivity=-7");
+
+            var file = new SDFile();
+            Assert.True(file.Open(new MemoryStream(Encoding.UTF8.GetBytes(text))));
+            Assert.Equal("\tindented\r\n", ((Blast)file.Root.FindChildRecursive(Blast.StaticTag)).Data);
+            Assert.Equal(unchecked((uint)-7), ((EnvelopeSensitivity)file.Root.FindChildRecursive(EnvelopeSensitivity.StaticTag)).Sensitivity);
+            // a count that is not a number fails the read instead of throwing
+            Assert.False(new SDFile().Open(new MemoryStream(Encoding.UTF8.GetBytes("[profile [blasts [blast data<x\r\nab\r\n>]]]"))));
+        }
+
         [Theory]
         [InlineData("[print [fixedpage [header] [fixedcontrol=0x00090001 flow=horizontal]] [flowpage maxshiftsperpage=0x00000002 [image] [flowcontrol]]]", true)]
         [InlineData("[print [flowpage [fixedcontrol]]]", false)]
