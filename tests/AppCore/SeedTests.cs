@@ -30,6 +30,7 @@ namespace Zalvazo.Tests.AppCore
             foreach (Shift shift in added.FindChild(ShiftList.StaticTag))
             {
                 Assert.NotEqual(seedShift.Guid, shift.Fallback);
+                Assert.Null(seed.Controller.FindChild(ShiftList.StaticTag).FindChild(b => ((Shift)b).Guid == shift.Guid));
             }
             Assert.Equal(seed.Controller.NChildren, added.NChildren);
         }
