@@ -177,6 +177,10 @@ namespace Zalvazo.Tests.Profiler
             IWshRuntimeLibrary.IWshShortcut link = (IWshRuntimeLibrary.IWshShortcut)new IWshRuntimeLibrary.WshShell().CreateShortcut(Dir("profiles/Other.lnk"));
             link.TargetPath = Dir("other");
             link.Save();
+            // A shortcut back to a parent folder is left out.
+            link = (IWshRuntimeLibrary.IWshShortcut)new IWshRuntimeLibrary.WshShell().CreateShortcut(Dir("profiles/Sub/Up.lnk"));
+            link.TargetPath = Dir("profiles");
+            link.Save();
             object ui = StartTray(out ProfilerControlBase[] controls);
             ToolStripItemCollection items = OpenMenu(ui);
             Assert.Equal(new[] { "other", "Sub", "A", "", Pr0fileEditorForms.Localize.Clear }, items.Cast<ToolStripItem>().Select(i => i.Text ?? ""));
