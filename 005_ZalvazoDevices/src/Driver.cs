@@ -40,7 +40,7 @@ namespace Zalvazo.Devices
 				// Drivers marked excluded are included too, so they count as installed as well.
 				devInstallParams.FlagsEx = SetupAPI.DI_FLAGSEX_ALLOWEXCLUDEDDRVS;
 
-				ret = SetupAPI.SetupDiSetDeviceInstallParams(deviceInfoSet, IntPtr.Zero, devInstallParams);
+				ret = SetupAPI.SetupDiSetDeviceInstallParams(deviceInfoSet, IntPtr.Zero, ref devInstallParams);
 
 				if (!ret)
 					throw new Win32Exception("SetupDiSetDeviceInstallParams failed.");

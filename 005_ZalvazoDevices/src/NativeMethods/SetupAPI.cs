@@ -156,7 +156,7 @@ namespace Zalvazo.Devices.NativeMethods
         internal static extern bool SetupDiSetDeviceInstallParams(IntPtr deviceInfoSet, SP_DEVINFO_DATA deviceInfoData, SP_DEVINSTALL_PARAMS deviceInstallParams);
 
         [DllImport(@"setupapi.dll", EntryPoint = "SetupDiSetDeviceInstallParams", SetLastError = true)]
-        internal static extern bool SetupDiSetDeviceInstallParams(IntPtr deviceInfoSet, IntPtr deviceInfoData, SP_DEVINSTALL_PARAMS deviceInstallParams);
+        internal static extern bool SetupDiSetDeviceInstallParams(IntPtr deviceInfoSet, IntPtr deviceInfoData, ref SP_DEVINSTALL_PARAMS deviceInstallParams);
 
         [DllImport(@"setupapi.dll", EntryPoint = "SetupDiBuildDriverInfoList", SetLastError = true)]
         internal static extern bool SetupDiBuildDriverInfoList(IntPtr DeviceInfoSet, SP_DEVINFO_DATA DeviceInfoData, UInt32 DriverType);
