@@ -162,5 +162,13 @@ namespace Zalvazo.Tests.Devices
             Assert.Equal(file.Take(26), header);
             Assert.Throws<InvalidDataException>(() => new FirmwareUpdateFile().Read(file.Take(28).ToArray()));
         }
+
+        [Fact]
+        public void FirmwareFileStreamShorterThanItsHeaderSaysIsRejected()
+        {
+            byte[] file = new byte[28];
+            file[0] = 30;
+            Assert.Throws<InvalidDataException>(() => new FirmwareUpdateFile().Read(new BinaryReader(new MemoryStream(file))));
+        }
     }
 }
