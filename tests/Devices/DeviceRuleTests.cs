@@ -85,6 +85,14 @@ namespace Zalvazo.Tests.Devices
             Assert.Equal(SensorDamping.DampingLevel.Medium, Zalvazo.Devices.Sensors.PLN2036.SensorDamping.Deserialize(data, 0));
         }
 
+        [Fact]
+        public void DampingLevelIsReadBackFromTheBlockItWasSentIn()
+        {
+            byte[] data = new byte[5];
+            Zalvazo.Devices.Sensors.PLN2037.SensorDamping.Serialize(ref data, 0, SensorDamping.DampingLevel.Medium);
+            Assert.Equal(SensorDamping.DampingLevel.Medium, Zalvazo.Devices.Sensors.PLN2037.SensorDamping.Deserialize(data, 0));
+        }
+
         private enum Buttons : byte
         {
             Left = 1,
