@@ -119,7 +119,9 @@ namespace AldeRia
 
 			rectangle.Width = (int)(range * scaleFactor) - 1;
 			PaintLine(graphics, rectangle, hot);
-			PaintHandle(graphics, HandleRectangle(rectangle, x, scaleFactor), hot);
+			// The last offset, range, would start at the right edge, so its handle is drawn in the
+			// last unit instead.
+			PaintHandle(graphics, HandleRectangle(rectangle, Math.Min(x, range - 1), scaleFactor), hot);
 		}
 
 		private static Rectangle HandleRectangle(Rectangle rectangle, int x, double scalefactor)
@@ -271,7 +273,7 @@ namespace AldeRia
 		private static bool HitTestHandle(Rectangle rectangle, double scaleFactor, 
 			int handleWidth, int range, int x, int xPos, int yPos)
 		{
-			return HandleRectangle(rectangle, x, scaleFactor).Contains(xPos, yPos);
+			return HandleRectangle(rectangle, Math.Min(x, range - 1), scaleFactor).Contains(xPos, yPos);
 		}
 
 		private void TrackMouse(int mouseX)
@@ -285,15 +287,12 @@ namespace AldeRia
 			if (mouseX < 0) {
 				mouseX = 0;
 			}
-			else
-			if (mouseX > (this.ClientRectangle.Width - handleWidth)) {
-				mouseX = this.ClientRectangle.Width - handleWidth;
-			}
 
-			int x = (int)(mouseX / scaleFactor);
+			// Dragging to the right end gives range, the maximum.
+			int x = Math.Min((int)(mouseX / scaleFactor), range);
 			if (x != m_x) {
 				// Invalidate old location
-				Rectangle rectangle = new Rectangle((int)(m_x * scaleFactor), 0, 
+				Rectangle rectangle = new Rectangle((int)(Math.Min(m_x, range - 1) * scaleFactor), 0, 
 					handleWidth, this.ClientRectangle.Height);
 				// The invalidated strip is widened past the handle so its border is repainted too.
 				rectangle.Inflate(1, 0);
@@ -302,7 +301,7 @@ namespace AldeRia
 				m_x = x;
 
 				// Invalidate current location
-				rectangle.X = (int)(m_x * scaleFactor);
+				rectangle.X = (int)(Math.Min(m_x, range - 1) * scaleFactor);
 				rectangle.Inflate(1, 0);
 				this.Invalidate(rectangle);
 				this.Update();
