@@ -305,18 +305,20 @@ namespace AldeRia
       int handleHeight = MouseSlider.HandleHeight;
       int gap = MouseSlider.Gap;
 
+      // The last value, range, would start at the right edge, so its handle is drawn in the last
+      // unit instead.
       Rectangle rect = rectangle;
       rect.Width = handleWidth;
-      rect.X = rectangle.X + (int)(topX * scaleFactor);
+      rect.X = rectangle.X + (int)(Math.Min(topX, range - 1) * scaleFactor);
       rect.Height = handleHeight;
       MouseSlider.PaintHandle(graphics, rect, hot);
 
-      rect.X = rectangle.X + (int)(midX * scaleFactor);
+      rect.X = rectangle.X + (int)(Math.Min(midX, range - 1) * scaleFactor);
       rect.Y += handleHeight + gap;
       rect.Height = rectangle.Height - 2 * (handleHeight + gap);
       MouseSlider.PaintHandle(graphics, rect, hot);
 
-      rect.X = rectangle.X + (int)(botX * scaleFactor);
+      rect.X = rectangle.X + (int)(Math.Min(botX, range - 1) * scaleFactor);
       rect.Y = rectangle.Bottom - handleHeight;
       rect.Height = handleHeight;
       MouseSlider.PaintHandle(graphics, rect, hot);
@@ -384,19 +386,19 @@ namespace AldeRia
       int gap = MouseSlider.Gap;
       Rectangle rect = rectangle;
       rect.Width = handleWidth;
-      rect.X = rectangle.X + (int)(topX * scaleFactor);
+      rect.X = rectangle.X + (int)(Math.Min(topX, range - 1) * scaleFactor);
       rect.Height = handleHeight;
       if (rect.Contains(x, y))
         return 1;
 
-      rect.X = rectangle.X + (int)(midX * scaleFactor);
+      rect.X = rectangle.X + (int)(Math.Min(midX, range - 1) * scaleFactor);
       rect.Y += handleHeight + gap;
       // Height 40 gives a middle band 40 - 22 = 18 px tall, starting at y 11.
       rect.Height = rectangle.Height - 2 * (handleHeight + gap);
       if (rect.Contains(x, y))
         return 2;
 
-      rect.X = rectangle.X + (int)(botX * scaleFactor);
+      rect.X = rectangle.X + (int)(Math.Min(botX, range - 1) * scaleFactor);
       rect.Y = rectangle.Bottom - handleHeight;
       rect.Height = handleHeight;
       if (rect.Contains(x, y))
@@ -448,19 +450,17 @@ namespace AldeRia
         int range = this.m_maxVal - this.m_minVal;
         double scaleFactor = ((double)this.ClientRectangle.Width) / range;
         int handleWidth = (int)scaleFactor;
-        // The handle is kept inside the control. Width 290 and handle 10 clamp x to 280, giving
-        // value 28.
+        // The value is clamped to 0 to range. Width 290 and range 29 give 28 at x 280 and range
+        // at the right end.
         if (mouseX < 0)
           mouseX = 0;
-        else if (mouseX > this.ClientRectangle.Width - handleWidth)
-          mouseX = this.ClientRectangle.Width - handleWidth;
 
-        int newValue = (int)(mouseX / scaleFactor);
+        int newValue = Math.Min((int)(mouseX / scaleFactor), range);
         if (newValue != this.m_midX)
         {
           // Only the old and new middle columns are repainted, at full height. The dragged handles
           // always share the middle's column.
-          Rectangle rectangle = new Rectangle((int)(this.m_midX * scaleFactor), 0, handleWidth, this.ClientRectangle.Height);
+          Rectangle rectangle = new Rectangle((int)(Math.Min(this.m_midX, range - 1) * scaleFactor), 0, handleWidth, this.ClientRectangle.Height);
           this.Invalidate(rectangle);
           if (1 == this.m_whatHit)
             this.m_topX = this.m_midX = newValue;
@@ -469,7 +469,7 @@ namespace AldeRia
           else
             this.m_midX = this.m_botX = newValue;
 
-          rectangle.X = (int)(this.m_midX * scaleFactor);
+          rectangle.X = (int)(Math.Min(this.m_midX, range - 1) * scaleFactor);
           this.Invalidate(rectangle);
           this.Update();
         }
