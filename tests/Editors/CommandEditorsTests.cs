@@ -317,5 +317,27 @@ namespace Zalvazo.Tests.Editors
                 Assert.Empty(Values(block));
             }
         }
+
+        [Fact]
+        public void SensitivitySlidersReachTheMaximumAndKeepTheGrabPoint()
+        {
+            var node = MouseX.CreateNode(null);
+            node.Sensitivity = 3;
+            var mouse = Mouse.CreateNode(null);
+            mouse.XSensitivity = 11;
+            using (var form = new Form())
+            {
+                form.Show();
+                var axis = new AxisSensitivitySlider(form, new System.Drawing.Rectangle(0, 0, 290, 20), 1, 30, node, System.Drawing.Brushes.White);
+                Call(axis, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 300, 10, 0));   // dragged past the right end
+                Assert.Equal(30u, node.Sensitivity);
+
+                // the handle of 11 sits at 20 to 26; grabbed at 23 and let go there
+                var hat = new HatSensitivitySlider(System.Drawing.Brushes.White);
+                hat.StartTracking(form, new System.Drawing.Rectangle(0, 0, 66, 20), mouse, 23, 10);
+                Call(hat, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 23, 10, 0));
+                Assert.Equal(11u, mouse.XSensitivity);
+            }
+        }
     }
 }
