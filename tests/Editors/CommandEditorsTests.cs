@@ -339,5 +339,29 @@ namespace Zalvazo.Tests.Editors
                 Assert.Equal(11u, mouse.XSensitivity);
             }
         }
+
+        [Fact]
+        public void BandedEditorKeepsOneBandAndEditsInVerticalBands()
+        {
+            using (var editor = new BandedEditor())
+            {
+                editor.Bands = Bands.CreateNode(null);
+                Assert.Equal(new uint[] { 100 }, Bounds(editor));
+
+                // 500 pixels of bands under the header, growing up from the bottom: 1% is 5 pixels
+                editor.Size = new System.Drawing.Size(200, editor.CellHeight + 500);
+                editor.Orientation = ControlAxis.EnumAxisOrientation.InVertical;
+                int top = editor.CellHeight;
+                System.Action<string, int> mouse = (name, y) => Call(editor, name, new MouseEventArgs(MouseButtons.Left, 1, 100, top + y, 0));
+                mouse("OnMouseDown", 150);   // 70% up
+                Assert.Equal(new uint[] { 70, 100 }, Bounds(editor));
+                mouse("OnMouseDown", 148);   // the strip just above 70, dragged to 40% up
+                mouse("OnMouseMove", 300);
+                mouse("OnMouseUp", 300);
+                Assert.Equal(new uint[] { 40, 100 }, Bounds(editor));
+                mouse("OnMouseDown", 304);   // just under the strip at 40
+                Assert.Equal(new uint[] { 40, 100 }, Bounds(editor));
+            }
+        }
     }
 }
