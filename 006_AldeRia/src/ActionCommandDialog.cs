@@ -144,6 +144,8 @@ namespace AldeRia
             {
                 EditName.Text = m_cmd.Name;
             }
+            // Neither the given nor the loaded name is an edit.
+            m_dirty = false;
 
             foreach (BraveRia.Base nn in m_cmd)
             {

@@ -443,8 +443,8 @@ namespace AldeRia
     {
       // Only the first child block of type Action is loaded. If there is none, the block editor
       // keeps the block it had before.
-      // A new command has no name: Mono raises TextChanged (marking the editor dirty) for null on an empty box.
-      m_name.Text = m_cmd.Name ?? string.Empty;
+      m_name.Text = m_cmd.Name;
+      m_dirty = false;
 
       m_block.SimpleMode = true;
 
