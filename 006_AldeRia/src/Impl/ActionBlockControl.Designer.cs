@@ -284,6 +284,16 @@ namespace AldeRia.Impl
             base.OnCreateControl();
 		}
 
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			//The blink loop ends while hidden, so it is started again when shown
+			if (Visible && Created && (m_caretthread == null || !m_caretthread.IsAlive))
+			{
+				CreateCaretThread();
+			}
+		}
+
 		//Indicates the key to operate on, needs to return true for all keydata
 		protected override bool IsInputKey(Keys keyData)
 		{
