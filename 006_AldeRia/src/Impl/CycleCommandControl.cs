@@ -155,6 +155,13 @@ namespace AldeRia.Impl
 			CreateCaretThread();
 			base.OnCreateControl();
 		}		
+		protected override void OnVisibleChanged( EventArgs e )
+		{
+			base.OnVisibleChanged( e );
+			// The blink loop ends while hidden, so it is started again when shown.
+			if( Visible && Created && ( m_caretthread == null || !m_caretthread.IsAlive ) )
+				CreateCaretThread();
+		}
 		protected override void OnGotFocus( EventArgs e )
 		{
 			Invalidate();
