@@ -960,8 +960,8 @@ namespace AldeRia.Impl
 					}
 				}
 
-				var rectangle = new Rectangle(ClientRectangle.Left, ClientRectangle.Top + ((3 * ClientRectangle.Height) / 4), ClientRectangle.Width, ClientRectangle.Height / 4);
-				Invalidate(rectangle);
+				CalculateItemRects();
+				Invalidate();
 			}
 		}
 
@@ -984,8 +984,8 @@ namespace AldeRia.Impl
 					m_items[0].Action.Time = 0;
 				}
 
-				var rectangle = new Rectangle(ClientRectangle.Left, ClientRectangle.Top + ((3 * ClientRectangle.Height) / 4), ClientRectangle.Width, ClientRectangle.Height / 4);
-				Invalidate(rectangle);
+				CalculateItemRects();
+				Invalidate();
 			}
 		}
 
