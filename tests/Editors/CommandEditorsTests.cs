@@ -363,5 +363,33 @@ namespace Zalvazo.Tests.Editors
                 Assert.Equal(new uint[] { 40, 100 }, Bounds(editor));
             }
         }
+
+        [Fact]
+        public void CommandEditorsReportNoEditAfterLoadingANamedCommand()
+        {
+            var cycle = CommandCycle.CreateNode(null);
+            var temporal = CommandTemporal.CreateNode(null);
+            var action = CommandAction.CreateNode(null);
+            cycle.Name = temporal.Name = action.Name = "Jump";
+            using (var d = new CycleCommandDialog()) { d.Command = cycle; Assert.False(d.Dirty); }
+            using (var e = new CycleCommandEditor()) { e.Command = cycle; Assert.False(e.Dirty); }
+            using (var d = new TemporalCommandDialog()) { d.Command = temporal; Assert.False(d.Dirty); }
+            using (var d = new ActionCommandDialog("New")) { d.Command = action; Assert.False(d.Dirty); }
+            using (var e = new ActionCommandEditor()) { e.Command = action; Assert.False(e.Dirty); }
+        }
+
+        [Fact]
+        public void CopiedKeysReachTheClipboardAsTextAndActions()
+        {
+            using (var block = new ActionBlockControl())
+            {
+                Clipboard.SetText("ab");
+                Call(block, "OnMenuPaste", null, EventArgs.Empty);
+                Call(block, "OnMenuSelectAll", null, EventArgs.Empty);
+                Call(block, "OnMenuCopy", null, EventArgs.Empty);
+                Assert.Equal("AB", Clipboard.GetText());
+                Assert.Equal(4, ((System.Collections.Generic.List<ActionClipboard>)Clipboard.GetData(ActionBlockControl.ClipboardDataFormat)).Count);
+            }
+        }
     }
 }
