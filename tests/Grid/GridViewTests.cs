@@ -407,6 +407,17 @@ namespace Zalvazo.Tests.Grid
         }
 
         [Fact]
+        public void ALeftClickOnAFallbackHatBandThatTheProgrammingHatLacksDoesNotFail()
+        {
+            // the normal hat is programmed without band 8, which the shifted hat falls back to
+            System.IO.File.WriteAllText(m_path, System.IO.File.ReadAllText(m_path).Replace("[axis=0x00010035 role=bands",
+                "[hat=0x00390001 role=bands [bands [band=0] [band=1] [band=2] [band=3] [band=4] [band=5] [band=6] [band=7]]]\n            [axis=0x00010035 role=bands"));
+            Open();
+            ICell band = ((CellGroup)Cell(Column("Shifted"), HatHid)).ChildCells[8];
+            Press(Body, Rect(band).Location + new Size(10, CellBase.EditHeight + 8), MouseButtons.Left);
+        }
+
+        [Fact]
         public void PicksAFallbackShift()
         {
             // the fallback row lies below the name row
