@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using BraveRia.Schema.SD;
+using Zalvazo.WindowsHook;
 
 namespace AldeRia.Utils
 {
@@ -80,7 +82,7 @@ namespace AldeRia.Utils
 			uint usage = Zalvazo.Helpers.Keyboard.ScanCodeToUsage(Zalvazo.Helpers.Keyboard.VirtualKeyToScanCode(vk));
 
 			if (usage != 0 && KeyboardHookEvent != null)
-				KeyboardHookEvent(this, new KeyboardHookEventArgs(usage, 7, down ? 1u : 0u));
+				KeyboardHookEvent(this, new KeyboardHookEventArgs(usage, (uint)Event.EnumPageType.Key, down ? 1u : 0u));
 
 			return false;
 		}
@@ -98,6 +100,8 @@ namespace AldeRia.Utils
 			public MouseHookEventArgs(uint usage, uint page, uint value) : base(usage, page, value) { }
 		}
 
+		const uint MousePage = (uint)Event.EnumPageType.Mouse;
+
 		public event EventHandler<MouseHookEventArgs> MouseHookEvent;
 
 		public override bool PreFilterMessage(ref Message m)
@@ -107,15 +111,15 @@ namespace AldeRia.Utils
 
 			switch (m.Msg)
 			{
-				case 0x201: Raise(1, 9, 1); break;					// WM_LBUTTONDOWN
-				case 0x202: Raise(1, 9, 0); break;					// WM_LBUTTONUP
-				case 0x204: Raise(2, 9, 1); break;					// WM_RBUTTONDOWN
-				case 0x205: Raise(2, 9, 0); break;					// WM_RBUTTONUP
-				case 0x207: Raise(3, 9, 1); break;					// WM_MBUTTONDOWN
-				case 0x208: Raise(3, 9, 0); break;					// WM_MBUTTONUP
-				case 0x20B: Raise((uint)(3 + high), 9, 1); break;	// WM_XBUTTONDOWN
-				case 0x20C: Raise((uint)(3 + high), 9, 0); break;	// WM_XBUTTONUP
-				case 0x20A: Raise(0x38, 1, high > 0 ? 1u : 0xFFu); break;	// WM_MOUSEWHEEL
+				case (int)MouseHookCallbackEvent.WM_LBUTTONDOWN: Raise((uint)Event.EnumMouseButton.Button1, MousePage, 1); break;
+				case (int)MouseHookCallbackEvent.WM_LBUTTONUP: Raise((uint)Event.EnumMouseButton.Button1, MousePage, 0); break;
+				case (int)MouseHookCallbackEvent.WM_RBUTTONDOWN: Raise((uint)Event.EnumMouseButton.Button2, MousePage, 1); break;
+				case (int)MouseHookCallbackEvent.WM_RBUTTONUP: Raise((uint)Event.EnumMouseButton.Button2, MousePage, 0); break;
+				case (int)MouseHookCallbackEvent.WM_MBUTTONDOWN: Raise((uint)Event.EnumMouseButton.Button3, MousePage, 1); break;
+				case (int)MouseHookCallbackEvent.WM_MBUTTONUP: Raise((uint)Event.EnumMouseButton.Button3, MousePage, 0); break;
+				case (int)MouseHookCallbackEvent.WM_XBUTTONDOWN: Raise((uint)(Event.EnumMouseButton.Button3 + high), MousePage, 1); break;
+				case (int)MouseHookCallbackEvent.WM_XBUTTONUP: Raise((uint)(Event.EnumMouseButton.Button3 + high), MousePage, 0); break;
+				case (int)MouseHookCallbackEvent.MouseWheel: Raise((uint)Event.EnumMouseButton.Wheel, (uint)Event.EnumPageType.Generic_Desktop, high > 0 ? 1u : 0xFFu); break;
 			}
 
 			return false;
