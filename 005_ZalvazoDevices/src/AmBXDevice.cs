@@ -21,8 +21,7 @@ namespace Zalvazo.Devices
         public AmBXDevice(string linkName): base(linkName)
         {
             // Make sure the device supports the ambx Windows interface.
-            Guid thing = AmBXDevice.InterfaceGuid;
-           if (!this.SupportsInterface(thing))
+           if (!this.SupportsInterface(AmBXDevice.InterfaceGuid))
             {
                 throw new DeviceException("Not an ambx device");
             }

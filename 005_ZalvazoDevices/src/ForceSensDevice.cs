@@ -11,9 +11,8 @@ namespace Zalvazo.Devices
         public ForceSensDevice(string linkName)
             : base(linkName)
         {
-            Guid thing = ForceSensDevice.InterfaceGuid;
             // Make sure the device supports the Force Feedback device Windows interface.
-            if (!this.SupportsInterface(thing))
+            if (!this.SupportsInterface(ForceSensDevice.InterfaceGuid))
             {
                 throw new DeviceException("Not a ForceSence device");
             }

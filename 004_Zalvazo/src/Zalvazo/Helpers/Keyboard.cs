@@ -86,7 +86,7 @@ namespace Zalvazo.Helpers
         {
             foreach (var key in m_keys)
             {
-                if ((uint)key.Scancode == (uint)scancode)
+                if (key.Scancode == (uint)scancode)
                 {
                     return key.Usage;
                 }
