@@ -155,7 +155,7 @@ namespace Zalvazo.Tests.Devices
             FirmwareUpdateFile firmware = new FirmwareUpdateFile();
             firmware.Read(file);
 
-            Assert.Equal(0x0764, firmware.Header.Pid);
+            Assert.Equal(Zalvazo.VidPid.Pid.ProFlightCombatPedals, firmware.Header.Pid);
             Assert.Equal(new byte[] { 9, 8, 7, 6 }, firmware.Data);
             byte[] header = new byte[firmware.Header.Size];
             firmware.Header.Serialize(ref header);

@@ -62,8 +62,8 @@ namespace Zalvazo.Tests.Devices
 
             Device device = Assert.Single(added);
             Assert.Same(device, list.Devices.Single());
-            Assert.Equal(0x06A3, device.Vid);
-            Assert.Equal(0x0764, device.Pid);
+            Assert.Equal(Zalvazo.VidPid.Vid.Zalvazo, device.Vid);
+            Assert.Equal(Zalvazo.VidPid.Pid.ProFlightCombatPedals, device.Pid);
             Assert.EndsWith("#{" + TorontoDevice.InterfaceGuid.ToString().ToUpper() + "}", device.LinkName);
             Assert.Empty(new List<Device>(Enumerate(XInputDevice.InterfaceGuid)));
         }
