@@ -94,5 +94,18 @@ namespace Zalvazo.Tests.Foundation
             Assert.False(parser.Entries[2].HasValue);
             Assert.Equal(new[] { "q" }, parser.UnhandledTokens);
         }
+
+        [Fact]
+        public void ThumbnailsFitInsideAWideShortBox()
+        {
+            string path = Path.GetTempFileName();
+            System.Drawing.Bitmap image = new System.Drawing.Bitmap(800, 600);
+            image.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            using (System.Drawing.Bitmap thumbnail = Jalmetro.Drawing.Graphics.CreateThumbnail(path, 200, 50))
+                Assert.Equal(new System.Drawing.Size(67, 50), thumbnail.Size);
+            using (System.Drawing.Bitmap thumbnail = Jalmetro.Drawing.Graphics.CreateThumbnail(ref image, 200, 50))
+                Assert.Equal(new System.Drawing.Size(67, 50), thumbnail.Size);
+            File.Delete(path);
+        }
     }
 }

@@ -326,10 +326,10 @@ namespace Jalmetro.Drawing
                     int NewWidth = 0;
                     decimal Factor;
 
-                    // The longer side is fitted to the box, and a square image is scaled by
-                    // height. For example, 800x600 into 200x200 gives Factor 0.25 and a 200x150
-                    // result.
-                    if (FullsizeImage.Width > FullsizeImage.Height)
+                    // The side that needs the smaller factor is fitted to the box, and an image of
+                    // the box's shape is scaled by height. For example, 800x600 into 200x200 gives
+                    // Factor 0.25 and a 200x150 result, and into 200x50 a 67x50 result.
+                    if (FullsizeImage.Width * Height > FullsizeImage.Height * Width)
                     {
                         Factor = Decimal.Divide(new decimal(Width), new decimal(FullsizeImage.Width));
                         NewWidth = Width;
@@ -403,7 +403,7 @@ namespace Jalmetro.Drawing
                     int NewWidth = 0;
                     decimal Factor;
 
-                    if (OriginalBitmap.Width > OriginalBitmap.Height)
+                    if (OriginalBitmap.Width * Height > OriginalBitmap.Height * Width)
                     {
                         // Same fitting rule as the file overload. For example, 300x600 into
                         // 100x100 gives Factor 1/6 and a 50x100 result.
