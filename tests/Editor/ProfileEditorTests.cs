@@ -222,6 +222,7 @@ namespace Zalvazo.Tests.Editor
             Assert.False(ProfileDoc.Instance.IsDirty);
             Assert.Same(ProfileDoc.Instance.Root, raised.Profile);
             Assert.Equal(new Guid("37d6eb8c-03a3-4c5d-8f6c-896f31bbe98d"), ProfileDoc.Instance.Controller.Guid);
+            Assert.True(ProfileDoc.Instance.New());
             Close(editor);
             Analytics.Instance.Terminate();
         }

@@ -20,7 +20,7 @@ namespace ValnoVio
 		#region Public Methods
 
 		/// <summary>
-		/// Always returns false, even when a new document is created.
+		/// Returns true once the current document is closed and a new one is created.
 		/// </summary>
 		public static bool New(IDocFileOpsParams fop)
 		{
@@ -36,6 +36,7 @@ namespace ValnoVio
 				if (fop.Doc.File.New())
 				{
 					fop.OnNewDoc();
+					bRetVal = true;
 				}
 			}
 
