@@ -80,6 +80,7 @@ namespace Zalvazo.Tests.DocumentModel
         [InlineData("[profile [controllers [gadget]]]")]
         [InlineData("[profile [controllers [shift]]]")]
         [InlineData("[profile [controllers [controller [shifts] [shifts]]]]")]
+        [InlineData("[profile [controllers] [controllers]]")]
         public void RefusesWhatTheTemplateDoesNotAllow(string text)
         {
             var file = new Pr0file();

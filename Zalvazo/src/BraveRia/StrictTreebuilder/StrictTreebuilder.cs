@@ -83,14 +83,13 @@ namespace BraveRia.StrictTreebuilder
 
         public bool EndElement()
         {   // finished
-            // Moves up first. The end check then runs while the validator still sits on the closed
-            // element, and it is skipped when the root closes.
-            m_cur = m_cur.Parent;
-
-            if ((null != m_cur) && InValidEndElement())
+            // The end check runs on the closed element, the root included, while the validator
+            // still sits on it; then both move up.
+            if (InValidEndElement())
             {
                 throw new InvalidNodeException("Invalid end element.");
             }
+            m_cur = m_cur.Parent;
 
             // The validator moves up only after the end check has passed.
             if (null != m_validator)
