@@ -69,6 +69,15 @@ namespace Zalvazo.Tests.AppCore
             }
             Assert.Empty(ProfileOperations.UnusedCommandGuids());
             Assert.Null(ProfileOperations.FindCommand(command.Guid));
+
+            // A command with no image is removed, together with its image or not, and says so.
+            foreach (bool byTry in new[] { true, false })
+            {
+                CommandAction plain = ProfileOperations.CreateNewCommand();
+                ProfileOperations.AddCommandToCommandList(plain);
+                Assert.True(byTry ? ProfileOperations.TryRemoveCommandFromCommandList(plain.Guid) : ProfileOperations.RemoveCommandFromCommandList(plain.Guid));
+                Assert.Null(ProfileOperations.FindCommand(plain.Guid));
+            }
         }
 
         [Fact]
@@ -103,6 +112,22 @@ namespace Zalvazo.Tests.AppCore
             Select(Read(written.ToArray()));
             Assert.Equal(20u, ((MouseY)ProfileOperations.FindControl(0x00010035).FindChild(MouseY.StaticTag)).Sensitivity);
             Assert.Equal(12u, ((Mouse)ProfileOperations.FindControl(0x00090002).FindChild(Mouse.StaticTag)).YSensitivity);
+        }
+
+        [Fact]
+        public void AnImageGivenToACommandIsSavedAndGoesWithTheCommand()
+        {
+            Profile profile = Select(LoadSample());
+            CommandAction command = ProfileOperations.CreateNewCommand();
+            ProfileOperations.AddCommandToCommandList(command);
+            ProfileOperations.AssignImageToCommand(command, new System.Drawing.Bitmap(4, 4));
+
+            var written = new MemoryStream();
+            new WritePr0().Write(profile, new StreamWriter(written));
+            Select(Read(written.ToArray()));
+            Assert.NotNull(ProfileOperations.GetBitmapFromBlast(command.Icon));
+            Assert.True(ProfileOperations.TryRemoveCommandFromCommandList(command.Guid));
+            Assert.Null(ProfileOperations.GetBitmapFromBlast(command.Icon));
         }
 
         [Fact]

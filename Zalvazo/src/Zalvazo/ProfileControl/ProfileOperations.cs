@@ -754,10 +754,10 @@ namespace Zalvazo.ProfileControl
                 success = true;
             }
 
-            // Once the command is removed, the result depends on removing its image, which fails
-            // if another command still uses it or if the command has no image.
+            // Once the command is removed, its image goes too, unless another command still uses
+            // it; the result tells of the command alone.
             if (success && removeCommandIcon)
-                return TryRemoveBlastFromBlastList(command.Icon);
+                TryRemoveBlastFromBlastList(command.Icon);
 
             return success;
         }
@@ -817,9 +817,8 @@ namespace Zalvazo.ProfileControl
 
             if(removeCommandIcon)
             {
-                // The result then reflects only the image removal, and the command stays removed
-                // whatever that returns.
-                return TryRemoveBlastFromBlastList(command.Icon);
+                // The command stays removed whatever the image removal returns.
+                TryRemoveBlastFromBlastList(command.Icon);
             }
             
             return success;
@@ -1029,8 +1028,10 @@ namespace Zalvazo.ProfileControl
                 return Guid.Empty;
             }
 
-            // assume we are good to go
-            Blast blast = BraveRia.Schema.SD.Blast.CreateNode(ProfileParts.Instance.BlastList);
+            // assume we are good to go; a profile without images gets a blast list, saved with them
+            BlastList blasts = ProfileParts.Instance.BlastList ?? BlastList.CreateNode(ProfileParts.Instance.Profile);
+            blasts.Save = true;
+            Blast blast = BraveRia.Schema.SD.Blast.CreateNode(blasts);
 
             // The image is stored as base64 text within the blast node, and GetBitmapFromBlast
             // decodes it from there.
@@ -1222,7 +1223,12 @@ namespace Zalvazo.ProfileControl
         {
             Blast blast = null;
 
-            // Throws if the blast list is null, unlike GetBitmapFromBlast, which checks for null.
+            // A profile without a blast list has no blast to find, as in GetBitmapFromBlast.
+            if (ProfileParts.Instance.BlastList == null)
+            {
+                return blast;
+            }
+
             foreach (BraveRia.Schema.SD.Blast candidateBlast in ProfileParts.Instance.BlastList)
             {
                 if (candidateBlast.Guid == blastGuid)
