@@ -389,14 +389,13 @@ namespace AldeRia
 
       int bottom = 0;
 
-      // A zero cell height puts the block at the top. Otherwise the block starts one cell above
-      // the bottom of the client area, and the name height is added below.
+      // A zero cell height puts the block at the top, below the name when it shows. Otherwise the
+      // block starts one cell above the bottom of the client area.
       if (this.CellHeight != 0)
       {
         bottom = this.ClientRectangle.Bottom - this.CellHeight;
       }
-
-      if (m_name_visible)
+      else if (m_name_visible)
       {
         bottom += m_name_height;
       }

@@ -379,6 +379,17 @@ namespace Zalvazo.Tests.Editors
         }
 
         [Fact]
+        public void ActionCommandEditorLaysTheBlockOneCellAboveTheBottom()
+        {
+            using (var e = new ActionCommandEditor { Size = new System.Drawing.Size(471, 107), CellHeight = 50, NameHeight = 20, ShowName = true })
+            {
+                // the block and its scroll bar fill the last 50 pixels; the name stays above them
+                Assert.Equal(57, e.Controls["m_block"].Top);
+                Assert.Equal(e.Controls["m_scroll"].Top, e.Controls["m_block"].Bottom);
+            }
+        }
+
+        [Fact]
         public void CopiedKeysReachTheClipboardAsTextAndActions()
         {
             using (var block = new ActionBlockControl())
