@@ -95,7 +95,7 @@ namespace AldeRia
         {
             get
             {
-                return m_dirty;
+                return m_dirty || m_cycles.Dirty;
             }
         }
 

@@ -365,13 +365,19 @@ namespace Zalvazo.Tests.Editors
         }
 
         [Fact]
-        public void CommandEditorsReportNoEditAfterLoadingANamedCommand()
+        public void CommandEditorsReportEditsButNoneAfterLoadingANamedCommand()
         {
             var cycle = CommandCycle.CreateNode(null);
             var temporal = CommandTemporal.CreateNode(null);
             var action = CommandAction.CreateNode(null);
             cycle.Name = temporal.Name = action.Name = "Jump";
-            using (var d = new CycleCommandDialog()) { d.Command = cycle; Assert.False(d.Dirty); }
+            using (var d = new CycleCommandDialog())
+            {
+                d.Command = cycle;
+                Assert.False(d.Dirty);
+                Menu(RightClick(d.Controls["m_cycles"].Controls["m_cycles"]), 8);   // a cycle entry alone is an edit
+                Assert.True(d.Dirty);
+            }
             using (var e = new CycleCommandEditor()) { e.Command = cycle; Assert.False(e.Dirty); }
             using (var d = new TemporalCommandDialog()) { d.Command = temporal; Assert.False(d.Dirty); }
             using (var d = new ActionCommandDialog("New")) { d.Command = action; Assert.False(d.Dirty); }
