@@ -86,11 +86,9 @@ namespace Zalvazo.ViewData
     /// <param name="m">a Windows message</param>
     protected override void WndProc(ref Message m)
     {
-      // Message 15 is not passed to the base window procedure.
-      if (15 != m.Msg)
-      {
-        base.WndProc(ref m);
-      }
+      // Message 15 (paint) goes to the base window procedure as every other message does, so the
+      // list draws itself and its region is validated.
+      base.WndProc(ref m);
     }
   }
 }

@@ -420,9 +420,13 @@ namespace Zalvazo.Tests.Grid
         [Fact]
         public void PicksAFallbackShift()
         {
-            // the fallback row lies below the name row
-            // the drop list never lets its paint message go, so the message loop waits until it is closed
-            Press(m_grid.GridHeader, new Point(20, CellBase.EditHeight + 8), MouseButtons.Left, false);
+            // the fallback row lies below the name row; a list that kept its paint messages would hold
+            // the message loop until this timer closes it
+            var timer = new Timer {Interval = 3000};
+            timer.Tick += delegate { timer.Dispose(); InplaceEditManager.Instance.Close(true); };
+            timer.Start();
+            Press(m_grid.GridHeader, new Point(20, CellBase.EditHeight + 8), MouseButtons.Left);
+            timer.Dispose();
             var list = m_grid.GridHeader.Controls.OfType<ComboBox>().Single();
             list.SelectedIndex = list.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "Shifted");
             SaveAndReopen();
