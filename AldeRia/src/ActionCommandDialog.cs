@@ -82,7 +82,7 @@ namespace AldeRia
 
         public bool Dirty
         {
-            get {return m_dirty;}
+            get {return m_dirty || m_press.Dirty || m_repeat.Dirty || m_release.Dirty;}
         }
 
         private void OnDone(object sender, EventArgs e)

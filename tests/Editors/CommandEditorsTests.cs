@@ -380,7 +380,14 @@ namespace Zalvazo.Tests.Editors
             }
             using (var e = new CycleCommandEditor()) { e.Command = cycle; Assert.False(e.Dirty); }
             using (var d = new TemporalCommandDialog()) { d.Command = temporal; Assert.False(d.Dirty); }
-            using (var d = new ActionCommandDialog("New")) { d.Command = action; Assert.False(d.Dirty); }
+            using (var d = new ActionCommandDialog("New"))
+            {
+                d.Command = action;
+                Assert.False(d.Dirty);
+                d.Show();
+                Type((ActionBlockControl)d.Controls["m_release"].Controls["m_block"], "key b");   // a block alone is an edit
+                Assert.True(d.Dirty);
+            }
             using (var e = new ActionCommandEditor()) { e.Command = action; Assert.False(e.Dirty); }
         }
 
