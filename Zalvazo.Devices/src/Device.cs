@@ -352,7 +352,8 @@ namespace Zalvazo.Devices
             lock (m_deviceCommsLock)
             {
                 // Open(false) also switches m_isAsyncHandle to sync, so DeviceHandle below is the
-                // sync handle.
+                // sync handle; the caller's mode is put back afterwards.
+                bool async = m_isAsyncHandle;
                 if (Open(false))
                 {
                     result = Kernel32.DeviceIoControl(DeviceHandle, code, input, inSize, output, outsize, out bytesReturned, IntPtr.Zero);
@@ -365,6 +366,7 @@ namespace Zalvazo.Devices
                 {
                     PR("SendIoctl: Handle failed to open");
                 }
+                m_isAsyncHandle = async;
             }
             return result;
         }

@@ -334,7 +334,8 @@ namespace Zalvazo.Devices
             return this.SendIoctl(request, buffer, 4, output, outputSize);
         }
         /// <summary>
-        /// Opens the handle before every command, so callers never have to call Open themselves.
+        /// Opens the handle of the current mode before every command, so callers never have to call
+        /// Open themselves.
         /// Returns false if the open fails or the IOCTL fails, and both cases are logged.
         /// </summary>
         private bool VendorCommand(bool readOrIn, byte request, ushort value, ushort index, byte[] output)
@@ -356,7 +357,7 @@ namespace Zalvazo.Devices
             {
                 buffer = new ZalvazoDeviceIoctlData(request, value, index).Serialize();
             }
-            if(this.Open(false))
+            if(this.Open(IsAsyncHandle))
             {
                 int outputLength = 0;
                 // A null output means a zero-length output buffer.

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 using Zalvazo.Devices;
 using Zalvazo.Devices.FirmwareUpdate._505F;
@@ -46,6 +47,21 @@ namespace Zalvazo.Tests.Devices
             Assert.Equal(new uint[] { 0x10030, 0x10031, 0x10035, 0x10031 }, values.Select(v => v.Id));
             Assert.Equal(new[] { 0x100, 0, 0x3ff, 5 }, values.Select(v => v.Value));
             Assert.Equal(1023, values[2].Sender.Max);
+        }
+
+        [Fact]
+        public void AnOverlappedDeviceStillReadsWithItsTimeoutAfterAnIoctl()
+        {
+            using (TorontoDevice device = new TorontoDevice(StubFolder.HidLink))
+            {
+                device.ReadTimeout = 50;
+                Assert.True(device.Open(true));
+                Assert.NotNull(device.Version);
+                Assert.True(device.InformDeviceOfComputerPowerCycle());
+                int read = 0;
+                Assert.True(Task.Run(() => device.Read(new byte[7], out read)).Wait(2000));
+                Assert.Equal(-1, read);
+            }
         }
 
         [Fact]
