@@ -703,9 +703,10 @@ namespace Zalvazo.Devices
 		/// <returns>Always returns IntPtr.Zero.</returns>
 		private IntPtr WindowProc(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam, ref bool handled)
 		{
-			// wparam is narrowed to int, which is enough for the DBT_* codes. handled is never
-			// set, so other hooks still see the message.
-			WndProcHook(msg, (int)wparam, (IntPtr)lparam);
+			// wparam is cut to its low 32 bits, which hold the DBT_* codes; a wider value (a
+			// wheel scroll down on 64-bit) must not throw. handled is never set, so other hooks
+			// still see the message.
+			WndProcHook(msg, (int)wparam.ToInt64(), (IntPtr)lparam);
 
 			return IntPtr.Zero;
 		}

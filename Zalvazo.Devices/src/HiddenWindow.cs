@@ -67,7 +67,7 @@ namespace Zalvazo.Devices
 				lists = s_deviceLists.ToArray();
 			}
 			foreach (DeviceList list in lists)
-				list.WndProcHook(msg, (int)wparam, lparam);
+				list.WndProcHook(msg, (int)wparam.ToInt64(), lparam);
 			return IntPtr.Zero;
 		}
 	}
