@@ -234,12 +234,9 @@ namespace Zalvazo.Devices.FirmwareUpdate.I3000
                     // command; other interfaces of the same device are disposed.
                     if (dev.Capabilities.FeatureReportByteLength != 0)
                     {
-                        // StopListen is queued rather than called inline, because this handler
-                        // runs from the list's own notification.
-                        System.Threading.ThreadPool.QueueUserWorkItem(stateInfo =>
-                            {
-                                m_devices.StopListen();
-                            });
+                        // StopListen is called inline, so it comes before SetState listens again
+                        // for the DFU device; queued on the pool it could run after that.
+                        m_devices.StopListen();
 
                         m_device = dev;
                         SetState(State.WaitingForDfuDevice);
