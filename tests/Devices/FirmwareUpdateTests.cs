@@ -94,7 +94,7 @@ namespace Zalvazo.Tests.Devices
         }
 
         [Fact]
-        public void BulkTransferSendsTheStartCommandThenTheImageInPackets()
+        public void BulkTransferSendsTheStartCommandTheImageInPacketsThenTheChecksum()
         {
             string link = Link(Zalvazo.Devices.FirmwareUpdate._506C.FirmwareTransfer.InterfaceGuid);
             var transfer = new Zalvazo.Devices.FirmwareUpdate._506C.FirmwareTransfer();
@@ -103,13 +103,18 @@ namespace Zalvazo.Tests.Devices
             var done = new ManualResetEvent(false);
             transfer.UploadFinished += (s, e) => done.Set();
             byte[] image = Image(150);
+            // The device acknowledges the end command (vendor-in, index 351) with 1.
+            byte[] memory = new byte[2 * 351 + 1];
+            memory[2 * 351] = 1;
+            m_stub.Put("memory.bin", memory);
 
             transfer.UploadFirmware(image);
 
             Assert.True(done.WaitOne(5000));
             transfer.Bulk = null;
             Assert.Equal(new[] { "01 " + Hex(image, 0, 64), "01 " + Hex(image, 64, 64), "01 " + Hex(image, 128, 22) }, m_stub.Log("winusb.log"));
-            Assert.Contains("af3 916c505f010000", m_stub.Log("ioctl.log"));
+            ushort checksum = (ushort)image.Sum(b => b);
+            Assert.Equal(new[] { "af3 916c505f010000", "af2 90" + Hex(BitConverter.GetBytes(checksum), 0, 2) + "5f010000" }, m_stub.Log("ioctl.log"));
         }
 
         [Fact]

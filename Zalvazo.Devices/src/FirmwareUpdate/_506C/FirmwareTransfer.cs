@@ -291,8 +291,12 @@ namespace Zalvazo.Devices.FirmwareUpdate._506C
 		{
 			try
 			{
-				// Finished listeners get the checksum in UploadFinishedEventArgs; a
-				// DeviceException thrown by a listener is turned into UploadFailed.
+				// The end command hands the device the checksum to verify the upload against. A
+				// failed command, a device that does not acknowledge it or a DeviceException thrown
+				// by a listener ends in UploadFailed; finished listeners get the checksum in
+				// UploadFinishedEventArgs.
+				if (!Control.SendEndFirmwareUpload(m_uploadChecksum))
+					throw new DeviceException("The device did not acknowledge the checksum.");
 				if (UploadFinished != null)
 				{
 					UploadFinished(this, new UploadFinishedEventArgs(m_uploadChecksum));
