@@ -118,9 +118,11 @@ namespace Zalvazo.Devices
 		/// </summary>
 		public void Dispose()
 		{
-			// Only event subscribers are detached here; notification registrations and the window
-			// hook stay in place until StopListen or the finalizer runs.
+			// Releases what the finalizer releases, since it is suppressed here: the notification
+			// registration and the window hook.
 			GC.SuppressFinalize(this);
+			UnregisterForChanges();
+			UninstallWndProcHook();
 
 			// Clean up re-entrancy errors
 			if (OnDeviceAdded != null)
