@@ -56,6 +56,12 @@ namespace Zalvazo.Devices
 		private Dictionary<IntPtr,IntPtr> m_devNotify = new Dictionary<IntPtr,IntPtr>();
 
 		/// <summary>
+		/// The devices' own handles, by the value registered for each, so a removal closes them
+		/// through their owner
+		/// </summary>
+		private Dictionary<IntPtr,SafeFileHandle> m_devHandles = new Dictionary<IntPtr,SafeFileHandle>();
+
+		/// <summary>
 		/// Indicates if we are listening or not
 		/// </summary>
 		private bool m_isListening = false;
@@ -195,6 +201,7 @@ namespace Zalvazo.Devices
 				// Notifications come per handle and are keyed by its raw value in m_devNotify, so
 				// the same handle value has to be given to StopListenDevice.
 				RegisterForDeviceChange(wnd, dev.DeviceHandle.DangerousGetHandle());
+				m_devHandles[dev.DeviceHandle.DangerousGetHandle()] = dev.DeviceHandle;
 			}
 		}
 
@@ -220,6 +227,7 @@ namespace Zalvazo.Devices
 		{
 			// An unknown handle is ignored, so calling this twice does nothing.
 			UnregisterForDeviceChange(dev.DeviceHandle.DangerousGetHandle());
+			m_devHandles.Remove(dev.DeviceHandle.DangerousGetHandle());
 		}
 
 		/// <summary>
@@ -408,9 +416,9 @@ namespace Zalvazo.Devices
 								typeof(User32.DEV_BROADCAST_HANDLE) );
 
 							UnregisterForDeviceChange(h.Handle);
-							// Closing the handle lets the removal go ahead. The SafeFileHandle
-							// owns the handle, so it can be closed once more when finalized.
-							Kernel32.CloseHandle(new SafeFileHandle(h.Handle, true));
+							// Closing the handle lets the removal go ahead. It is closed through
+							// the device's own SafeFileHandle, so nothing closes it again.
+							CloseDeviceHandle(h.Handle);
 						}
 						break;
 
@@ -427,7 +435,7 @@ namespace Zalvazo.Devices
 									typeof(User32.DEV_BROADCAST_HANDLE) );
 
 								UnregisterForDeviceChange(handle.Handle);
-								Kernel32.CloseHandle(new SafeFileHandle(handle.Handle, true));
+								CloseDeviceHandle(handle.Handle);
 								break;
 
 							// Device interface
@@ -590,6 +598,21 @@ namespace Zalvazo.Devices
 				// The entry is removed even when the stored notification was zero, so the map
 				// holds no stale entries.
 				m_devNotify.Remove(dev);
+			}
+		}
+
+		/// <summary>
+		/// Closes a handle given to StartListenDevice through the device's own SafeFileHandle; a
+		/// handle this list was not given is not its to close.
+		/// </summary>
+		/// <param name="dev">The handle value the notification names.</param>
+		private void CloseDeviceHandle(IntPtr dev)
+		{
+			SafeFileHandle handle;
+			if (m_devHandles.TryGetValue(dev, out handle))
+			{
+				m_devHandles.Remove(dev);
+				handle.Close();
 			}
 		}
 

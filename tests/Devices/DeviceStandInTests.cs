@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Xunit;
 using Zalvazo.Devices;
 
@@ -66,6 +67,25 @@ namespace Zalvazo.Tests.Devices
             Assert.Equal(Zalvazo.VidPid.Pid.ProFlightCombatPedals, device.Pid);
             Assert.EndsWith("#{" + TorontoDevice.InterfaceGuid.ToString().ToUpper() + "}", device.LinkName);
             Assert.Empty(new List<Device>(Enumerate(XInputDevice.InterfaceGuid)));
+        }
+
+        [Fact]
+        public void AQueryRemovedDeviceIsClosedThroughItsOwnHandle()
+        {
+            DeviceList list = new DeviceList(TorontoDevice.InterfaceGuid);
+            Device device = new Device(StubFolder.HidLink);
+            Assert.True(device.Open(false));
+            list.StartListenDevice(device);
+            // WM_DEVICECHANGE, DBT_DEVICEQUERYREMOVE: a DEV_BROADCAST_HANDLE (type 6) naming the device's handle.
+            IntPtr broadcast = Marshal.AllocHGlobal(64);
+            Marshal.Copy(new byte[64], 0, broadcast, 64);
+            Marshal.WriteInt32(broadcast, 4, 6);
+            Marshal.WriteIntPtr(broadcast, IntPtr.Size == 8 ? 16 : 12, device.DeviceHandle.DangerousGetHandle());
+
+            list.WndProcHook(0x0219, 0x8001, broadcast);
+
+            Marshal.FreeHGlobal(broadcast);
+            Assert.False(device.IsOpen);
         }
 
         private static IEnumerable<Device> Enumerate(Guid guid)
