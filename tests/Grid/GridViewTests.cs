@@ -103,12 +103,11 @@ namespace Zalvazo.Tests.Grid
             return ((CellBase)cell).ControlRectangle;
         }
 
-        static void Press(Control control, Point point, MouseButtons button, bool doEvents = true)
+        static void Press(Control control, Point point, MouseButtons button)
         {
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(control, new object[] {new MouseEventArgs(button, 1, point.X, point.Y, 0)});
-            if (doEvents)
-                DoEvents();
+            DoEvents();
         }
 
         // The context menu a click opened (Mono keeps it as the keyboard capture).
